@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ForceRespawn : MonoBehaviour {
+	
+	public virtual void  OnTriggerEnter ( Collider other   ){
+		print("Reset Car");
+		other.transform.parent.BroadcastMessage("resetCar", SendMessageOptions.DontRequireReceiver);
+	}
+	
+}

@@ -1,0 +1,61 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class StartSoundHandler : MonoBehaviour
+{
+	public AudioClip raceCountdownSound;
+
+	private Spawner scriptCheck;
+
+	private bool paused;
+
+	private bool playing = true;
+
+	private bool allowPlay;
+
+	public virtual void SoundTrigger()
+	{
+		((Component)this).audio.Play();
+	}
+
+	public virtual void pauseAudio()
+	{
+		((Component)this).audio.Pause();
+		allowPlay = true;
+	}
+
+	public virtual void playAudio()
+	{
+		((Component)this).audio.Play();
+	}
+
+	public virtual void Start()
+	{
+		scriptCheck = GameObject.Find("Spawner").GetComponent(typeof(Spawner)) as Spawner;
+	}
+
+	public virtual void DestroyWhenDone()
+	{
+		UnityEngine.Object.Destroy(((Component)this).gameObject);
+	}
+
+	public virtual void Update()
+	{
+		if (!GlobalEventController.isGamePaused && allowPlay)
+		{
+			playAudio();
+			allowPlay = false;
+		}
+		if (Base_GameLogic_NEW.pauseReady)
+		{
+			Invoke("DestroyOneThing", 1);
+		}
+	}
+
+	public virtual void DestroyOneThing()
+	{
+		Base_GameLogic_NEW.soundState = false;
+		UnityEngine.Object.Destroy(((Component)this).gameObject);
+	}
+}

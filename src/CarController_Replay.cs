@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class CarController_Replay : MonoBehaviour
+{
+	public virtual void Update()
+	{
+	}
+}

@@ -1,0 +1,188 @@
+using System;
+using System.Runtime.CompilerServices;
+using Boo.Lang;
+using UnityEngine;
+
+[Serializable]
+public class AndroidBack : MonoBehaviour
+{
+	public GameObject menuLogicPrefab;
+
+	public MenuLogic script;
+
+	public bool allowControl;
+
+	public GameObject ObjectTrack;
+
+	public GameObject ObjectTrackCareer;
+
+	private GameObject UIManager;
+
+	public UIBistateInteractivePanel confirmExit;
+
+	private bool disableStart;
+
+	public GameObject storeActive;
+
+	public AndroidBack()
+	{
+		disableStart = true;
+	}
+
+	public virtual void Awake()
+	{
+		menuLogicPrefab = GameObject.Find("MenuLogic");
+		allowControl = true;
+		disableStart = true;
+		script.droidTrack = 0;
+	}
+
+	public virtual System.Collections.IEnumerator Start()
+	{
+		bool isTrueMainMenu = true;
+		GameObject gameObject = (UIManager = GameObject.Find("/UI-Manager"));
+		yield return null;
+		if (ObjectTrack.active == isTrueMainMenu)
+		{
+			script.droidTrack = 2;
+		}
+		yield return new WaitForSeconds(0.5f);
+		if (ObjectTrackCareer.active == isTrueMainMenu)
+		{
+			script.droidTrack = 9;
+		}
+		Invoke("AllowButton", 1);
+	}
+
+	public virtual void AllowButton()
+	{
+		disableStart = false;
+		Debug.Log("I changed");
+	}
+
+	public virtual void Update()
+	{
+		bool flag = true;
+		float axis = Input.GetAxis("triggerleft");
+		float axis2 = Input.GetAxis("triggerright");
+		if (disableStart)
+		{
+			return;
+		}
+		if (UIManager.active && !script.inSecretUnlock && Input.GetKeyUp(KeyCode.Escape) && MenuLogic.isBusy != flag)
+		{
+			if (storeActive.active == flag)
+			{
+				return;
+			}
+			int num = script.droidTrack;
+			if (num == 0)
+			{
+				if (script.droidTrack == 0 && allowControl)
+				{
+					confirmExit.Invoke("BringIn", 0.2f);
+					allowControl = false;
+				}
+				else
+				{
+					confirmExit.Invoke("Dismiss", 0);
+					allowControl = true;
+				}
+			}
+			else if (num == 1)
+			{
+				if (allowControl)
+				{
+					script.leaveQuickRace();
+					allowControl = false;
+					Invoke("allowControlStart", 0.7f);
+				}
+			}
+			else if (num == 2)
+			{
+				if (allowControl)
+				{
+					script.GoToQuickRaceCarSelect();
+					allowControl = false;
+					Invoke("allowControlStart", 0.7f);
+				}
+			}
+			else if (num == 3)
+			{
+				script.leaveOptions();
+			}
+			else if (num == 4)
+			{
+				script.leaveMPLogin();
+			}
+			else if (num == 5)
+			{
+				script.leaveJoinPanel();
+			}
+			else if (num == 6)
+			{
+				script.closeHostPanel();
+			}
+			else if (num == 7)
+			{
+				if (script.sponsorReturn != string.Empty)
+				{
+					script.CloseSponsorship();
+				}
+				script.leaveCareer();
+			}
+			else if (num == 8)
+			{
+				if (script.sponsorReturn == "garage")
+				{
+					script.CloseSponsorship();
+				}
+				else if (script.sponsorReturn == "cupselect")
+				{
+					script.CloseSponsorship();
+				}
+				else
+				{
+					script.leaveGarage();
+				}
+			}
+			else if (num == 9)
+			{
+				if (script.sponsorReturn == "cup")
+				{
+					script.CloseSponsorship();
+				}
+				script.leaveCups();
+			}
+			else if (num == 10)
+			{
+				script.cancelCareerPurchase();
+			}
+			else if (num == 11)
+			{
+				script.closeCarSuggestion();
+			}
+		}
+		else
+		{
+			if (storeActive.active == flag)
+			{
+				return;
+			}
+			if (script.droidTrack == 10 && Input.GetKeyUp(KeyCode.Escape) && !MenuLogic.isBusy)
+			{
+				script.CloseSponsorship();
+			}
+		}
+	}
+
+	public virtual void allowControlStart()
+	{
+		allowControl = true;
+	}
+
+	public virtual void Main()
+	{
+		script = menuLogicPrefab.GetComponent(typeof(MenuLogic)) as MenuLogic;
+	}
+}
