@@ -559,6 +559,7 @@ using System;
 																30000, // supercar
 																-1 // 19 - roadster
 															};
+	static public int		startingCarWithCash			= 5;	// the first car bought with career cash
 	static public float[][]		carBaseStats				= new float[][] {	//array indexed by car, then its stats
 																new float [] {0.6f, 3, 1.5f, 13.75f, 4f},
 																new float [] {1, 2, 1.55f, 12.5f, 3f},

@@ -485,7 +485,7 @@ public class MultiplayerGUI : MonoBehaviour {
 			Deactivate();
 			if (Application.loadedLevelName == "MainMenu") {
 				
-				Camera.main.gameObject.SendMessage("returnFromMulti",SendMessageOptions.DontRequireReceiver);
+				Script__MenuLogic.leaveMPLogin();
 			}
 		}
 		

@@ -99,6 +99,8 @@ public partial class MenuLogic : MonoBehaviour {
     Vector3[] elevatorFloorReset;
     public Transform elevatorDummy;
     public float elevatorSpeed;
+    public GameObject elevatorL, elevatorR;
+    public float elevatorAnimationLength;
     public int currentCar;
     public Transform[] loadedCars;
     float spawnOffset;

@@ -224,6 +224,45 @@ public partial class MenuLogic : MonoBehaviour
         Invoke("UpdateBanner", 0.05f);
     }
     
+    //back from a cup race: keep the new rank as the race's trophy, pay the winnings, open the races it earns
+    public virtual IEnumerator NewCupTrophy(int cupRace)
+    {
+        int champ = GameManager.cupCurrentChampionship;
+        int[] progress = GameManager.cupRaceProgress[champ];
+        int newRank = GameManager.cupRaceProgressNewRank[champ][cupRace];
+        if (newRank > 0)
+        {
+            progress[cupRace] = newRank;
+            GameManager.cupRaceProgressNewRank[champ][cupRace] = 0;
+            UpdateCupDisplay(false, false);
+        }
+        
+        if (GameManager.cupRaceWinnings > 0)
+            yield return StartCoroutine(AddCupWinnings());
+        
+        //let the game open the races the trophies earn, then show each one breaking its lock
+        int[] before = (int[])progress.Clone();
+        GameManager.updateCareerModeProgress();
+        for (int i = 0; i < progress.Length; i++)
+        {
+            if (before[i] == 0 && progress[i] > 0)
+            {
+                progress[i] = 0;
+                yield return StartCoroutine(UnlockCupRace(i));
+            }
+        }
+        
+        //the championship's last page won with trophies on every race gives its secret car
+        bool won = newRank > 0 && newRank < 4 && cupRace == progress.Length - 1;
+        for (int i = progress.Length - 4; i < progress.Length && won; i++)
+            won = progress[i] > 0 && progress[i] < 4;
+        if (won)
+            yield return StartCoroutine(cupUnlockPopup(new int[] {12, 15, 19}[champ]));
+        
+        GameManager.saveCareerModeProgress();
+        isBusy = false;
+    }
+    
     public virtual void jumpToGarage()
      {
         //jump to garage from cups or superquadradrome
@@ -612,6 +651,7 @@ public partial class MenuLogic : MonoBehaviour
     //move the cabinet up or down
     public virtual IEnumerator moveElevator(int dir)
     {
+        StartCoroutine(new dn(dir, this).GetEnumerator()); //the elevator that changes the car
                 
         if (dir == 0) //go up
         {

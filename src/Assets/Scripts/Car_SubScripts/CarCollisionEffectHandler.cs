@@ -26,7 +26,7 @@ public class CarCollisionEffectHandler : MonoBehaviour
 		}
 		if (_impactParticleContainer)
 		{
-			_impactParticleHandler = (CarCollisionParticleHandler)((Component)((Component)_impactParticleContainer).gameObject).GetComponent(typeof(CarCollisionParticleHandler));
+			_impactParticleHandler = (CarCollisionParticleHandler)((Component)_impactParticleContainer).gameObject.GetComponent(typeof(CarCollisionParticleHandler));
 		}
 	}
 

@@ -156,8 +156,8 @@ public class Spawner : MonoBehaviour
 			for (int i = 0; i < carCount; i++)
 			{
 				GameObject carBody = ((Component)GameManager.MPplayer[i].carObject.transform.Find("CarBody")).gameObject;
-				((Renderer)((Component)carBody).renderer).material = atlasMaterial;
-				MeshFilter meshFilter = ((Component)carBody).GetComponent(typeof(MeshFilter)) as MeshFilter;
+				((Renderer)carBody.renderer).material = atlasMaterial;
+				MeshFilter meshFilter = carBody.GetComponent(typeof(MeshFilter)) as MeshFilter;
 				Vector2[] uv = meshFilter.sharedMesh.uv;
 				Vector2[] atlasUVs = new Vector2[uv.Length];
 				int rectIndex = i * 4;
@@ -169,7 +169,7 @@ public class Spawner : MonoBehaviour
 				{
 					atlasUVs[uvIndex] = new Vector2(uv[uvIndex].x * width + x, uv[uvIndex].y * height + y);
 				}
-				meshFilter = ((Component)carBody).GetComponent(typeof(MeshFilter)) as MeshFilter;
+				meshFilter = carBody.GetComponent(typeof(MeshFilter)) as MeshFilter;
 				meshFilter.sharedMesh.uv = atlasUVs;
 				for (int wheel = 0; wheel < 4; wheel++)
 				{
@@ -190,15 +190,15 @@ public class Spawner : MonoBehaviour
 						break;
 					}
 					GameObject wheelObject = ((Component)GameManager.MPplayer[i].carObject.transform.Find(wheelPath)).gameObject;
-					((Renderer)((Component)wheelObject).renderer).material = atlasMaterial;
-					MeshFilter wheelMeshFilter = ((Component)wheelObject).GetComponent(typeof(MeshFilter)) as MeshFilter;
+					((Renderer)wheelObject.renderer).material = atlasMaterial;
+					MeshFilter wheelMeshFilter = wheelObject.GetComponent(typeof(MeshFilter)) as MeshFilter;
 					Vector2[] wheelUVs = wheelMeshFilter.mesh.uv;
 					Vector2[] wheelAtlasUVs = new Vector2[wheelUVs.Length];
 					for (int uvIndex = 0; uvIndex < wheelUVs.Length; uvIndex++)
 					{
 						wheelAtlasUVs[uvIndex] = new Vector2(wheelUVs[uvIndex].x * width + x, wheelUVs[uvIndex].y * height + y);
 					}
-					wheelMeshFilter = ((Component)wheelObject).GetComponent(typeof(MeshFilter)) as MeshFilter;
+					wheelMeshFilter = wheelObject.GetComponent(typeof(MeshFilter)) as MeshFilter;
 					wheelMeshFilter.mesh.uv = wheelAtlasUVs;
 				}
 			}

@@ -71,6 +71,7 @@ public class GlobalEventController : MonoBehaviour {
                 UnityEngine.Object.Destroy(item.carObject);
                 item.carObject = null;
                 item._netID = string.Empty;
+                GameManager.MPplayer[i] = item;
             }
         }
     }
@@ -92,6 +93,7 @@ public class GlobalEventController : MonoBehaviour {
                 UnityEngine.Object.Destroy(item.carObject);
                 item.carObject = null;
                 item._netID = string.Empty;
+                GameManager.MPplayer[i] = item;
             }
         }
     }

@@ -63,16 +63,6 @@ public partial class MenuLogic : MonoBehaviour {
 		}
 	}
 	
-	public IEnumerator OpenGenericConfirmPanel (string message, string intent) {
-		if (GameManager.debugVerbose==true) print("OpenGenericConfirmPanel( " + message + ", " + intent + ");");
-		isBusy = true;
-		beep();
-		genericConfirmPanel.Invoke("BringIn", 0.0f);
-		yield return null;
-		genericConfirmText.Text = message;
-		genericPanelIntent = intent;
-	}
-
 	private IEnumerator EnableMpGui (int raceSettingsTrack, int raceSettingsNumLaps, int raceSettingsDifficulty) {
 		currentMpTrack = raceSettingsTrack;
 		UpdateMPTrackNameLabel();

@@ -1,0 +1,112 @@
+// The host's part (what Unity does on launch): builds the boot scene, steps frames in simulated time, and
+// reads commands from standard input, one a line:
+//   <method> or <object> <method>   a button: the public method called by name on the active script that has it
+//   wait N                          run the game for N simulated seconds
+//   key <KeyCode> down|up           hold or release a key;  press <KeyCode>  press and release it (back = Escape)
+// After each command it prints a short state line: level, career cash, and the preferences that changed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		if (Environment.GetEnvironmentVariable("GAME_PREFS_DIR") == null) Engine.PrefsFolder = System.IO.Path.GetFullPath("prefs");
+		System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory); // the game's files (Assets/LanguageText.txt) lie beside it
+		Host.Boot();
+		string line;
+		while ((line = Console.ReadLine()) != null) {
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			Host.Command(line);
+		}
+		return 0;
+	}
+}
+
+public static class Host
+{
+	static Dictionary<string, string> lastPrefs = new Dictionary<string, string>();
+
+	// Starts the game as Unity would: the boot scene, then on until the main menu takes input.
+	public static void Boot()
+	{
+		Scenes.Register();
+		lastPrefs = PrefsSnapshot();
+		Engine.LoadLevel("Loader");
+		Engine.Run(3f);
+		Console.WriteLine(State());
+	}
+
+	public static void Command(string line)
+	{
+		string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		switch (words[0]) {
+		case "wait":
+			Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+			break;
+		case "key":
+			Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]), words.Length < 3 || words[2] != "up");
+			Engine.Run(0.1f);
+			break;
+		case "press":
+		case "back":
+			KeyCode key = words[0] == "back" ? KeyCode.Escape : (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
+			Input.SetKey(key, true);
+			Engine.Frame();
+			Input.SetKey(key, false);
+			Engine.Run(1f);
+			break;
+		default:
+			if (!Press(words.Length > 1 ? words[0] : null, words[words.Length - 1]))
+				Console.WriteLine("no active script has " + line);
+			Engine.Run(1f);
+			break;
+		}
+		Console.WriteLine(State());
+	}
+
+	// A button press as EZ GUI makes it: the public method of that name on the active script that has it.
+	public static bool Press(string objectName, string method)
+	{
+		foreach (MonoBehaviour script in Scripts()) {
+			if (objectName != null && script.gameObject.name != objectName) continue;
+			MethodInfo m = script.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+			if (m == null || m.DeclaringType.Assembly == typeof(MonoBehaviour).Assembly) continue;
+			object result = m.Invoke(script, null);
+			if (result is System.Collections.IEnumerator) script.StartCoroutine((System.Collections.IEnumerator)result);
+			return true;
+		}
+		return false;
+	}
+
+	// The active scripts of the scene, game scripts first in the order the screens are searched.
+	public static IEnumerable<MonoBehaviour> Scripts()
+	{
+		return Engine.AllObjects.Where(go => go.activeInHierarchy)
+			.SelectMany(go => go.GetComponents<MonoBehaviour>())
+			.Where(s => s.enabled).OrderBy(s => s is MenuLogic ? 1 : 0);
+	}
+
+	public static string State()
+	{
+		string s = "[" + Application.loadedLevelName + " t=" + Time.time.ToString("0.0") + "] cash " + GameManager.careerCash;
+		if (MenuLogic.isBusy) s += " busy";
+		s += Scenes.RaceState();
+		Dictionary<string, string> now = PrefsSnapshot();
+		List<string> changed = now.Where(kv => !lastPrefs.TryGetValue(kv.Key, out string v) || v != kv.Value)
+			.Select(kv => kv.Key + "=" + kv.Value).ToList();
+		lastPrefs = now;
+		if (changed.Count > 0) s += " | saved " + string.Join(", ", changed.Take(12)) + (changed.Count > 12 ? ", ..." : "");
+		return s;
+	}
+
+	static Dictionary<string, string> PrefsSnapshot()
+	{
+		return PlayerPrefs.Entries();
+	}
+}

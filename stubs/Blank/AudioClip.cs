@@ -1,0 +1,9 @@
+// Stand-in for Unity's AudioClip (not its code): a blank clip with a length in seconds.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        // Settable here so a host can give a placeholder its real length; blank clips last one second.
+        public float length = 1f;
+    }
+}
