@@ -11,6 +11,7 @@ public static partial class Scenes
 		Engine.RegisterLevel("Loader", Loader);
 		Engine.RegisterLevel("MainMenu", MainMenu);
 		Engine.RegisterLevel("Track_Empty", TrackEmpty);
+		RegisterTracks();
 		Prefabs.Register();
 	}
 
@@ -33,63 +34,11 @@ public static partial class Scenes
 		Blank.Fill(loading.AddComponent<LoadingScreenController>());
 	}
 
-	// The main menu: MenuLogic with what its Awake looks up, the camera with its music, the multiplayer
-	// menu, the store's purchase triggers.
-	public static void MainMenu()
-	{
-		GameObject camera = Blank.Object("Main Camera", null, typeof(Camera), typeof(AudioSource), typeof(Animation));
-		camera.tag = "MainCamera";
-		camera.AddComponent<options_audiohandler>().isMusic = true;
-
-		GameObject menuObject = Blank.Object("MenuLogic");
-		GameObject multiplayer = Blank.Object("MultiplayerMenu");
-		multiplayer.AddComponent<MultiplayerGUI>();
-		multiplayer.active = false;
-		MenuLogic menu = menuObject.AddComponent<MenuLogic>();
-		menu.multiplayerMenuObject = multiplayer;
-		menu.carResourceName = Prefabs.menuCarNames;
-		Blank.FillArray(menu, "quickRaceCars", GameManager.carDisplayName.Length);
-		Blank.Fill(menu);
-	}
-
 	// The empty level the results screens pass through on the way back to the menu.
 	public static void TrackEmpty()
 	{
 		Blank.Object("JumpToMenu", null, typeof(JumpToMenu));
 	}
 
-	// What the state line shows of a race (nothing outside one).
-	public static string RaceState()
-	{
-		return "";
-	}
 }
 
-// The prefabs the scripts Instantiate or Resources.Load, kept out of the scene.
-public static class Prefabs
-{
-	public static Rigidbody[] cars;
-	public static GameObject[] pickups;
-	public static string[] menuCarNames;
-
-	public static void Register()
-	{
-		cars = GameManager.carDisplayName.Select((name, i) => Car(name)).ToArray();
-		pickups = new[] { "Pickup_Nitro", "Pickup_Nitro2", "Pickup_Cash" }.Select(n => Prefab(n)).ToArray();
-		menuCarNames = GameManager.carDisplayName.Select(n => "MenuCar_" + n).ToArray();
-		foreach (string n in menuCarNames) Resources.Register(n, Prefab(n));
-	}
-
-	public static GameObject Prefab(string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		Engine.MakePrefab(go);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
-
-	public static Rigidbody Car(string name)
-	{
-		return Prefab("Car_" + name, typeof(BoxCollider), typeof(Rigidbody)).rigidbody;
-	}
-}
