@@ -39,6 +39,8 @@ public static class Host
 		lastPrefs = PrefsSnapshot();
 		Engine.LoadLevel("Loader");
 		Engine.Run(3f);
+		Console.WriteLine("career cash " + GameManager.careerCash + ", quick-race tracks open: " + string.Join(" ",
+			Enumerable.Range(0, GameManager.quickraceTrackLocked.Length).Where(i => !GameManager.quickraceTrackLocked[i])));
 		Console.WriteLine(State());
 	}
 

@@ -46,7 +46,7 @@ public class GameCenterHandlers : MonoBehaviour
             levelToDisplay = (levelToDisplay + "_pad");
             }
             Debug.Log(((("Attempt to display a leaderboard <" + levelToDisplay) + ">")));
-            if ((levelToDisplay == "MainMenu_EZGui"))
+            if ((levelToDisplay == GameManager.levelFileNameString(0)))
             {
             GameCenterBinding.showLeaderboardWithTimeScope(GameCenterLeaderboardTimeScope.AllTime);
             }

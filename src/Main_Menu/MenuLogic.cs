@@ -329,7 +329,7 @@ public virtual void LoginToGameCenter()
         ShowMPError( "Online Play requires v" + msg2 + ", you currently have v" + GameManager.gameVersion + ".");
     }
 
-    public virtual void UpdateCarrierConnectivity(){}
+    public virtual IEnumerator UpdateCarrierConnectivity(){ yield break; }
 
     public virtual void leaveJoinPanel()
     {

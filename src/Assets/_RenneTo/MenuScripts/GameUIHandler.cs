@@ -628,7 +628,7 @@ public class GameUIHandler : MonoBehaviour {
 		Network.Disconnect(200);
 		yield return new WaitForSeconds(1);
 
-		Application.LoadLevel("MainMenu_EZGui");
+		Application.LoadLevel(GameManager.levelFileNameString(0));
 	}
 
 	public virtual void endRaceResultsList() {
