@@ -3,6 +3,7 @@
 //   <method> or <object> <method>   a button: the public method called by name on the active script that has it
 //   wait N                          run the game for N simulated seconds
 //   key <KeyCode> down|up           hold or release a key;  press <KeyCode>  press and release it (back = Escape)
+//   slide <object> <0..1>           drag the EZ GUI slider on that object there (it calls its method, as EZ GUI does)
 // After each command it prints a short state line: level, career cash, and the preferences that changed.
 using System;
 using System.Collections.Generic;
@@ -61,6 +62,12 @@ public static class Host
 			Input.SetKey(key, true);
 			Engine.Frame();
 			Input.SetKey(key, false);
+			Engine.Run(1f);
+			break;
+		case "slide":
+			UISlider slider = Scripts().OfType<UISlider>().First(c => c.gameObject.name == words[1]);
+			slider.Value = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
+			slider.Press();
 			Engine.Run(1f);
 			break;
 		default:

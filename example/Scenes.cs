@@ -13,6 +13,7 @@ public static partial class Scenes
 		Engine.RegisterLevel("Track_Empty", TrackEmpty);
 		RegisterTracks();
 		Prefabs.Register();
+		Engine.RegisterLevel("Track_Credits", TrackCredits);
 	}
 
 	// The boot scene: LoadingScript_Init, and the GameManager with its Inspector data and loading screen.
@@ -37,6 +38,7 @@ public static partial class Scenes
 	// The empty level the results screens pass through on the way back to the menu.
 	public static void TrackEmpty()
 	{
+		Blank.Object("DEBUG_VersionDisplay", null, typeof(GUIText));
 		Blank.Object("JumpToMenu", null, typeof(JumpToMenu));
 	}
 

@@ -18,6 +18,8 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		Engine.PrefsFolder = prefs;
 		Engine.Log = log.Add;
+		BillingService.TestAnswerPaid(false); // the store answers unpaid and has sold nothing, unless a test says so
+		BillingService.TestForgetPurchases();
 	}
 
 	// The game as a player starts it: boot scene, then the main menu.

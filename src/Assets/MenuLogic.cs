@@ -474,7 +474,38 @@ public partial class MenuLogic : MonoBehaviour {
     // ------------------------------------------------------------//
 
     public virtual IEnumerator Start() {
-        yield break;
+        LockCars();
+
+        //the career car on the middle floor of the elevator, the last cars chosen
+        currentCar = P31Prefs.GetInt("careerCar");
+        currentQuickCar = P31Prefs.GetInt("carType");
+        elevatorFloorReset = new Vector3[elevator.Length];
+        for (int i = 0; i < elevator.Length; i++)
+            elevatorFloorReset[i] = elevator[i].position;
+        loadedCars[0] = Instantiate(Resources.Load(carResourceName[currentCar], typeof(Transform))) as Transform;
+        loadedCars[0].position = elevatorFloorReset[1] + new Vector3(0, spawnOffset, 0);
+        carName.Text = GameManager.carDisplayName[currentCar];
+
+        buildSelectPips();
+        buildTrackSelectPips();
+        buildQRCarPips();
+        syncPips();
+        syncroniseOptions();
+
+        //back from a race: straight to the screen it was started from
+        if (GameManager.mainMenu_LaunchAtCareerCupSelect) {
+            GameManager.mainMenu_LaunchAtCareerCupSelect = false;
+            cupsPanel.Invoke("BringIn", 0);
+            StartCoroutine(jumpToCups()); //NewCupTrophy unlocks the menu when it is done
+            yield break;
+        }
+
+        if (GameManager.mainMenu_LaunchAtQuickRaceTrackSelect) {
+            GameManager.mainMenu_LaunchAtQuickRaceTrackSelect = false;
+            yield return StartCoroutine(jumpToQRTrackSelect());
+        }
+
+        isBusy = false;
     }
 
     public virtual void ResetAllCarStats() {

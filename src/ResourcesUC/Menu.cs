@@ -27,7 +27,7 @@ public partial class MenuLogic : MonoBehaviour
 
             P31Prefs.SetInt("tutorialQuickrace", 1);
             Invoke("syncQRCarPips", (float)0.01f);
-            Invoke("updateCarPips", (float)0.4f);
+            Invoke("updateQRCarPips", (float)0.4f);
         } else {
             (quickRacePanel as MonoBehaviour).Invoke("BringIn", (float)(mainCamera.animation["Start-To-Quick"].length+0.2f));
             (((UIButton)quickRacePaintButton.GetComponent(typeof(UIButton))) as SpriteRoot).Color=Color.white;
@@ -258,9 +258,9 @@ public partial class MenuLogic : MonoBehaviour
 
     public virtual   void gotoGarage () {
         if(!isBusy) {
-            isBusy=true;
             if(!((int)CryptoManager.GetInt(RuntimeServices.op_Addition(((string[])GameManager.carDisplayName)[currentCar], "_unlocked"))==1))
                 return ;
+            isBusy=true;
             textUnlockInCareer.active=false;
             beep();
             droidTrack=8;

@@ -1,4 +1,5 @@
 // Stand-in for Unity's Physics, RaycastHit, Collision, ContactPoint and Bounds (not Unity's code): box raycasts, triggers, push-out contacts.
+// The layer collision matrix (the project's physics settings, which the host gives with IgnoreLayerCollision) holds for contacts and triggers.
 using System;
 using System.Collections.Generic;
 
@@ -58,9 +59,25 @@ namespace UnityEngine
         static readonly Vector3 defaultGravity = new Vector3(0f, -9.81f, 0f);
         public static Vector3 gravity { get; set; } = defaultGravity;
 
+        // bit b of ignored[a]: layers a and b neither touch nor trigger
+        static readonly int[] ignored = new int[32];
+
+        public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            if (ignore) { ignored[layer1] |= 1 << layer2; ignored[layer2] |= 1 << layer1; }
+            else { ignored[layer1] &= ~(1 << layer2); ignored[layer2] &= ~(1 << layer1); }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ((ignored[layer1] >> layer2) & 1) != 0; }
+
+        static bool Ignored(Entry a, Entry b) { return ((ignored[a.c.go.layer] >> b.c.go.layer) & 1) != 0; }
+
         internal static void ResetState()
         {
             gravity = defaultGravity;
+            Array.Clear(ignored, 0, ignored.Length);
             touching.Clear();
             triggering.Clear();
         }
@@ -252,7 +269,7 @@ namespace UnityEngine
                 {
                     if (j == i) continue;
                     Entry b = entries[j];
-                    if (b.c.isTrigger || ReferenceEquals(b.rb, a.rb)) continue;
+                    if (b.c.isTrigger || ReferenceEquals(b.rb, a.rb) || Ignored(a, b)) continue;
                     if (b.Dynamic && j < i) continue;   // that pair was handled from b's side
                     a.Update();
                     b.Update();
@@ -343,7 +360,7 @@ namespace UnityEngine
                     if (j == i) continue;
                     Entry b = entries[j];
                     if (!a.c.isTrigger && !b.c.isTrigger) continue;
-                    if (ReferenceEquals(a.rb, b.rb)) continue;
+                    if (ReferenceEquals(a.rb, b.rb) || Ignored(a, b)) continue;
                     if (b.rb != null && j < i) continue;
                     a.Update();
                     b.Update();

@@ -494,7 +494,7 @@ public partial class MenuLogic : MonoBehaviour
                 self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.quickRaceCars[self_.currentQuickCar], true, 0));
                 P31Prefs.SetInt("tutorialQuickrace", 1);
                 self_.Invoke("syncQRCarPips", 0.01f);
-                self_.Invoke("updateCarPips", 0.4f);
+                self_.Invoke("updateQRCarPips", 0.4f);
                 YieldDefault(1);
                 return false;
             }

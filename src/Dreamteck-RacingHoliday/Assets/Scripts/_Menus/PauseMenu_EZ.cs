@@ -68,9 +68,9 @@ public class PauseMenu_EZ : MonoBehaviour
         {
             return;
         }
-        isBusy = true;
         if (!GlobalEventController.blockOptions)
         {
+            isBusy = true;
             (GameObject.Find("UI_InGame(Clone)").GetComponent(typeof(GameUIHandler)) as GameUIHandler).setControlScheme(GameManager.user_settings_ControlScheme, GameManager.user_settings_ControlFlip, GameManager.user_settings_ControlAutoAccelerate, GameManager.MPplayer[0].upgradeLevel_Nitro);
             GlobalEventController.PauseGame(false);
             Destroy(transform.parent.gameObject);

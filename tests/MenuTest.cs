@@ -1,0 +1,97 @@
+using UnityEngine;
+using Xunit;
+
+public class MenuTest : GameTest
+{
+	MenuLogic Menu { get { return GameObject.Find("MenuLogic").GetComponent<MenuLogic>(); } }
+
+	[Fact]
+	public void QuickRaceOpensWithItsTutorialPicksAnOpenCarAndTrackAndBacksOut()
+	{
+		Boot();
+		Press("gotoQuickRace");
+		Engine.Run(1f);
+		Assert.True(MenuLogic.isBusy);
+		Press("Button HandleTutorialClose");   // the tutorial's close button gives the menu back
+		Assert.Equal(1, P31Prefs.GetInt("tutorialQuickrace"));
+		Assert.True(Menu.quickRacePanel.IsShowing);
+		Engine.Run(2f);
+		for (int car = 1; car <= 4; car++) Press("QuickRaceCarSelectRightArrow");
+		Assert.Equal(4, P31Prefs.GetInt("carType"));   // Fruit Ninja, unlocked in the career only
+		Press("GoToQuickRaceTrackSelect");
+		Assert.False(Menu.quickRaceTrackPanel.IsShowing);
+		Press("QuickRaceCarSelectLeftArrow");
+		Press("GoToQuickRaceTrackSelect");
+		Assert.True(Menu.quickRaceTrackPanel.IsShowing);
+		Press("QuickRaceTrackSelectRightArrow");
+		Assert.Equal(Color.white, Menu.button_QuickRaceTrackSelectStart.Color);
+		Press("QuickRaceTrackSelectRightArrow");   // track 2 is locked
+		Assert.Equal(Color.grey, Menu.button_QuickRaceTrackSelectStart.Color);
+		Press("StartQuickRace");
+		Engine.Run(2f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Press("back");
+		Press("back");
+		Assert.Equal(0, Menu.droidTrack);
+		Assert.False(Menu.quickRacePanel.IsShowing);
+		Assert.Equal(0, Engine.ErrorCount);
+	}
+
+	[Fact]
+	public void OptionsSaveTheSoundVolumeAndTheControls()
+	{
+		Boot();
+		Press("gotoOptions");
+		Press("slide optionsSoundSlider 0.3");
+		Press("controlsRightArrow");
+		Press("controlToggleFlip");
+		Assert.Equal(0.3f, P31Prefs.GetFloat("soundVolume"), 3);
+		Assert.Equal(2, P31Prefs.GetInt("controlScheme"));
+		Assert.Equal(1, P31Prefs.GetInt("controlRight"));
+	}
+
+	[Fact]
+	public void GarageOnALockedCareerCarLeavesTheMenuUsable()
+	{
+		Boot();
+		P31Prefs.SetInt("tutorialCareer", 1);
+		Press("gotoCareer");
+		for (int car = 1; car <= 5; car++) Press("escalateUp");
+		Assert.Equal(5, P31Prefs.GetInt("careerCar"));   // Sports, bought with career cash
+		Press("gotoGarage");
+		Assert.False(MenuLogic.isBusy);
+		Assert.False(Menu.garagePanel.IsShowing);
+	}
+
+	[Fact]
+	public void CreditsPlayAndReturnToTheMenu()
+	{
+		Boot();
+		Press("ShowCredits");
+		Engine.Run(2f);
+		Assert.Equal("Track_Credits", Application.loadedLevelName);
+		Engine.Run(35f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.False(MenuLogic.isBusy);
+	}
+
+	[Fact]
+	public void BackFromARaceTheMenuOpensWhereTheRaceWasChosen()
+	{
+		Boot();
+		GameManager.mainMenu_LaunchAtQuickRaceTrackSelect = true;
+		Application.LoadLevel("Track_Empty");
+		Engine.Run(3f);
+		Assert.True(Menu.quickRaceTrackPanel.IsShowing);
+		Assert.Equal(2, Menu.droidTrack);
+		Assert.False(GameManager.mainMenu_LaunchAtQuickRaceTrackSelect || MenuLogic.isBusy);
+
+		GameManager.mainMenu_LaunchAtCareerCupSelect = true;
+		Application.LoadLevel("Track_Empty");
+		Engine.Run(3f);
+		Assert.True(Menu.cupsPanel.IsShowing);
+		Assert.Equal(9, Menu.droidTrack);
+		Assert.False(GameManager.mainMenu_LaunchAtCareerCupSelect || MenuLogic.isBusy);
+		Assert.Equal(0, Engine.ErrorCount);
+	}
+}
