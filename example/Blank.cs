@@ -12,7 +12,7 @@ public static class Blank
 	public static T Fill<T>(T script) where T : Component
 	{
 		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
-			if (f.IsNotSerialized || f.FieldType.IsArray || f.FieldType.Assembly != typeof(Component).Assembly) continue;
+			if (f.IsDefined(typeof(NonSerializedAttribute)) || f.FieldType.IsArray || f.FieldType.Assembly != typeof(Component).Assembly) continue;
 			object value = f.GetValue(script);
 			if (value is UnityEngine.Object ? (UnityEngine.Object)value : value != null) continue;
 			object made = Make(f.FieldType, f.Name, script.transform);

@@ -37,6 +37,7 @@ public static partial class Scenes
 		multiplayer.active = false;
 		MenuLogic menu = menuObject.AddComponent<MenuLogic>();
 		menu.multiplayerMenuObject = multiplayer;
+		MultiplayerMenu(menu, multiplayer);
 		menu.carResourceName = Prefabs.menuCarNames;
 		menu.mainCamera = camera;
 		menu.animated3DButtons = Blank.Object("Animated3DButtons", null, typeof(Animation));
@@ -49,8 +50,8 @@ public static partial class Scenes
 		menu.quickRacePaintButton = Blank.Object("Button_QuickRacePaint", menuObject.transform, typeof(UIButton));
 		menu.lockPaintButton = Blank.Object("Button_LockPaint", menuObject.transform, typeof(BoxCollider));
 		menu.panelConfirmExit = Blank.Path("UI-Container/Panel-Confirm-Exit", typeof(UIBistateInteractivePanel));
-		Blank.Object("Button_Exit", menu.panelConfirmExit.transform);
-		Blank.Object("Button_Cancel", menu.panelConfirmExit.transform);
+		Blank.Object("Button_Exit", menu.panelConfirmExit.transform).active = false;   // shown with the panel
+		Blank.Object("Button_Cancel", menu.panelConfirmExit.transform).active = false;
 		foreach (var (field, length) in menuArrays) Blank.FillArray(menu, field, length);
 		Blank.Fill(menu);
 		for (int i = 0; i < menu.elevator.Length; i++) menu.elevator[i].position = new Vector3(0, 4 * (1 - i), 0);

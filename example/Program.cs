@@ -84,6 +84,8 @@ public static class Host
 	{
 		foreach (MonoBehaviour script in Scripts()) {
 			if (objectName != null && script.gameObject.name != objectName) continue;
+			if (objectName != null && script is AutoSpriteControlBase control && control.methodToInvoke == method)
+				return control.Press();   // the control named: its own press (a toggle steps its state first)
 			MethodInfo m = script.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
 			if (m == null || m.DeclaringType.Assembly == typeof(MonoBehaviour).Assembly) continue;
 			object result = m.Invoke(script, null);
@@ -105,7 +107,7 @@ public static class Host
 	{
 		string s = "[" + Application.loadedLevelName + " t=" + Time.time.ToString("0.0") + "] cash " + GameManager.careerCash;
 		if (MenuLogic.isBusy) s += " busy";
-		s += Scenes.RaceState();
+		s += Scenes.RaceState() + Scenes.LobbyState();
 		Dictionary<string, string> now = PrefsSnapshot();
 		List<string> changed = now.Where(kv => !lastPrefs.TryGetValue(kv.Key, out string v) || v != kv.Value)
 			.Select(kv => kv.Key + "=" + kv.Value).ToList();

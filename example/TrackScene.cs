@@ -91,7 +91,10 @@ public static partial class Scenes
 		Blank.Object("Ambience", Blank.Object("Audio_Ambience").transform, typeof(AudioSource), typeof(options_audiohandler));
 		foreach (string emitter in new[] { "TarmacDustEmitter", "DustEmitter", "WaterSplashEmitter", "SkidMarkEmitter", "FlameTrailEmitter", "NitroBurstEmitter" })
 			Blank.Object(emitter, null, typeof(ParticleEmitter));
-		for (int car = 0; car < Consts.MAX_NUM_CARS; car++) Blank.Object("ShadowPlane" + car);
+		for (int car = 0; car < Consts.MAX_NUM_CARS; car++) {
+			Blank.Object("ShadowPlane" + car);
+			Blank.Object("MPNameText" + car, null, typeof(GUIText));
+		}
 
 		GameObject logic = Blank.Object("GameLogic", null, typeof(AIManager), typeof(GlobalEventController), typeof(NetworkView));
 		Base_GameLogic_NEW game = logic.AddComponent<Base_GameLogic_NEW>();
@@ -105,6 +108,8 @@ public static partial class Scenes
 		game.nitrousSpawns = zonePoints;
 		game.InGameUIPrefab = Prefabs.hud;
 		Blank.Fill(game);
+		game.cameraTarget = game.carDir = null;   // the race sets these once the cars are in: empty in the scene
+		game.localCarObj = null;
 		Blank.Object("Spawner", null, typeof(Spawner));
 	}
 
@@ -161,10 +166,12 @@ public static partial class Prefabs
 	}
 
 	// A car of one type: its body, wheels on their pivots, the logic collider the lap markers and pickups meet,
-	// the AI collider the other cars meet, its sounds.
+	// the AI collider the other cars meet, its sounds, and its network view with the syncs a multiplayer race enables.
 	public static Rigidbody Car(int type)
 	{
-		GameObject car = Prefab("Car_" + GameManager.carDisplayName[type], typeof(Rigidbody), typeof(BoxCollider), typeof(CarBodyRoll));
+		GameObject car = Prefab("Car_" + GameManager.carDisplayName[type], typeof(Rigidbody), typeof(BoxCollider), typeof(CarBodyRoll), typeof(NetworkView));
+		foreach (Type sync in new[] { typeof(NetCarSync), typeof(NetworkRigidbody15), typeof(NetworkRigidbody16) })
+			((MonoBehaviour)car.AddComponent(sync)).enabled = false;
 		Scenes.Box(car, Scenes.CarLayer, Vector3.zero, new Vector3(1.4f, 0.8f, 0.4f), false);
 		Part("CarBody", car.transform);
 		Part("Wheel_Left", Blank.Object("SteeringPivot_Left", car.transform).transform);
@@ -285,9 +292,13 @@ public static partial class Prefabs
 		foreach (string panel in new[] { "Slider-Left", "Slider-Right", "Wheel-Left", "Wheel-Right", "Toggle-Left", "Toggle-Right", "Tank" })
 			Blank.Object("Label_Accellerator", Blank.Object("SubPanel-Controls-" + panel, controls).transform);
 		Transform audio = Blank.Object("SubPanel-ControlAudio", options).transform;
-		Blank.Object("MusicSlider", audio, typeof(UISlider));
-		Blank.Object("SoundSlider", audio, typeof(UISlider));
-		Blank.Fill(Blank.Object("Pause-Logic", root.transform, typeof(PauseMenu_EZ)).GetComponent<PauseMenu_EZ>());
+		PauseMenu_EZ pause = Blank.Object("Pause-Logic", root.transform, typeof(PauseMenu_EZ)).GetComponent<PauseMenu_EZ>();
+		foreach (string slider in new[] { "Music", "Sound" }) {
+			UISlider control = Blank.Object(slider + "Slider", audio, typeof(UISlider)).GetComponent<UISlider>();
+			control.scriptWithMethodToInvoke = pause;
+			control.methodToInvoke = "change" + slider + "Volume";
+		}
+		Blank.Fill(pause);
 		return root;
 	}
 }

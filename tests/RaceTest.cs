@@ -8,16 +8,30 @@ public class RaceTest : GameTest
 	static CarBaseLogic Car(int car) { return GameManager.MPplayer[car].carObject.GetComponent<CarBaseLogic>(); }
 	static float Turned(Vector3 heading) { return Utils.GetSignedXZAngle(Car(0).transform.right, heading); }
 	static int Marks(int car) { return Game.carRaceData[Game.currentCarToRank[car]].markersPassed; }
+	static string Text(string name) { return GameObject.Find(name).GetComponent<SpriteText>().Text; }
 
-	// A quick race as the menu's StartQuickRace starts one: the chosen car, the game set up, the loading screen, the track.
-	void StartQuickRace(int carType, int track, int laps = 5, bool seenTutorial = true)
+	// A quick race started from the menu as a player starts one: quick race, the car select's right arrow
+	// `nextCar` times, the track select, Start.
+	void StartQuickRace(int nextCar = 0, bool seenTutorial = true)
 	{
 		Boot();
 		if (seenTutorial) P31Prefs.SetInt("hasSeenControlsTutorial", 1);
-		GameManager.localPlayer.carType = carType;
-		GameManager.initGame(gameMode.quickRace, track, laps, 1, 6, true);
-		GameManager.showLoadingScreen(GameManager.loadingScreenName[track]);
-		Application.LoadLevel(GameManager.levelFileName[track]);
+		Press("gotoQuickRace");
+		Press("wait 3");
+		for (int i = 0; i < nextCar; i++) Press("QuickRaceCarSelectRightArrow");
+		Press("GoToQuickRaceTrackSelect");
+		Press("wait 1");
+		Press("StartQuickRace");
+		Press("wait 2");
+	}
+
+	// A one-lap quick race on the first track, set up by the game's own calls as StartQuickRace makes them.
+	void StartOneLapRace()
+	{
+		Boot();
+		P31Prefs.SetInt("hasSeenControlsTutorial", 1);
+		GameManager.initGame(gameMode.quickRace, 1, 1, 1, 6, true);
+		Application.LoadLevel(GameManager.levelFileName[1]);
 		Engine.Run(0.5f);
 	}
 
@@ -40,10 +54,9 @@ public class RaceTest : GameTest
 	[Fact]
 	public void AQuickRaceSpawnsSixCarsOnTheGridAndFirstShowsTheControlsTutorial()
 	{
-		StartQuickRace(3, 1, seenTutorial: false);
+		StartQuickRace(3, seenTutorial: false);
 		Assert.Equal("Track1", Application.loadedLevelName);
-		GameObject[] cars = GameObject.FindGameObjectsWithTag("Car");
-		Assert.Equal(6, cars.Length);
+		Assert.Equal(6, GameObject.FindGameObjectsWithTag("Car").Length);
 		Assert.Equal(carTypes.truck, Car(0).carType);
 		for (int car = 0; car < 6; car++) {
 			Assert.Equal((carTypes)GameManager.MPplayer[car].carType, Car(car).carType);
@@ -61,10 +74,13 @@ public class RaceTest : GameTest
 	}
 
 	[Fact]
-	public void AICarsFollowTheirLinesRoundTheTrackAndTakeNitroPickups()
+	public void AfterTheIntroAndCountdownAICarsFollowTheirLinesAndTakeNitroPickups()
 	{
-		StartQuickRace(0, 1);
-		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		StartQuickRace();
+		Assert.True(Engine.RunUntil(() => Camera.main.transform.position == GameObject.Find("StartCam1").transform.position, 5f));
+		Assert.True(Engine.RunUntil(() => GameObject.Find("UI_display_RaceCountdown_3"), 5f));
+		Assert.False(Game.ready);
+		Assert.True(Engine.RunUntil(() => Game.ready, 5f));
 		GameObject pickup = GameObject.Find("Pickup_Nitro(Clone)");
 		Assert.Contains(Game.pickupSpawnPoints, zone => zone.name.StartsWith("PickupZone") && zone.position == pickup.transform.position);
 		bool taken = false;
@@ -86,7 +102,7 @@ public class RaceTest : GameTest
 	[Fact]
 	public void ThePlayersCarAnswersHeldKeys()
 	{
-		StartQuickRace(0, 1);
+		StartQuickRace();
 		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
 		Engine.Run(1f);
 		Vector3 heading = Car(0).transform.right;
@@ -106,12 +122,10 @@ public class RaceTest : GameTest
 		Assert.Equal(0, Engine.ErrorCount);
 	}
 
-	static string Text(string name) { return GameObject.Find(name).GetComponent<SpriteText>().Text; }
-
 	[Fact]
 	public void AQuickRaceOfFiveLapsRunsToTheResultsAndSavesTheBestLap()
 	{
-		StartQuickRace(0, 1);
+		StartQuickRace();
 		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
 		int marks = Marks(0), rankChanges = 0;
 		int[] ranks = (int[])Game.currentCarToRank.Clone();
@@ -142,6 +156,64 @@ public class RaceTest : GameTest
 		Press("wait 4");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Equal(Utils.ReturnTimeFloatAsFormattedString(bestLap), GameObject.Find("/MenuLogic").GetComponent<MenuLogic>().quickRaceTrackLapRecord.Text);
+		Assert.Equal(0, Engine.ErrorCount);
+	}
+
+	[Fact]
+	public void TheResultsRaceAgainOrGoBackToTheMenu()
+	{
+		StartOneLapRace();
+		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		while (!GameObject.Find("Result-Logic") && Time.time < 60f) DriveWithKeys(0.1f);
+		Press("gotoRaceAgain");
+		Press("wait 1");
+		Assert.Equal("Track1", Application.loadedLevelName);
+		Assert.False(Game.ready);
+		Assert.Equal(6, GameObject.FindGameObjectsWithTag("Car").Length);
+		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		while (!GameObject.Find("Result-Logic") && Time.time < 120f) DriveWithKeys(0.1f);
+		Press("gotoMenu");
+		Press("wait 2");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(0, Engine.ErrorCount);
+	}
+
+	[Fact]
+	public void ClosingTheTutorialStartsTheRaceAndThePauseMenuSavesResumesRestartsAndExits()
+	{
+		StartQuickRace(seenTutorial: false);
+		Engine.Run(2f);
+		Press("back");
+		Assert.Null(GameObject.Find("tutorial_controls(Clone)"));
+		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		Engine.Run(1f);
+		Press("back");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.NotNull(GameObject.Find("Pause-Menu-Droid(Clone)"));
+		Vector3 position = Car(1).transform.position;
+		Press("wait 2");
+		Assert.Equal(position, Car(1).transform.position);
+		Press("openOptions");
+		Press("controlsRightArrow");
+		Assert.Equal(2, P31Prefs.GetInt("controlScheme"));
+		Press("gotoAudioOptions");
+		Press("slide SoundSlider 0.3");
+		Assert.Equal(0.3f, P31Prefs.GetFloat("soundVolume"));
+		Press("returnToPause");
+		Press("touchResume");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Null(GameObject.Find("Pause-Menu-Droid(Clone)"));
+		Assert.NotEqual(position, Car(1).transform.position);
+
+		Press("back");
+		Press("restartLevel");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Game.ready);
+		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		Press("back");
+		Press("touchExit");
+		Press("wait 3");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Equal(0, Engine.ErrorCount);
 	}
 }

@@ -8,6 +8,7 @@ using UnityEngine;
 // eventServerPlayerConnected / eventServerPlayerDisconnected( netID ) on the host as others join and leave,
 // eventClientConnectedToServer( serverNetID ) when this device joins a host, eventDisconnectedFromServer when the
 // session ends (closed here, or the host went away).
+// Outside a session a message to everyone reaches this device's receivers only; one to the others goes nowhere.
 public static class NetService {
 	public enum ConnectionMode {
 		WIFI,
@@ -111,7 +112,8 @@ public static class NetService {
 
 	public static void BroadcastMessageToEveryone( MonoBehaviour sender, string rpcMethodName, string data, bool reliable ) {
 		if( !isConnected ) {
-			Debug.Log( "NetService: not in a session, " + rpcMethodName + " not sent" );
+			// no session: everyone is this device (a race on its own pauses and resumes through here)
+			sender.SendMessage( rpcMethodName, data, SendMessageOptions.DontRequireReceiver );
 			return;
 		}
 		_connection.SendMessage( sender, rpcMethodName, data, true, reliable );

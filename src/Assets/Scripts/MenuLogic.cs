@@ -252,15 +252,22 @@ public partial class MenuLogic : MonoBehaviour
             }
         }
         
-        //the championship's last page won with trophies on every race gives its secret car
-        bool won = newRank > 0 && newRank < 4 && cupRace == progress.Length - 1;
-        for (int i = progress.Length - 4; i < progress.Length && won; i++)
-            won = progress[i] > 0 && progress[i] < 4;
-        if (won)
-            yield return StartCoroutine(cupUnlockPopup(new int[] {12, 15, 19}[champ]));
+        //a cup won to its last race gives its secret car: the Fruit Ninja and Winter Cups, and each championship's last cup
+        int lastRace = -1, cup = 0;
+        while (lastRace < cupRace) lastRace += GameManager.racesInCup[champ][cup++];
+        int secretCar = -1;
+        if (cup == GameManager.racesInCup[champ].Length)
+            secretCar = new int[] {12, 15, 19}[champ];
+        else if (champ == 0 && cup == 6) //Fruit Ninja Cup
+            secretCar = 4;
+        else if (champ == 0 && cup == 11) //Winter Cup
+            secretCar = 11;
+        if (newRank > 0 && newRank < 4 && cupRace == lastRace && secretCar >= 0)
+            yield return StartCoroutine(cupUnlockPopup(secretCar));
         
         GameManager.saveCareerModeProgress();
         isBusy = false;
+        updatingCupScreen = false;
     }
     
     public virtual void jumpToGarage()

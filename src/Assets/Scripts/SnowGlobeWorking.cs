@@ -18,14 +18,14 @@ public class SnowGlobeWorking : MonoBehaviour {
 	public virtual void Update()  {
 		
 		myAccelerometer1  = Input.acceleration.x * 0.1f + myAccelerometer1  * 0.9f;
-        myAccelerometer2 = Input.acceleration.y * 0.1f + myAccelerometer1 * 0.9f;
-        myAccelerometer3 = Input.acceleration.z * 0.1f + myAccelerometer1 * 0.9f;
+        myAccelerometer2 = Input.acceleration.y * 0.1f + myAccelerometer2 * 0.9f;
+        myAccelerometer3 = Input.acceleration.z * 0.1f + myAccelerometer3 * 0.9f;
     
         var deceleration=0.008;
         
         var xx = Input.acceleration.x - myAccelerometer1;
-        var yy = Input.acceleration.y - myAccelerometer1;
-        var zz = Input.acceleration.z - myAccelerometer1;
+        var yy = Input.acceleration.y - myAccelerometer2;
+        var zz = Input.acceleration.z - myAccelerometer3;
         
         var currentAccel = Mathf.Sqrt(xx*xx+yy*yy+zz*zz);
         
