@@ -72,6 +72,7 @@ public static partial class Scenes
 		back.ObjectTrackCareer = menu.cupSelectGUI.gameObject;
 		back.confirmExit = menu.panelConfirmExit.GetComponent<UIBistateInteractivePanel>();
 		Blank.Fill(back).storeActive.active = false;
+		MenuScripts(menu);
 		Store();
 	}
 

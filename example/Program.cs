@@ -1,10 +1,11 @@
 // The host's part (what Unity does on launch): builds the boot scene, steps frames in simulated time, and
 // reads commands from standard input, one a line:
 //   <method> or <object> <method>   a button: the public method called by name on the active script that has it
+//                                   (an EZ GUI control named with its method: pressed, so a toggle steps first)
 //   wait N                          run the game for N simulated seconds
 //   key <KeyCode> down|up           hold or release a key;  press <KeyCode>  press and release it (back = Escape)
 //   slide <object> <0..1>           drag the EZ GUI slider on that object there (it calls its method, as EZ GUI does)
-// After each command it prints a short state line: level, career cash, and the preferences that changed.
+// After each command it prints a short state line: level, career cash, the race or lobby, the preferences that changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,12 +34,15 @@ public static class Host
 {
 	static Dictionary<string, string> lastPrefs = new Dictionary<string, string>();
 
-	// Starts the game as Unity would: the boot scene, then on until the main menu takes input.
+	// Starts the game as Unity would: the cross-promotion scene, which the player skips, the boot scene, then on
+	// until the main menu takes input.
 	public static void Boot()
 	{
 		Scenes.Register();
 		lastPrefs = PrefsSnapshot();
-		Engine.LoadLevel("Loader");
+		Engine.LoadLevel("CrossPromotion");
+		Engine.Run(1f);
+		Press(null, "skipToGame");
 		Engine.Run(3f);
 		Console.WriteLine("career cash " + GameManager.careerCash + ", quick-race tracks open: " + string.Join(" ",
 			Enumerable.Range(0, GameManager.quickraceTrackLocked.Length).Where(i => !GameManager.quickraceTrackLocked[i])));
@@ -106,7 +110,7 @@ public static class Host
 	public static string State()
 	{
 		string s = "[" + Application.loadedLevelName + " t=" + Time.time.ToString("0.0") + "] cash " + GameManager.careerCash;
-		if (MenuLogic.isBusy) s += " busy";
+		if (MenuLogic.isBusy && Application.loadedLevelName == GameManager.levelFileName[0]) s += " busy";
 		s += Scenes.RaceState() + Scenes.LobbyState();
 		Dictionary<string, string> now = PrefsSnapshot();
 		List<string> changed = now.Where(kv => !lastPrefs.TryGetValue(kv.Key, out string v) || v != kv.Value)

@@ -1,5 +1,6 @@
 // The scenes and prefabs the game's scripts look up by name or are handed in the Inspector, built in code
-// (scene files are not written): the boot scene "Loader", "MainMenu", "Track_Empty" and the prefabs.
+// (scene files are not written): the cross-promotion scene, the boot scene "Loader", "MainMenu", "Track_Empty"
+// and the prefabs.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -8,6 +9,7 @@ public static partial class Scenes
 {
 	public static void Register()
 	{
+		Engine.RegisterLevel("CrossPromotion", CrossPromotion);
 		Engine.RegisterLevel("Loader", Loader);
 		Engine.RegisterLevel("MainMenu", MainMenu);
 		Engine.RegisterLevel("Track_Empty", TrackEmpty);
@@ -16,7 +18,8 @@ public static partial class Scenes
 		Engine.RegisterLevel("Track_Credits", TrackCredits);
 	}
 
-	// The boot scene: LoadingScript_Init, and the GameManager with its Inspector data and loading screen.
+	// The boot scene: LoadingScript_Init, and the GameManager with its Inspector data and loading screen (drawn
+	// by LoadingScreenPreGUITexture until its GUITexture is loaded).
 	public static void Loader()
 	{
 		Blank.Object("LoadingScript", null, typeof(LoadingScript_Init));
@@ -32,7 +35,7 @@ public static partial class Scenes
 		GameObject loading = Blank.Object("LoadingScreen", gm.transform);
 		Blank.Object("LoadingCanvas", loading.transform, typeof(GUITexture));
 		Blank.Object("LoadingCamera", loading.transform, typeof(Camera));
-		Blank.Fill(loading.AddComponent<LoadingScreenController>());
+		loading.AddComponent<LoadingScreenPreGUITexture>().Script__LoadingScreenController = Blank.Fill(loading.AddComponent<LoadingScreenController>());
 	}
 
 	// The empty level the results screens pass through on the way back to the menu.

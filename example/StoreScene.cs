@@ -1,6 +1,7 @@
 // The store's part of the main menu: the sponsorship panel with its purchase triggers (one a product, at
 // "/UI-Container/Panel-Sponsorship/Scroll Menu/Mover/<item>" with its "toggle_buy" and "Price"), the header
-// text they show the store's answer in, the "PurchaseHandler" restorer, "/UI-Manager" and "Text_Winnings".
+// text they show the store's answer in, the "PurchaseHandler" restorer, "/UI-Manager" and the "Mid-Panel" with
+// "Text_Winnings".
 using System;
 using UnityEngine;
 
@@ -11,7 +12,9 @@ public static partial class Scenes
 	static void Store()
 	{
 		Blank.Path("UI-Manager", typeof(UIManager));
-		Blank.Path(Sponsorship + "Text_Winnings", typeof(SpriteText));
+		GameObject mid = Blank.Path(Sponsorship + "Mid-Panel", typeof(StoreToggle));   // its store button, moved aside in builds without a store
+		foreach (string n in new[] { "Text_WinningLabel", "PurchaseSponsor", "MoneyFocus" }) Blank.Object(n, mid.transform);
+		Blank.Object("Text_Winnings", mid.transform, typeof(SpriteText));
 		Blank.Path(Sponsorship + "LooseItems/header_text", typeof(SpriteText));
 		int[] tiers = { 30000, 60000, 100000, 200000, 500000, 1000000 };
 		for (int i = 0; i < tiers.Length; i++) Product("Item" + (i + 1), productType.tier1 + i, tiers[i]);

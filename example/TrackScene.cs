@@ -111,6 +111,7 @@ public static partial class Scenes
 		game.cameraTarget = game.carDir = null;   // the race sets these once the cars are in: empty in the scene
 		game.localCarObj = null;
 		Blank.Object("Spawner", null, typeof(Spawner));
+		TrackScripts(track.transform, game.startCam0);
 	}
 
 	// What the state line shows of a race: each car's place, speed and lap, the player's best lap; the results.
@@ -187,6 +188,7 @@ public static partial class Prefabs
 		logic.carAudio_Skidding = Blank.Object("SkidSound", car.transform, typeof(AudioSource)).audio;
 		logic.carAudio_Nitro = Blank.Object("NitroSound", car.transform, typeof(AudioSource)).audio;
 		Blank.FillArray(logic, "terrainSkidSound", 4);
+		CarScripts(car);
 		return car.rigidbody;
 	}
 

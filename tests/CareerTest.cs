@@ -13,7 +13,8 @@ public class CareerTest : GameTest
 		P31Prefs.SetInt("tutorialUpgrades", 1);
 		P31Prefs.SetInt("hasSeenControlsTutorial", 1);
 		CryptoManager.SetInt("careerCash", cash);
-		GameManager.cup_tracer = 0;   // as a fresh launch has it
+		GameManager.cup_tracer = 0;   // as a fresh launch has them
+		GlobalEventController.isGamePaused = GameManager.game_IsPaused = false;
 		Boot();
 		Press("gotoCareer");
 	}
@@ -139,11 +140,11 @@ public class CareerTest : GameTest
 	{
 		GotoCareer(0);
 		RaceFirstCupRace();
+		int prize = Mathf.RoundToInt(GameManager.cupRacePrize[0][0] * GameManager.cupRaceWinningsMultiplier);
 		Assert.Equal("1st", Text("Text_Position"));
-		Assert.EndsWith("= $100", Text("Text_PrizeMoney"));
+		Assert.EndsWith("= $" + prize, Text("Text_PrizeMoney"));
 		Press("gotoMenu");
 		Press("wait 6");
-		int prize = Mathf.RoundToInt(GameManager.cupRacePrize[0][0] * GameManager.cupRaceWinningsMultiplier);
 		Assert.Equal(prize, GameManager.careerCash);
 		Assert.Equal(0, GameObject.Find("Trophy_0").GetComponent<UIStateToggleBtn>().StateNum);   // gold
 		Press("TopRightCupRace");
@@ -165,7 +166,7 @@ public class CareerTest : GameTest
 		Assert.Equal("2nd", Text("Text_Position"));
 		Press("gotoMenu");
 		Press("wait 6");
-		Assert.Equal(50, CryptoManager.GetInt("careerCash"));   // half the prize, to the nearest 5 below
+		Assert.Equal(Mathf.RoundToInt(50 * GameManager.cupRaceWinningsMultiplier), CryptoManager.GetInt("careerCash"));   // half the $100 prize
 		Assert.Equal(1, GameObject.Find("Trophy_0").GetComponent<UIStateToggleBtn>().StateNum);   // silver
 	}
 

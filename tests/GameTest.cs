@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +22,13 @@ public abstract class GameTest : IDisposable
 		Engine.Log = log.Add;
 		BillingService.TestAnswerPaid(false); // the store answers unpaid and has sold nothing, unless a test says so
 		BillingService.TestForgetPurchases();
+		// what a new run of the game starts from: Engine.Reset forgets objects without OnDisable, so the handlers
+		// an earlier test's scripts attached to NetService's static events go; no session, no race left paused
+		foreach (FieldInfo e in typeof(NetService).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+			e.SetValue(null, null);
+		NetworkHost.Reset();
+		NetService.CloseSession();
+		GlobalEventController.isGamePaused = GameManager.game_IsPaused = false;
 	}
 
 	// The game as a player starts it: boot scene, then the main menu.
@@ -41,6 +50,8 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose()
 	{
+		NetworkHost.Reset();
+		NetService.CloseSession();
 		Engine.Reset();
 		if (Directory.Exists(prefs)) Directory.Delete(prefs, true);
 	}

@@ -1,36 +1,14 @@
 // The multiplayer menu, lobby and race over the Wi-Fi (Unity network) session, this machine hosting or joining;
 // the test's own NetworkHost calls are the other peer.
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class MultiplayerTest : GameTest, System.IDisposable
+public class MultiplayerTest : GameTest
 {
 	static MenuLogic Menu { get { return GameObject.Find("/MenuLogic").GetComponent<MenuLogic>(); } }
 	static GameObject Lobby { get { return GameObject.Find("/MultiplayerMenu"); } }
 	static Base_GameLogic_NEW Game { get { return GameObject.Find("/GameLogic").GetComponent<Base_GameLogic_NEW>(); } }
-
-	// Engine.Reset forgets objects without sending OnDisable: the handlers earlier tests' scripts attached to
-	// NetService's static events would still be called here, so they are dropped. No session outlives a test.
-	public MultiplayerTest()
-	{
-		EndSession();
-		foreach (FieldInfo e in typeof(NetService).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(System.Delegate).IsAssignableFrom(f.FieldType)))
-			e.SetValue(null, null);
-	}
-
-	void System.IDisposable.Dispose()
-	{
-		EndSession();
-		Dispose();
-	}
-
-	static void EndSession()
-	{
-		NetworkHost.Reset();
-		NetService.CloseSession();
-	}
 
 	// The main menu's multiplayer, the player's name typed in, Wi-Fi (it searches), then hosting.
 	void HostLobby()

@@ -1,4 +1,5 @@
-// Stand-in for Unity's immediate-mode GUI (not its code): draws nothing. A host may "press" a button by its text.
+// Stand-in for Unity's immediate-mode GUI (not its code): draws nothing, but counts the textures it was asked to draw.
+// A host may "press" a button by its text.
 namespace UnityEngine
 {
     public enum ScaleMode
@@ -47,6 +48,14 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text, GUIStyle style) { }
 
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+        /// <summary>How many textures DrawTexture was asked to draw, and the last (for hosts and tests).</summary>
+        public static int drawnTextureCount;
+        public static Texture lastDrawnTexture;
+
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
+        {
+            drawnTextureCount++;
+            lastDrawnTexture = image;
+        }
     }
 }

@@ -166,7 +166,7 @@ namespace UnityEngine
         }
 
         // ---- frames ----
-        /// <summary>One frame: fixed steps (FixedUpdate + physics) up to the new game time, Start, Update, coroutines, Invokes, LateUpdate, destroys, level load.</summary>
+        /// <summary>One frame: fixed steps (FixedUpdate + physics) up to the new game time, Start, Update, coroutines, Invokes, LateUpdate, OnGUI, destroys, level load.</summary>
         public static void Frame()
         {
             float dt = frameDelta * timeScale;
@@ -198,6 +198,7 @@ namespace UnityEngine
             StepCoroutines();
             RunInvokes();
             CallAll(2);
+            CallAll(3);
             UpdateVisibility();
             ProcessDestroys();
             if (pendingLevel >= 0) DoLoadLevel(pendingLevel);
@@ -362,7 +363,7 @@ namespace UnityEngine
             pendingStart.Clear();
         }
 
-        // which: 0 FixedUpdate, 1 Update, 2 LateUpdate
+        // which: 0 FixedUpdate, 1 Update, 2 LateUpdate, 3 OnGUI
         static void CallAll(int which)
         {
             int n = behaviours.Count;
@@ -371,7 +372,7 @@ namespace UnityEngine
                 MonoBehaviour mb = behaviours[i];
                 if (mb.destroyed || !mb.started || !mb.enabledActive) continue;
                 ScriptInfo info = InfoOf(mb.GetType());
-                System.Reflection.MethodInfo m = which == 0 ? info.fixedUpdate : which == 1 ? info.update : info.lateUpdate;
+                System.Reflection.MethodInfo m = which == 0 ? info.fixedUpdate : which == 1 ? info.update : which == 2 ? info.lateUpdate : info.onGUI;
                 if (m != null) Invoke(mb, m, null);
             }
         }

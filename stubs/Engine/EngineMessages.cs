@@ -19,7 +19,7 @@ namespace UnityEngine
         {
             public readonly Type type;
             public readonly Dictionary<string, MethodPair> methods = new Dictionary<string, MethodPair>();
-            public MethodInfo update, fixedUpdate, lateUpdate;
+            public MethodInfo update, fixedUpdate, lateUpdate, onGUI;
 
             public ScriptInfo(Type type)
             {
@@ -27,6 +27,7 @@ namespace UnityEngine
                 update = Find("Update").noArg;
                 fixedUpdate = Find("FixedUpdate").noArg;
                 lateUpdate = Find("LateUpdate").noArg;
+                onGUI = Find("OnGUI").noArg;
             }
 
             // The most derived method of that name (public or not, inherited too) taking no argument / one argument.
