@@ -13,8 +13,7 @@ public class CareerTest : GameTest
 		P31Prefs.SetInt("tutorialUpgrades", 1);
 		P31Prefs.SetInt("hasSeenControlsTutorial", 1);
 		CryptoManager.SetInt("careerCash", cash);
-		GameManager.cup_tracer = 0;   // as a fresh launch has them
-		GlobalEventController.isGamePaused = GameManager.game_IsPaused = false;
+		GameManager.cup_tracer = 0;   // as a fresh launch has it
 		Boot();
 		Press("gotoCareer");
 	}
