@@ -76,6 +76,22 @@ public static partial class Scenes
 		Store();
 	}
 
+	// What the state line shows of the menu: the career car on show with its price and lock, the cup page's
+	// trophies (state 0 gold, 1 silver, 2 bronze, 3 raced, 4 none).
+	public static string MenuState()
+	{
+		GameObject menuObject = GameObject.Find("/MenuLogic");
+		MenuLogic menu = menuObject ? menuObject.GetComponent<MenuLogic>() : null;
+		if (!menu) return "";
+		string s = "";
+		if (menu.carSelectPanel.IsShowing)
+			s += " | career car " + menu.carName.Text + (menu.buttonLockedCareerCar.active ? " locked " + menu.textUnlockPrice.Text : "")
+				+ (menu.textUnlockInCareer.active ? " locked: " + menu.textUnlockInCareer.GetComponent<SpriteText>().Text : "");
+		if (menu.cupSelectGUI.gameObject.active)
+			s += " | trophies " + string.Join(" ", Enumerable.Range(0, 4).Select(i => GameObject.Find("Trophy_" + i).GetComponent<UIStateToggleBtn>().StateNum));
+		return s;
+	}
+
 	static void Slider(UISlider slider, MonoBehaviour script, string method)
 	{
 		slider.scriptWithMethodToInvoke = script;

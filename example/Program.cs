@@ -111,7 +111,7 @@ public static class Host
 	{
 		string s = "[" + Application.loadedLevelName + " t=" + Time.time.ToString("0.0") + "] cash " + GameManager.careerCash;
 		if (MenuLogic.isBusy && Application.loadedLevelName == GameManager.levelFileName[0]) s += " busy";
-		s += Scenes.RaceState() + Scenes.LobbyState();
+		s += Scenes.MenuState() + Scenes.RaceState() + Scenes.LobbyState();
 		Dictionary<string, string> now = PrefsSnapshot();
 		List<string> changed = now.Where(kv => !lastPrefs.TryGetValue(kv.Key, out string v) || v != kv.Value)
 			.Select(kv => kv.Key + "=" + kv.Value).ToList();
