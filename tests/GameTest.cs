@@ -43,6 +43,10 @@ public abstract class GameTest : IDisposable
 		Host.Command(command);
 	}
 
+	// The race's logic and the cars in it, as the track level holds them.
+	protected static Base_GameLogic_NEW Game { get { return GameObject.Find("/GameLogic").GetComponent<Base_GameLogic_NEW>(); } }
+	protected static CarBaseLogic Car(int car) { return GameManager.MPplayer[car].carObject.GetComponent<CarBaseLogic>(); }
+
 	protected bool Logged(string text)
 	{
 		return log.Exists(line => line.Contains(text));

@@ -8,7 +8,6 @@ public class MultiplayerTest : GameTest
 {
 	static MenuLogic Menu { get { return GameObject.Find("/MenuLogic").GetComponent<MenuLogic>(); } }
 	static GameObject Lobby { get { return GameObject.Find("/MultiplayerMenu"); } }
-	static Base_GameLogic_NEW Game { get { return GameObject.Find("/GameLogic").GetComponent<Base_GameLogic_NEW>(); } }
 
 	// The main menu's multiplayer, the player's name typed in, Wi-Fi (it searches), then hosting.
 	void HostLobby()

@@ -4,8 +4,6 @@ using Xunit;
 
 public class RaceTest : GameTest
 {
-	static Base_GameLogic_NEW Game { get { return GameObject.Find("/GameLogic").GetComponent<Base_GameLogic_NEW>(); } }
-	static CarBaseLogic Car(int car) { return GameManager.MPplayer[car].carObject.GetComponent<CarBaseLogic>(); }
 	static float Turned(Vector3 heading) { return Utils.GetSignedXZAngle(Car(0).transform.right, heading); }
 	static int Marks(int car) { return Game.carRaceData[Game.currentCarToRank[car]].markersPassed; }
 	static string Text(string name) { return GameObject.Find(name).GetComponent<SpriteText>().Text; }

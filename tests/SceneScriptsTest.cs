@@ -4,8 +4,6 @@ using Xunit;
 
 public class SceneScriptsTest : GameTest
 {
-	static Base_GameLogic_NEW Game { get { return GameObject.Find("/GameLogic").GetComponent<Base_GameLogic_NEW>(); } }
-	static CarBaseLogic Car(int car) { return GameManager.MPplayer[car].carObject.GetComponent<CarBaseLogic>(); }
 	static GameObject Find(string name) { return GameObject.Find(name); }
 
 	// A one-lap quick race on that track (negative: reversed), set up by the game's own calls, run until the start.
