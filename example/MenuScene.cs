@@ -49,6 +49,7 @@ public static partial class Scenes
 		menu.textUnlockInCareer = Blank.Object("Text_UnlockInCareer", menuObject.transform, typeof(SpriteText));
 		menu.quickRacePaintButton = Blank.Object("Button_QuickRacePaint", menuObject.transform, typeof(UIButton));
 		menu.lockPaintButton = Blank.Object("Button_LockPaint", menuObject.transform, typeof(BoxCollider));
+		menu.multiplayerEnabled = Blank.Object("Button_Multiplayer", menuObject.transform, typeof(BoxCollider));   // its collider is off while a confirm panel is up
 		menu.panelConfirmExit = Blank.Path("UI-Container/Panel-Confirm-Exit", typeof(UIBistateInteractivePanel));
 		Blank.Object("Button_Exit", menu.panelConfirmExit.transform).active = false;   // shown with the panel
 		Blank.Object("Button_Cancel", menu.panelConfirmExit.transform).active = false;

@@ -83,7 +83,8 @@ public static class Host
 		Console.WriteLine(State());
 	}
 
-	// A button press as EZ GUI makes it: the public method of that name on the active script that has it.
+	// A button press as EZ GUI makes it: the public method of that name on the active script that has it, called as
+	// Unity sends a message (an exception in it is logged as Unity logs it, and the game goes on).
 	public static bool Press(string objectName, string method)
 	{
 		foreach (MonoBehaviour script in Scripts()) {
@@ -91,12 +92,19 @@ public static class Host
 			if (objectName != null && script is AutoSpriteControlBase control && control.methodToInvoke == method)
 				return control.Press();   // the control named: its own press (a toggle steps its state first)
 			MethodInfo m = script.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
-			if (m == null || m.DeclaringType.Assembly == typeof(MonoBehaviour).Assembly) continue;
-			object result = m.Invoke(script, null);
-			if (result is System.Collections.IEnumerator) script.StartCoroutine((System.Collections.IEnumerator)result);
+			if (m == null || m.DeclaringType.Assembly == typeof(MonoBehaviour).Assembly || !Pressable(script, method)) continue;
+			script.SendMessage(method);
 			return true;
 		}
 		return false;
+	}
+
+	// What a player can press: never Unity's messages (Main, Awake, Start, the updates, every On...), which the engine
+	// calls; on a store item only its button, Buy, as the store's answers come from the billing service alone.
+	static bool Pressable(MonoBehaviour script, string method)
+	{
+		if (script is PurchasingTriggers) return method == "Buy";
+		return !method.StartsWith("On") && Array.IndexOf(new[] { "Main", "Awake", "Start", "Update", "FixedUpdate", "LateUpdate" }, method) < 0;
 	}
 
 	// The active scripts of the scene, game scripts first in the order the screens are searched.

@@ -7,10 +7,12 @@ public class StoreTest : GameTest
 	static string Header { get { return GameObject.Find("/UI-Container/Panel-Sponsorship/LooseItems/header_text").GetComponent<SpriteText>().Text; } }
 
 	[Fact]
-	public void AnUnpaidPurchaseFailsAndChangesNothing()
+	public void AnUnpaidPurchaseFailsAndTypedStoreAnswersChangeNothing()
 	{
 		Boot();
 		var saved = PlayerPrefs.Entries();
+		Press("Item1 SuccessProcess");   // the store's answers come from the billing service, never as typed buttons
+		Press("Item8 UnlockCars");
 		Press("Item3 Buy");
 		Assert.Equal("Google Play Transaction Failed", Header);
 		Press("wait 2");

@@ -33,7 +33,7 @@ public class AutoSpriteControlBase : AutoSpriteBase
             Debug.LogError("Method " + methodToInvoke + " not found on " + scriptWithMethodToInvoke.GetType().Name);
             return;
         }
-        object result = m.Invoke(scriptWithMethodToInvoke, null);
+        object result = Engine.Invoke(scriptWithMethodToInvoke, m, null);   // an exception is logged, the game goes on
         if (result is IEnumerator routine) scriptWithMethodToInvoke.StartCoroutine(routine);
     }
 }
