@@ -58,13 +58,15 @@ public static partial class Scenes
 		for (int i = 0; i < menu.elevator.Length; i++) menu.elevator[i].position = new Vector3(0, 4 * (1 - i), 0);
 		menu.elevatorSpeed = 2f;
 		menu.elevatorAnimationLength = 0.5f;
-		Slider(menu.optionsSoundSlider, menu, "changeSoundVolume");
-		Slider(menu.optionsMusicSlider, menu, "changeMusicVolume");
+		Wire(menu.optionsSoundSlider, menu, "changeSoundVolume");
+		Wire(menu.optionsMusicSlider, menu, "changeMusicVolume");
+		Wire(menu.optionsShakeToggle, menu, "controlToggleShake");
+		Wire(menu.optionsAudioToggle, menu, "controlToggleAudio");
 		Blank.Object("control_text", Blank.Object("Textbox", menu.loginPanel.transform).transform, typeof(SpriteText));
 		Blank.Path("UI-Container/Panel-Multiplayer-Host");
 		CupScreen(menu);
 		foreach (GameObject shown in menu.quickRaceCars.Concat(new[] { menu.quickRaceCamera, menu.quickRaceGUI.gameObject,
-			menu.cupSelectGUI.gameObject, menu.genericLock, menu.lockBackground, menu.textUnlockInCareer, menu.quickRacePaintButton }))
+			menu.cupSelectGUI.gameObject, menu.genericLock, menu.lockBackground, menu.buttonLockedCareerCar, menu.textUnlockInCareer, menu.quickRacePaintButton }))
 			shown.active = false;   // shown only on their screens
 
 		AndroidBack back = Blank.Object("AndroidBack").AddComponent<AndroidBack>();
@@ -93,10 +95,11 @@ public static partial class Scenes
 		return s;
 	}
 
-	static void Slider(UISlider slider, MonoBehaviour script, string method)
+	// An EZ GUI control (slider, toggle) calls that method of the script when pressed.
+	internal static void Wire(AutoSpriteControlBase control, MonoBehaviour script, string method)
 	{
-		slider.scriptWithMethodToInvoke = script;
-		slider.methodToInvoke = method;
+		control.scriptWithMethodToInvoke = script;
+		control.methodToInvoke = method;
 	}
 
 	// The cup select screen: the four races of a page (trophy, lock cover, track name, time of day, laps, prize,

@@ -300,6 +300,8 @@ public static partial class Prefabs
 			control.scriptWithMethodToInvoke = pause;
 			control.methodToInvoke = "change" + slider + "Volume";
 		}
+		Scenes.Wire(controls.Find("Button_FlipControls").GetComponent<UIStateToggleBtn>(), pause, "controlToggleFlip");
+		Scenes.Wire(controls.Find("Button_AutoAccel").GetComponent<UIStateToggleBtn>(), pause, "controlToggleAccel");
 		Blank.Fill(pause);
 		return root;
 	}

@@ -38,16 +38,18 @@ public class MenuTest : GameTest
 	}
 
 	[Fact]
-	public void OptionsSaveTheSoundVolumeAndTheControls()
+	public void OptionsSaveTheSoundVolumeTheControlsAndShake()
 	{
 		Boot();
 		Press("gotoOptions");
 		Press("slide optionsSoundSlider 0.3");
 		Press("controlsRightArrow");
 		Press("controlToggleFlip");
+		Press("optionsShakeToggle controlToggleShake");
 		Assert.Equal(0.3f, P31Prefs.GetFloat("soundVolume"), 3);
 		Assert.Equal(2, P31Prefs.GetInt("controlScheme"));
 		Assert.Equal(1, P31Prefs.GetInt("controlRight"));
+		Assert.Equal(1, PlayerPrefs.GetInt("user_settings_ShakeOn"));
 	}
 
 	[Fact]
