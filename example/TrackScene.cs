@@ -55,8 +55,8 @@ public static partial class Scenes
 		return Place(name, null, position, Quaternion.Euler(euler), typeof(Camera));
 	}
 
-	// One builder for every track level: the ground, the start grids, the 13 lap markers, the AI lines, the pickup
-	// zones, the cameras and effects the race scripts look up.
+	// One builder for every track level: the ground, the start grids, the 13 lap markers, the AI lines and verges, the
+	// pickup zones, the cameras and effects the race scripts look up.
 	public static void Track()
 	{
 		GameObject track = Blank.Object("Track");
@@ -77,6 +77,11 @@ public static partial class Scenes
 			float a = 2f * Mathf.PI * n / 24;
 			Place("BestLine_" + n.ToString("00"), track.transform, Ring(a, Radius, 0f), Quaternion.identity);
 			Place("SlowLine_" + n.ToString("00"), track.transform, Ring(a, Radius + 3f, 0f), Quaternion.identity);
+			// the ring's inner and outer verges, within the markers' span: a car that leaves the ring respawns
+			foreach (float edge in new[] { Radius - 7f, Radius + 15f }) {
+				GameObject verge = Place("Verge", track.transform, Ring(a, edge, 0.3f), Heading(a, false), typeof(ForceRespawn));
+				Box(verge, TriggerLayer, new Vector3(0f, 0f, 1f), new Vector3(0.3f * edge, 1f, 6f), true);
+			}
 		}
 		GameObject zones = Blank.Object("PickupZones", track.transform);
 		Transform[] zonePoints = new Transform[4];
