@@ -17,6 +17,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		if (Environment.GetEnvironmentVariable("GAME_PREFS_DIR") == null) Engine.PrefsFolder = System.IO.Path.GetFullPath("prefs");
+		Application.systemLanguage = Host.Language(Environment.GetEnvironmentVariable("LANG"));   // the phone's, from its settings
 		System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory); // the game's files (Assets/LanguageText.txt) lie beside it
 		Host.Boot();
 		string line;
@@ -25,6 +26,7 @@ public static class Program
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
 			Host.Command(line);
+			if (Engine.QuitRequested) break;   // the game called Application.Quit
 		}
 		return 0;
 	}
@@ -131,5 +133,15 @@ public static class Host
 	static Dictionary<string, string> PrefsSnapshot()
 	{
 		return PlayerPrefs.Entries();
+	}
+
+	// The language of a LANG setting such as fr_FR.UTF-8, among the eight of the game's language table; any other is English.
+	static readonly Dictionary<string, SystemLanguage> languages = new Dictionary<string, SystemLanguage> {
+		{ "fr", SystemLanguage.French }, { "it", SystemLanguage.Italian }, { "de", SystemLanguage.German }, { "es", SystemLanguage.Spanish },
+		{ "ko", SystemLanguage.Korean }, { "ja", SystemLanguage.Japanese }, { "zh", SystemLanguage.Chinese } };
+
+	public static SystemLanguage Language(string lang)
+	{
+		return languages.TryGetValue((lang ?? "").Split('_', '.')[0], out SystemLanguage language) ? language : SystemLanguage.English;
 	}
 }
