@@ -2,14 +2,16 @@
 // reads commands from standard input, one a line:
 //   <method> or <object> <method>   a button: the public method called by name on the active script that has it
 //                                   (an EZ GUI control named with its method: pressed, so a toggle steps first)
-//   wait N                          run the game for N simulated seconds
+//   wait N                          run the game for N seconds (simulated, or real while a network session is open)
 //   key <KeyCode> down|up           hold or release a key;  press <KeyCode>  press and release it (back = Escape)
 //   slide <object> <0..1>           drag the EZ GUI slider on that object there (it calls its method, as EZ GUI does)
 // After each command it prints a short state line: level, career cash, the race or lobby, the preferences that changed.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -20,8 +22,14 @@ public static class Program
 		Application.systemLanguage = Host.Language(Environment.GetEnvironmentVariable("LANG"));   // the phone's, from its settings
 		System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory); // the game's files (Assets/LanguageText.txt) lie beside it
 		Host.Boot();
-		string line;
-		while ((line = Console.ReadLine()) != null) {
+		// the commands as they come; while a network session is open the game runs on in real time between them
+		BlockingCollection<string> lines = new BlockingCollection<string>();
+		new Thread(() => { string typed; while ((typed = Console.ReadLine()) != null) lines.Add(typed); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+		while (!lines.IsCompleted) {
+			if (!lines.TryTake(out string line, Host.InSession ? 0 : Timeout.Infinite)) {
+				if (Host.InSession) Host.Run(Engine.frameDelta);
+				continue;
+			}
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
@@ -56,33 +64,54 @@ public static class Host
 		string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		switch (words[0]) {
 		case "wait":
-			Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+			Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
 			break;
 		case "key":
 			Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]), words.Length < 3 || words[2] != "up");
-			Engine.Run(0.1f);
+			Run(0.1f);
 			break;
 		case "press":
 		case "back":
 			KeyCode key = words[0] == "back" ? KeyCode.Escape : (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
 			Input.SetKey(key, true);
-			Engine.Frame();
+			Run(Engine.frameDelta);
 			Input.SetKey(key, false);
-			Engine.Run(1f);
+			Run(1f);
 			break;
 		case "slide":
 			UISlider slider = Scripts().OfType<UISlider>().First(c => c.gameObject.name == words[1]);
 			slider.Value = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
 			slider.Press();
-			Engine.Run(1f);
+			Run(1f);
 			break;
 		default:
 			if (!Press(words.Length > 1 ? words[0] : null, words[words.Length - 1]))
 				Console.WriteLine("no active script has " + line);
-			Engine.Run(1f);
+			Run(1f);
 			break;
 		}
 		Console.WriteLine(State());
+	}
+
+	// A network session is open (hosting, joined, or looking for a game): two phones run all the time.
+	public static bool InSession { get { return NetService.connection != null; } }
+
+	static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+	static double nextFrame;   // when the next frame is due on the wall clock, in a session
+
+	// Runs the game for that many seconds: simulated at once, or in real time while a session is open.
+	public static void Run(float seconds)
+	{
+		float end = Time.realtimeSinceStartup + seconds - Engine.frameDelta * 0.5f;
+		while (Time.realtimeSinceStartup < end) {
+			if (InSession) {
+				double now = clock.Elapsed.TotalSeconds;
+				if (nextFrame < now - 0.25) nextFrame = now;   // just back in real time, or fallen behind: from now on
+				else if (nextFrame > now) Thread.Sleep(TimeSpan.FromSeconds(nextFrame - now));
+				nextFrame += Engine.frameDelta;
+			}
+			Engine.Frame();
+		}
 	}
 
 	// A button press as EZ GUI makes it: the public method of that name on the active script that has it, called as

@@ -26,7 +26,6 @@ public abstract class GameTest : IDisposable
 		// an earlier test's scripts attached to NetService's static events go; no session, no race left paused
 		foreach (FieldInfo e in typeof(NetService).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
 			e.SetValue(null, null);
-		NetworkHost.Reset();
 		NetService.CloseSession();
 		GlobalEventController.isGamePaused = GameManager.game_IsPaused = false;
 	}
@@ -54,7 +53,6 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose()
 	{
-		NetworkHost.Reset();
 		NetService.CloseSession();
 		Engine.Reset();
 		if (Directory.Exists(prefs)) Directory.Delete(prefs, true);

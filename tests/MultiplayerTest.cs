@@ -1,5 +1,9 @@
-// The multiplayer menu, lobby and race over the Wi-Fi (Unity network) session, this machine hosting or joining;
-// the test's own NetworkHost calls are the other peer.
+// The multiplayer menu, lobby and race over the Wi-Fi (Unity network) session: this game hosts, and a second game
+// on this machine (the built example, started as its own process and typed to as a player types) joins it.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,7 +11,61 @@ using Xunit;
 public class MultiplayerTest : GameTest
 {
 	static MenuLogic Menu { get { return GameObject.Find("/MenuLogic").GetComponent<MenuLogic>(); } }
-	static GameObject Lobby { get { return GameObject.Find("/MultiplayerMenu"); } }
+
+	static MultiplayerTest()
+	{
+		// a port of the tests' own, which both games take from the environment
+		System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		free.Start();
+		Environment.SetEnvironmentVariable("GAME_NET_PORT", ((System.Net.IPEndPoint)free.LocalEndpoint).Port.ToString());
+		free.Stop();
+	}
+
+	// The other game: the example as a second process, its preferences in a folder of its own.
+	sealed class OtherGame : IDisposable
+	{
+		readonly Process process;
+		readonly List<string> output = new List<string>();
+		int seen;
+
+		public OtherGame(string prefs)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll")) {
+				RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+			start.Environment["GAME_PREFS_DIR"] = prefs;
+			process = Process.Start(start);
+			process.OutputDataReceived += (sender, line) => { lock (output) output.Add(line.Data ?? ""); };
+			process.BeginOutputReadLine();
+		}
+
+		public void Type(params string[] commands)
+		{
+			foreach (string command in commands) process.StandardInput.WriteLine(command);
+			process.StandardInput.Flush();
+		}
+
+		// Whether the other game prints a line with that text (after the last one found) while this game runs on.
+		public bool Printed(string text, float seconds = 30f)
+		{
+			for (float waited = 0f; waited < seconds; waited += 0.1f) {
+				lock (output) {
+					int found = output.FindIndex(seen, line => line.Contains(text));
+					if (found >= 0) {
+						seen = found + 1;
+						return true;
+					}
+				}
+				Host.Run(0.1f);
+			}
+			return false;
+		}
+
+		public void Dispose()
+		{
+			if (!process.HasExited) process.Kill();
+			process.WaitForExit();
+		}
+	}
 
 	// The main menu's multiplayer, the player's name typed in, Wi-Fi (it searches), then hosting.
 	void HostLobby()
@@ -20,57 +78,108 @@ public class MultiplayerTest : GameTest
 		Press("SwitchToHostMode");
 	}
 
-	// The player steering with the arrow keys toward a point a little ahead on the ring, until the results show.
-	static void DriveToTheResults(GameObject car)
+	// The other game's player: multiplayer, Wi-Fi, which finds this game's lobby.
+	OtherGame Join()
 	{
-		while (!GameObject.Find("Result-Logic") && Time.time < 200f) {
-			float angle = (float)System.Math.Atan2(car.transform.position.z, car.transform.position.x) + 0.35f;
-			float turn = Utils.GetSignedXZAngle(Scenes.Ring(angle, Scenes.Radius + 3f, 0f) - car.transform.position, car.transform.right);
-			Input.SetKey(KeyCode.RightArrow, turn > 4f);
-			Input.SetKey(KeyCode.LeftArrow, turn < -4f);
-			Engine.Run(0.1f);
+		OtherGame bob = new OtherGame(prefs + "-bob");
+		bob.Type("gotoMultiplayer", "wait 1", "ChooseWiFi");
+		Assert.True(bob.Printed("joined the game of 0 as 1"));
+		return bob;
+	}
+
+	// The arrow to hold to steer a car toward a point a little ahead on the ring (-1 left, 0 none, 1 right).
+	static int Steer(GameObject car)
+	{
+		float angle = (float)Math.Atan2(car.transform.position.z, car.transform.position.x) + 0.35f;
+		float turn = Utils.GetSignedXZAngle(Scenes.Ring(angle, Scenes.Radius + 3f, 0f) - car.transform.position, car.transform.right);
+		return turn > 4f ? 1 : turn < -4f ? -1 : 0;
+	}
+
+	// Both players steer with the arrow keys until both have finished: Ann here, Bob by keys typed into his game
+	// as he sees his car, which is where Ann's game shows it.
+	static void DriveToTheResults(OtherGame bob)
+	{
+		int bobHolds = 0;
+		for (float t = 0f; t < 60f && !(GameObject.Find("Result-Logic") && GlobalEventController.raceStore[1] > 0f); t += 0.1f) {
+			int ann = Steer(GameObject.Find("Car0")), steer = Steer(GameObject.Find("Car1"));
+			Input.SetKey(KeyCode.RightArrow, ann > 0);
+			Input.SetKey(KeyCode.LeftArrow, ann < 0);
+			if (steer != bobHolds) {
+				if (bobHolds != 0) bob.Type("key " + (bobHolds > 0 ? "RightArrow" : "LeftArrow") + " up");
+				if (steer != 0) bob.Type("key " + (steer > 0 ? "RightArrow" : "LeftArrow") + " down");
+				bobHolds = steer;
+			}
+			Host.Run(0.1f);
 		}
 	}
 
 	[Fact]
-	public void AHostedRaceRunsFromTheLobbyToTheMultiplayerResultsAndBackToTheMenu()
+	public void TwoGamesPlayOneRaceFromTheLobbyToTheMultiplayerResultsAndBackToTheMenu()
 	{
 		HostLobby();
-		Press("mpHostLapsButton toggleMpLaps");
-		Press("mpHostLapsButton toggleMpLaps");   // 5 laps, endless, 1 lap
-		Press("setHostReady");
-		Press("LaunchGame");
-		Assert.Equal(GameManager.levelFileName[1], Application.loadedLevelName);
-		Assert.True(Engine.RunUntil(() => Game.ready, 15f));
-		Assert.True(GlobalEventController.isEveryoneLoaded && GlobalEventController.isEveryoneReadyToStart);
-		DriveToTheResults(GameObject.Find("Car0"));
-		Assert.NotNull(GameObject.Find("Result-Logic").GetComponent<MPRaceResults_EZ>());
-		Assert.Equal(GameManager.race_PlayerRaceTime[0], GlobalEventController.raceStore[0]);
-		Press("gotoMenu");
-		Press("wait 3");
-		Assert.Equal("MainMenu", Application.loadedLevelName);
+		using (OtherGame bob = Join()) {
+			Press("mpTrackChangeRight");
+			Press("mpHostLapsButton toggleMpLaps");
+			Press("mpHostLapsButton toggleMpLaps");   // 5 laps, endless, 1 lap
+			bob.Type("setHostReady", "wait 3");   // the host lists the players to a newcomer after five seconds
+			Assert.True(bob.Printed("| lobby Island (Night), laps 1, upgrades 0 | Ann Hatchback Waiting... | Player Hatchback READY"));
+			Press("setHostReady");
+			Assert.Equal(new[] { "Ann", "Player" }, Menu.mpHostPlayerLabel.Take(2).Select(label => label.Text));
+			Press("LaunchGame");
+			Assert.Equal(GameManager.levelFileName[2], Application.loadedLevelName);
+			Assert.True(bob.Printed("RecieveLevelWasLoadedForPlayer 0 ALL LOADED"));
+			for (float t = 0f; t < 15f && !Game.ready; t += 0.1f) Host.Run(0.1f);
+			Assert.True(Game.ready && bob.Printed("ALL READY"));
+
+			bob.Type("wait 1", "back");   // Bob pauses: every game pauses until he resumes
+			Assert.True(bob.Printed("OnRecivePauseGame( 1, False)"));
+			Host.Run(0.5f);
+			Assert.True(GlobalEventController.isGamePaused && Time.timeScale == 0f);
+			bob.Type("touchResume");
+			Assert.True(bob.Printed("OnReciveUnpauseGame( 1, True)"));
+			Host.Run(0.5f);
+			Assert.Equal(1f, Time.timeScale);
+
+			DriveToTheResults(bob);
+			Assert.Equal(1, Game.carRaceData[Game.currentCarToRank[1]].NumLapsCompleted());   // Ann's game saw Bob's car go round
+			Assert.NotNull(GameObject.Find("Result-Logic").GetComponent<MPRaceResults_EZ>());
+			Assert.Equal(GameManager.race_PlayerRaceTime[0], GlobalEventController.raceStore[0]);
+			bob.Type("wait 3");
+			Assert.True(bob.Printed("| 1. Ann "));   // his results list the two players
+			Press("gotoMenu");
+			Press("wait 3");
+			Assert.Equal("MainMenu", Application.loadedLevelName);
+			bob.Type("wait 1");
+			Assert.True(bob.Printed("[MainMenu"));
+		}
 		Assert.Equal(0, Engine.ErrorCount);
 	}
 
 	[Fact]
-	public void TheHostsLobbyListsThePlayerTakesTheRaceSettingsAndAJoiningClientsPlayer()
+	public void APlayerWhoLeavesTheLobbyOrTheRaceIsGoneFromTheOtherGame()
 	{
 		HostLobby();
-		Assert.True(Logged("no game found yet") && Network.isServer);
-		Assert.Equal("Ann", Menu.mpHostPlayerLabel[0].Text);
-		Press("mpTrackChangeRight");
-		Press("mpHostLapsButton toggleMpLaps");
-		Press("mpHostUpgradesButton toggleMpUpgrades");
-		MultiplayerGUI gui = Lobby.GetComponent<MultiplayerGUI>();
-		Assert.Equal((2, 10000, 1), (gui._raceSettingsTrack, gui._raceSettingsNumLaps, gui._raceSettingsDifficulty));
+		using (OtherGame bob = Join()) {
+			Press("wait 1");
+			Assert.True(Menu.mpHostPlayerLabel[1].gameObject.active);
+			bob.Type("LeaveHostMode");
+			Assert.True(bob.Printed("session ended (Disconnected)"));
+			Press("wait 1");
+			Assert.False(Menu.mpHostPlayerLabel[1].gameObject.active);
 
-		NetworkPlayer peer = NetworkHost.ConnectPeer();
-		NetworkHost.SendRPC(peer, Lobby, "RecievePlayerInfoNetworkMessage", "1;Bob;2;1;False;b0b");
-		Press("wait 6");
-		Assert.Equal(new[] { "Ann", "Bob" }, Menu.mpHostPlayerLabel.Take(2).Select(label => label.Text));
-		Assert.Equal(GameManager.carDisplayName[2], Menu.mpHostCarLabel[1].Text);
-		Assert.False(Menu.mpHostPlayerLabel[2].gameObject.active);
-		Assert.Contains(NetworkHost.Outbox, m => m.To == peer && m.Method == "RecieveRaceInfoNetworkMessage" && m.Data == "2;1;10000");
+			bob.Type("gotoMultiplayer", "wait 1", "ChooseWiFi");
+			Assert.True(bob.Printed("joined the game of 0 as 2"));
+			bob.Type("setHostReady");
+			Press("setHostReady");
+			Press("LaunchGame");
+			Assert.True(bob.Printed("ALL LOADED"));
+			GameObject car = GameObject.Find("Car2");
+			Assert.True(car);
+		}   // Bob's game ends
+		Press("wait 1");
+		Assert.True(Logged("player 2 left"));
+		Assert.False(GameObject.Find("Car2"));
+		Assert.True(GameManager.MPplayer[1]._netID == "" && !GameManager.MPplayer[1].carObject);
 		Assert.Equal(0, Engine.ErrorCount);
 	}
 
@@ -87,63 +196,6 @@ public class MultiplayerTest : GameTest
 		Assert.Equal(2, log.Count(line => line.Contains("MPGUIState: ShowNetworkNotAvailable")));
 		Assert.True(Logged("BLUETOOTH needs GameKit, which is not available") && Logged("OnlineAutoMatch needs GameKit"));
 		Assert.False(NetService.isConnected);
-		Assert.Equal(0, Engine.ErrorCount);
-	}
-
-	[Fact]
-	public void AClientFindsTheHostSendsItsPlayerAndTakesTheHostsSettingsAndLaunch()
-	{
-		Boot();
-		NetworkPlayer host = NetworkHost.StartRemoteServer(NetConnectionUnityNetwork.port);
-		Press("gotoMultiplayer");
-		Press("wait 1");
-		Press("ChooseWiFi");
-		Assert.True(Network.isClient);
-		Assert.Contains(NetworkHost.Outbox, m => m.To == host && m.Method == "RecievePlayerInfoNetworkMessage" && m.Data.StartsWith("1;Player;"));
-		NetworkHost.SendRPC(host, Lobby, "RecievePlayerInfoNetworkMessage", "0;Ann;3;0;True;a");
-		NetworkHost.SendRPC(host, Lobby, "RecieveRaceInfoNetworkMessage", "2;1;3");
-		Press("setHostReady");
-		Assert.Equal(new[] { "Ann", "Player" }, Menu.mpHostPlayerLabel.Take(2).Select(label => label.Text));
-		Assert.Equal((1, 1), (Menu.mpHostLapsLabel.StateNum, Menu.mpHostUpgradesLabel.StateNum));   // 3 laps, upgrades 1
-		NetworkHost.SendRPC(host, Lobby, "HostLaunchGame", "0");
-		Press("wait 1");
-		Assert.Equal(GameManager.levelFileName[2], Application.loadedLevelName);
-		Assert.Equal((2, 3f), (GameManager.race_NumPlayers, GameManager.race_NumLaps));
-		Assert.Equal(0, Engine.ErrorCount);
-	}
-
-	[Fact]
-	public void InARaceAPeersTimeIsStoredItsPausePausesAndItsLeavingRemovesItsCar()
-	{
-		HostLobby();
-		NetworkPlayer peer = NetworkHost.ConnectPeer();
-		NetworkHost.SendRPC(peer, GameObject.Find("/NetConnectionUnityNetwork"), "RecieveConnectedNetworkViewID", "1", NetworkHost.AllocateViewID(peer));
-		NetworkHost.SendRPC(peer, Lobby, "RecievePlayerInfoNetworkMessage", "1;Bob;2;0;True;b0b");
-		Press("wait 6");
-		Press("setHostReady");
-		Press("LaunchGame");
-		Press("wait 2");
-		Assert.False(GlobalEventController.isEveryoneLoaded);
-		GameObject logic = GameObject.Find("/GameLogic");
-		NetworkHost.SendRPC(peer, logic, "RecieveLevelWasLoadedForPlayer", "1");
-		Press("wait 6");
-		Assert.True(GlobalEventController.isEveryoneLoaded && !GlobalEventController.isEveryoneReadyToStart);
-		NetworkHost.SendRPC(peer, logic, "RecievePlayerReadyToStart", "1");
-		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
-
-		NetworkHost.SendRPC(peer, logic, "RecieveEndOfRaceTime", "1;61.5;20.25");
-		Assert.Equal((61.5f, 20.25f), (GlobalEventController.raceStore[1], GlobalEventController.lapStore[1]));
-		NetworkHost.SendRPC(peer, logic, "OnRecivePauseGame", "1");
-		Press("wait 1");
-		Assert.True(GlobalEventController.isGamePaused && Time.timeScale == 0f);
-		NetworkHost.SendRPC(peer, logic, "OnReciveUnpauseGame", "1");
-		Assert.Equal(1f, Time.timeScale);
-
-		GameObject car = GameObject.Find("Car1");
-		NetworkHost.DisconnectPeer(peer);
-		Press("wait 1");
-		Assert.False(car);
-		Assert.True(GameManager.MPplayer[1]._netID == "" && !GameManager.MPplayer[1].carObject);
 		Assert.Equal(0, Engine.ErrorCount);
 	}
 }

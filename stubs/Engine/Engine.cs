@@ -166,7 +166,7 @@ namespace UnityEngine
         }
 
         // ---- frames ----
-        /// <summary>One frame: fixed steps (FixedUpdate + physics) up to the new game time, Start, Update, coroutines, Invokes, LateUpdate, OnGUI, destroys, level load.</summary>
+        /// <summary>One frame: fixed steps (FixedUpdate + physics) up to the new game time, Start, network messages, Update, coroutines, Invokes, LateUpdate, OnGUI, destroys, level load.</summary>
         public static void Frame()
         {
             float dt = frameDelta * timeScale;
@@ -194,6 +194,7 @@ namespace UnityEngine
             deltaTime = dt;
             smoothDeltaTime = frameCount <= 1 ? dt : smoothDeltaTime * 0.8f + dt * 0.2f;
             RunPendingStarts();
+            Network.Update();
             CallAll(1);
             StepCoroutines();
             RunInvokes();
@@ -239,7 +240,7 @@ namespace UnityEngine
         }
 
         /// <summary>For tests: forgets every object (prefabs and DontDestroyOnLoad ones too, without messages), levels,
-        /// resources, input and time; PlayerPrefs are reloaded from their folder on next use.</summary>
+        /// resources, input, time and the network session; PlayerPrefs are reloaded from their folder on next use.</summary>
         public static void Reset()
         {
             foreach (GameObject go in gameObjects)
@@ -263,6 +264,7 @@ namespace UnityEngine
             Screen.ResetState();
             PlayerPrefs.Unload();
             scriptInfos.Clear();
+            Network.Reset();
         }
 
         // ---- object lifecycle ----

@@ -1,28 +1,40 @@
-// Stand-in for Unity's legacy networking (not Unity's code): the static Network class, an in-process
-// session. A server started here is a real session of one peer; other peers exist only when the host
-// (a test or the example) adds them through NetworkHost, which is not Unity's. Nothing opens a socket:
-// every address is NetworkHost.Address, a setting that points at this machine.
-// Calls that Unity makes asynchronously (connection results, network messages) happen here at once,
-// in order, during the call that causes them.
+// Stand-in for Unity's legacy networking (not Unity's code): the static Network class. A session runs between
+// games on this machine (or at the address GAME_NET_HOST names) over TCP, one NetworkLink a peer:
+// InitializeServer listens on the port the game gives, Connect reaches a server at the address and port it gives.
+// As in Unity the server is the hub: a client's RPCs and states go to the server, which runs what is meant for it
+// and passes the rest on to the other clients, and keeps the buffered RPCs for the players who join later.
+// What arrives is handled on the game's frame (Update, called by the engine before the scripts' Update), and the
+// observed views send their state sendRate times a second. Network.time is the server's clock on every peer.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Kind = UnityEngine.NetworkLink.Kind;
 
 namespace UnityEngine
 {
 	public static class Network
 	{
+		// An RPC for a view this game has not built yet (its level is still loading, as it would be on a device)
+		// waits up to this long, then is dropped with Unity's error.
+		const double kHoldSeconds = 5.0;
+
 		static NetworkPeerType _peerType = NetworkPeerType.Disconnected;
 		static NetworkPlayer _player;
 		static bool _playerMade;
 		static readonly List<NetworkPlayer> _connections = new List<NetworkPlayer>();
+		static readonly Dictionary<int, NetworkLink> _links = new Dictionary<int, NetworkLink>();   // by the player at the other end
+		static TcpListener _listener;
+		static int _session;   // what the links of an ended session still send is dropped
 		static int _maxConnections = 32;
-		static int _listenPort;
 		static int _nextPlayerIndex = 1;
 		static int _nextViewID;
-		static readonly List<NetworkHost.SentRPC> _buffered = new List<NetworkHost.SentRPC>();
-		static readonly string _localGuid = NetworkHost.NewGuid();
+		static double _timeOffset;
+		static double _nextStateSend;
+		static readonly List<object[]> _buffered = new List<object[]>();
+		static readonly List<(double until, object[] message)> _held = new List<(double, object[])>();
+		static readonly string _localGuid = ((ulong)new System.Random().NextInt64()).ToString();
 
 		public static float sendRate = 15f;
 		public static bool isMessageQueueRunning = true;
@@ -49,8 +61,8 @@ namespace UnityEngine
 			set { _maxConnections = value; }
 		}
 
-		/// <summary>The session clock: simulated seconds, as Time.time.</summary>
-		public static double time { get { return Time.time; } }
+		/// <summary>The session clock in seconds: real time, the server's on a client.</summary>
+		public static double time { get { return Engine.realtime + _timeOffset; } }
 
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort)
 		{
@@ -64,18 +76,24 @@ namespace UnityEngine
 				Debug.LogError("Network: can't start a server, a session is already running (" + _peerType + ")");
 				return NetworkConnectionError.AlreadyConnectedToAnotherServer;
 			}
-			if (NetworkHost.RemoteServerListensOn(NetworkHost.Address, listenPort))
+			TcpListener listener = new TcpListener(IPAddress.Any, listenPort);
+			try { listener.Start(); }
+			catch (SocketException)
 			{
 				Debug.LogError("Network: can't start a server, port " + listenPort + " is taken");
 				return NetworkConnectionError.CreateSocketOrThreadFailure;
 			}
+			_listener = listener;
+			int session = ++_session;
+			new Thread(() =>
+			{
+				try { while (true) new NetworkLink(listener.AcceptTcpClient(), session); }
+				catch (Exception) { }   // stopped
+			}) { IsBackground = true, Name = "NetworkListener" }.Start();
 			_peerType = NetworkPeerType.Server;
-			_player = new NetworkPlayer(0, NetworkHost.Address, listenPort, _localGuid);
+			_player = new NetworkPlayer(0, Address, listenPort, _localGuid);
 			_playerMade = true;
-			_connections.Clear();
-			_buffered.Clear();
 			_maxConnections = connections;
-			_listenPort = listenPort;
 			_nextPlayerIndex = 1;
 			NetworkScene.SendToScripts("OnServerInitialized");
 			return NetworkConnectionError.NoError;
@@ -87,39 +105,42 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Connects to a server at IP:remotePort. Here the only servers are those NetworkHost runs for the host.
-		/// The answer comes as OnConnectedToServer or OnFailedToConnect, sent during this call.
+		/// Connects to a server at IP:remotePort. The answer comes as OnConnectedToServer once the server has taken
+		/// this player, or OnFailedToConnect (at once when nothing listens there).
 		/// </summary>
 		public static NetworkConnectionError Connect(string IP, int remotePort)
 		{
 			if (_peerType == NetworkPeerType.Server) return NetworkConnectionError.AlreadyConnectedToAnotherServer;
-			if (_peerType == NetworkPeerType.Client) return NetworkConnectionError.AlreadyConnectedToServer;
-
-			NetworkConnectionError error;
-			NetworkPlayer server;
-			NetworkPlayer me;
-			if (!NetworkHost.AcceptLocalClient(IP, remotePort, out server, out me, out error))
+			if (_peerType != NetworkPeerType.Disconnected) return NetworkConnectionError.AlreadyConnectedToServer;
+			TcpClient client = new TcpClient();
+			try
 			{
-				NetworkScene.SendToScripts("OnFailedToConnect", error);
+				if (!client.ConnectAsync(IP, remotePort).Wait(1000)) throw new TimeoutException();
+			}
+			catch (Exception)
+			{
+				client.Close();
+				NetworkScene.SendToScripts("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
 				return NetworkConnectionError.NoError;
 			}
-			_peerType = NetworkPeerType.Client;
-			_player = new NetworkPlayer(me.index, NetworkHost.Address, me.port, _localGuid);
-			_playerMade = true;
-			_connections.Clear();
-			_connections.Add(server);
-			_buffered.Clear();
-			NetworkScene.SendToScripts("OnConnectedToServer");
+			_peerType = NetworkPeerType.Connecting;
+			NetworkLink server = new NetworkLink(client, ++_session);
+			_links[0] = server;
+			server.Send(Kind.Hello, _localGuid);
 			return NetworkConnectionError.NoError;
 		}
 
 		public static void Disconnect() { Disconnect(200); }
 
-		/// <summary>Ends the session. Every script gets OnDisconnectedFromServer, on a server too.</summary>
+		/// <summary>Ends the session; the others hear of it. Every script here gets OnDisconnectedFromServer, on a server too.</summary>
 		public static void Disconnect(int timeout)
 		{
 			if (_peerType == NetworkPeerType.Disconnected) return;
-			NetworkHost.LocalSessionEnded(_peerType == NetworkPeerType.Server);
+			foreach (NetworkLink link in _links.Values)
+			{
+				link.Send(Kind.Bye);
+				link.Close();
+			}
 			EndSession();
 			NetworkScene.SendToScripts("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
 		}
@@ -132,10 +153,11 @@ namespace UnityEngine
 				Disconnect();
 				return;
 			}
-			if (_peerType == NetworkPeerType.Server && _connections.Remove(target))
+			NetworkLink link;
+			if (_peerType == NetworkPeerType.Server && _links.TryGetValue(target.index, out link))
 			{
-				NetworkHost.ForgetPeer(target);
-				NetworkScene.SendToScripts("OnPlayerDisconnected", target);
+				if (sendDisconnectionNotification) link.Send(Kind.Bye);
+				Lost(link, true);
 			}
 		}
 
@@ -149,13 +171,13 @@ namespace UnityEngine
 		/// <summary>Drops the buffered RPCs that player sent.</summary>
 		public static void RemoveRPCs(NetworkPlayer playerToRemove)
 		{
-			_buffered.RemoveAll(m => m.From == playerToRemove);
+			_buffered.RemoveAll(m => (int)m[1] == playerToRemove.index);
 		}
 
 		/// <summary>Drops the buffered RPCs sent through that view.</summary>
 		public static void RemoveRPCs(NetworkViewID viewID)
 		{
-			_buffered.RemoveAll(m => m.ViewID == viewID);
+			_buffered.RemoveAll(m => (NetworkViewID)m[4] == viewID);
 		}
 
 		public static void DestroyPlayerObjects(NetworkPlayer playerToDestroy) { }
@@ -163,49 +185,139 @@ namespace UnityEngine
 		// ---------------------------------------------------------------------------------------------
 		// The rest is the stand-in's own plumbing.
 
-		internal static int listenPort { get { return _listenPort; } }
+		/// <summary>This machine's address: env GAME_NET_HOST, else the loopback address.</summary>
+		static string Address
+		{
+			get
+			{
+				string a = Environment.GetEnvironmentVariable("GAME_NET_HOST");
+				return string.IsNullOrEmpty(a) ? "127.0.0.1" : a;
+			}
+		}
 
 		static void SetOffline()
 		{
-			_player = new NetworkPlayer(-1, NetworkHost.Address, 0, _localGuid);
+			_player = new NetworkPlayer(-1, Address, 0, _localGuid);
 			_playerMade = true;
 		}
 
-		internal static void EndSession()
+		static void EndSession()
 		{
+			_listener?.Stop();
+			_listener = null;
+			_session++;
+			_links.Clear();
 			_peerType = NetworkPeerType.Disconnected;
 			_connections.Clear();
 			_buffered.Clear();
+			_held.Clear();
 			_maxConnections = 32;
+			_timeOffset = 0;
 			SetOffline();
 		}
 
-		/// <summary>A remote client joins the local server (NetworkHost.ConnectPeer).</summary>
-		internal static NetworkPlayer AddRemoteClient(string guid)
+		/// <summary>The engine's Reset: every connection closes, with no message to anyone.</summary>
+		internal static void Reset()
 		{
-			if (_peerType != NetworkPeerType.Server)
-				throw new InvalidOperationException("NetworkHost.ConnectPeer: no local server is running");
-			if (_connections.Count >= _maxConnections)
-				throw new InvalidOperationException("NetworkHost.ConnectPeer: the local server takes no more connections (maxConnections " + _maxConnections + ")");
-			NetworkPlayer peer = new NetworkPlayer(_nextPlayerIndex++, NetworkHost.Address, 0, guid);
-			_connections.Add(peer);
-			foreach (NetworkHost.SentRPC m in _buffered.ToArray())
-			{
-				NetworkHost.Record(new NetworkHost.SentRPC(m.From, peer, m.ViewID, m.Method, m.Args, m.Mode));
-			}
-			NetworkScene.SendToScripts("OnPlayerConnected", peer);
-			return peer;
-		}
-
-		/// <summary>The remote server the local client is on went away (NetworkHost).</summary>
-		internal static void LostServer()
-		{
-			if (_peerType != NetworkPeerType.Client) return;
+			foreach (NetworkLink link in _links.Values) link.Close();
 			EndSession();
-			NetworkScene.SendToScripts("OnDisconnectedFromServer", NetworkDisconnection.LostConnection);
+			while (NetworkLink.inbox.TryDequeue(out _)) { }
 		}
 
-		internal static bool IsConnected(NetworkPlayer p) { return _connections.Contains(p); }
+		/// <summary>Once a frame: what the links brought, the RPCs waiting for their view, the observed views' states.</summary>
+		internal static void Update()
+		{
+			while (isMessageQueueRunning && NetworkLink.inbox.TryDequeue(out var received)) Receive(received.link, received.message);
+			for (int i = 0; i < _held.Count; i++)
+			{
+				if (NetworkScene.ViewsWithID((NetworkViewID)_held[i].message[4]).Count == 0 && Engine.realtime < _held[i].until) continue;
+				object[] m = _held[i].message;
+				_held.RemoveAt(i--);
+				Deliver(m, false);
+			}
+			if ((isServer || isClient) && Engine.realtime >= _nextStateSend)
+			{
+				_nextStateSend = Engine.realtime + 1.0 / sendRate;
+				SendStates();
+			}
+		}
+
+		static void Receive(NetworkLink link, object[] m)
+		{
+			if (link.closed || link.session != _session)
+			{
+				link.Close();
+				return;
+			}
+			if (m == null)
+			{
+				Lost(link, false);
+				return;
+			}
+			switch ((Kind)m[0])
+			{
+				case Kind.Hello: Admit(link, (string)m[1]); break;
+				case Kind.Welcome: Joined(link, (int)m[1], (NetworkPlayer)m[2], (double)m[3]); break;
+				case Kind.Refused:
+					link.Close();
+					EndSession();
+					NetworkScene.SendToScripts("OnFailedToConnect", (NetworkConnectionError)(int)m[1]);
+					break;
+				case Kind.RPC: Route(m); break;
+				case Kind.State:
+					ReceiveState(PlayerOfIndex((int)m[1]), (NetworkViewID)m[2], (double)m[3], (object[])m[4]);
+					if (isServer) PassOn(m, (int)m[1]);
+					break;
+				case Kind.Bye: Lost(link, true); break;
+			}
+		}
+
+		// A client asks to join the server.
+		static void Admit(NetworkLink link, string guid)
+		{
+			if (_connections.Count >= _maxConnections)
+			{
+				link.Send(Kind.Refused, (int)NetworkConnectionError.TooManyConnectedPlayers);
+				link.Close();
+				return;
+			}
+			NetworkPlayer client = new NetworkPlayer(_nextPlayerIndex++, link.remoteAddress, 0, guid);
+			link.player = client;
+			_links[client.index] = link;
+			_connections.Add(client);
+			link.Send(Kind.Welcome, client.index, _player, time);
+			foreach (object[] m in _buffered) link.Send(m);
+			NetworkScene.SendToScripts("OnPlayerConnected", client);
+		}
+
+		// The server took this client.
+		static void Joined(NetworkLink link, int index, NetworkPlayer server, double serverTime)
+		{
+			_peerType = NetworkPeerType.Client;
+			_player = new NetworkPlayer(index, Address, 0, _localGuid);
+			_playerMade = true;
+			link.player = server;
+			_connections.Add(server);
+			_timeOffset = serverTime - Engine.realtime;
+			NetworkScene.SendToScripts("OnConnectedToServer");
+		}
+
+		// A link ended: said goodbye (bye) or went away. On a server that is a client leaving; on a client, the server.
+		static void Lost(NetworkLink link, bool bye)
+		{
+			link.Close();
+			if (_peerType == NetworkPeerType.Server)
+			{
+				if (!_links.Remove(link.player.index)) return;   // it had not joined yet
+				_connections.Remove(link.player);
+				NetworkScene.SendToScripts("OnPlayerDisconnected", link.player);
+				return;
+			}
+			bool connecting = _peerType == NetworkPeerType.Connecting;
+			EndSession();
+			if (connecting) NetworkScene.SendToScripts("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
+			else NetworkScene.SendToScripts("OnDisconnectedFromServer", bye ? NetworkDisconnection.Disconnected : NetworkDisconnection.LostConnection);
+		}
 
 		internal static NetworkPlayer PlayerOfIndex(int index)
 		{
@@ -214,12 +326,10 @@ namespace UnityEngine
 			{
 				if (p.index == index) return p;
 			}
-			NetworkPlayer known;
-			if (NetworkHost.TryFindPeer(index, out known)) return known;
 			return new NetworkPlayer(index, string.Empty, 0, string.Empty);
 		}
 
-		/// <summary>NetworkView.RPC: runs the call here if it is meant for this machine, records what goes to others.</summary>
+		/// <summary>NetworkView.RPC: an RPC from this machine's player.</summary>
 		internal static void SendRPC(NetworkView view, string name, RPCMode? mode, NetworkPlayer? target, object[] args)
 		{
 			if (_peerType != NetworkPeerType.Server && _peerType != NetworkPeerType.Client)
@@ -233,51 +343,55 @@ namespace UnityEngine
 				Debug.LogError("Network: can't send RPC " + name + ", the NetworkView of " + view.name + " has no view id");
 				return;
 			}
+			Route(new object[] { Kind.RPC, player.index, target.HasValue ? target.Value.index : -1, mode.HasValue ? (int)mode.Value : -1, id, name, args });
+		}
 
-			bool runHere = false;
-			List<NetworkPlayer> to = new List<NetworkPlayer>();
-			if (target.HasValue)
+		// An RPC [RPC, from, to (-1: by mode), mode, view id, name, args], sent here or arrived: it runs here if it is
+		// meant for this machine and goes on to the others it is meant for (a client sends all of it to the server).
+		static void Route(object[] m)
+		{
+			int from = (int)m[1], to = (int)m[2];
+			bool local = from == player.index;
+			bool here;
+			NetworkLink link;
+			if (to >= 0)
 			{
-				if (target.Value == player) runHere = true;
-				else to.Add(target.Value);
+				here = to == player.index;
+				if (!here && _links.TryGetValue(isServer ? to : 0, out link)) link.Send(m);
 			}
 			else
 			{
-				RPCMode m = mode.Value;
-				if (m == RPCMode.Server)
-				{
-					if (isServer) runHere = true;
-					else to.AddRange(_connections);
-				}
-				else
-				{
-					runHere = (m == RPCMode.All || m == RPCMode.AllBuffered);
-					to.AddRange(_connections); // a server sends to every client; a client sends to the server, which passes it on
-				}
-				if (isServer && (m == RPCMode.AllBuffered || m == RPCMode.OthersBuffered))
-				{
-					_buffered.Add(new NetworkHost.SentRPC(player, default(NetworkPlayer), id, name, args, m));
-				}
+				RPCMode mode = (RPCMode)(int)m[3];
+				here = !local || mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && isServer);
+				if (isServer && mode != RPCMode.Server) PassOn(m, from);
+				else if (local && _links.TryGetValue(0, out link)) link.Send(m);
+				if (isServer && (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered)) _buffered.Add(m);
 			}
+			if (here && !Deliver(m, !local)) _held.Add((Engine.realtime + kHoldSeconds, m));
+		}
 
-			foreach (NetworkPlayer p in to)
+		// The server passes a message on to every client but the one it came from.
+		static void PassOn(object[] m, int from)
+		{
+			foreach (NetworkLink link in _links.Values)
 			{
-				NetworkHost.Record(new NetworkHost.SentRPC(player, p, id, name, args, mode));
-			}
-			if (runHere)
-			{
-				Deliver(player, id, name, args);
+				if (link.player.index != from) link.Send(m);
 			}
 		}
 
-		/// <summary>Runs an RPC on the local views with that id, as it arrives from <paramref name="sender"/>.</summary>
-		internal static void Deliver(NetworkPlayer sender, NetworkViewID id, string name, object[] args)
+		/// <summary>Runs an RPC on the local views with its id; false when there is none yet and it may wait for one.</summary>
+		static bool Deliver(object[] m, bool mayWait)
 		{
+			NetworkPlayer sender = PlayerOfIndex((int)m[1]);
+			NetworkViewID id = (NetworkViewID)m[4];
+			string name = (string)m[5];
+			object[] args = (object[])m[6];
 			List<NetworkView> views = NetworkScene.ViewsWithID(id);
 			if (views.Count == 0)
 			{
+				if (mayWait) return false;
 				Debug.LogError("Network: RPC " + name + " for " + id + " found no NetworkView with that id");
-				return;
+				return true;
 			}
 			bool done = false;
 			foreach (NetworkView view in views)
@@ -295,6 +409,7 @@ namespace UnityEngine
 			{
 				Debug.LogError("Network: RPC " + name + " failed, no script on " + views[0].name + " has an [RPC] method " + name + " taking " + args.Length + " argument(s) of those types");
 			}
+			return true;
 		}
 
 		static bool InvokeRPC(MonoBehaviour script, string name, object[] args, NetworkMessageInfo info)
@@ -302,7 +417,7 @@ namespace UnityEngine
 			// the most derived method of that name marked [RPC] whose parameters take the arguments
 			for (Type k = script.GetType(); k != null && k != typeof(MonoBehaviour); k = k.BaseType)
 			{
-				foreach (MethodInfo method in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (System.Reflection.MethodInfo method in k.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
 				{
 					if (method.Name != name || !Attribute.IsDefined(method, typeof(RPCAttribute), true)) continue;
 					object[] call = NetworkScene.MatchArguments(method.GetParameters(), args, info);
@@ -314,11 +429,9 @@ namespace UnityEngine
 			return false;
 		}
 
-		/// <summary>One send tick: every observed view this machine owns writes its state for the other peers.</summary>
-		internal static void SendStates()
+		// One send tick: every observed view this machine owns writes its state for the other peers.
+		static void SendStates()
 		{
-			if (_peerType != NetworkPeerType.Server && _peerType != NetworkPeerType.Client) return;
-			if (_connections.Count == 0) return;
 			foreach (NetworkView view in NetworkScene.Views())
 			{
 				if (view.observed == null || view.stateSynchronization == NetworkStateSynchronization.Off) continue;
@@ -330,16 +443,12 @@ namespace UnityEngine
 				info._networkView = view;
 				info._timestamp = time;
 				NetworkScene.Serialize(view.observed, stream, info);
-				object[] values = stream.ToArray();
-				foreach (NetworkPlayer p in _connections)
-				{
-					NetworkHost.RecordState(new NetworkHost.SentState(player, p, id, values, info._timestamp));
-				}
+				PassOn(new object[] { Kind.State, player.index, id, info._timestamp, stream.ToArray() }, player.index);
 			}
 		}
 
-		/// <summary>A peer's state for a view arrives: the local view's observed component reads it.</summary>
-		internal static void ReceiveState(NetworkPlayer sender, NetworkViewID id, object[] values, double timestamp)
+		// A peer's state for a view arrives: the local view's observed component reads it.
+		static void ReceiveState(NetworkPlayer sender, NetworkViewID id, double timestamp, object[] values)
 		{
 			foreach (NetworkView view in NetworkScene.ViewsWithID(id))
 			{
