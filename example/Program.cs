@@ -1,5 +1,5 @@
-// The host's part (what Unity does on launch): builds the boot scene, steps frames in simulated time, and
-// reads commands from standard input, one a line:
+// The host's part (what Unity does on launch): builds the boot scene, steps frames in simulated time (in real time,
+// between commands too, while a network session is open), and reads commands from standard input, one a line:
 //   <method> or <object> <method>   a button: the public method called by name on the active script that has it
 //                                   (an EZ GUI control named with its method: pressed, so a toggle steps first)
 //   wait N                          run the game for N seconds (simulated, or real while a network session is open)
@@ -18,7 +18,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		if (Environment.GetEnvironmentVariable("GAME_PREFS_DIR") == null) Engine.PrefsFolder = System.IO.Path.GetFullPath("prefs");
+		Engine.PrefsFolder = System.IO.Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_PREFS_DIR") ?? "prefs");   // before the folder changes
 		Application.systemLanguage = Host.Language(Environment.GetEnvironmentVariable("LANG"));   // the phone's, from its settings
 		System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory); // the game's files (Assets/LanguageText.txt) lie beside it
 		Host.Boot();
