@@ -48,6 +48,7 @@ public static class Host
 	// until the main menu takes input.
 	public static void Boot()
 	{
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;   // Unity's runtime on a phone: LANG gives the language only
 		Scenes.Register();
 		lastPrefs = PrefsSnapshot();
 		Engine.LoadLevel("CrossPromotion");

@@ -38,6 +38,20 @@ public class MenuTest : GameTest
 	}
 
 	[Fact]
+	public void LikingUsOnFacebookOpensItsPageAndGives200CareerCashOnce()
+	{
+		Boot();
+		for (int liked = 0; liked < 2; liked++) {
+			Press("GotoFacebook");
+			Press("AcceptGenericConfirmPanel");
+		}
+		Assert.Equal(2, Engine.OpenedURLs.FindAll(url => url.Contains("facebook")).Count);
+		Assert.Equal(200, GameManager.careerCash);
+		Assert.True(Menu.multiplayerEnabled.collider.enabled);
+		Assert.Equal(0, Engine.ErrorCount);
+	}
+
+	[Fact]
 	public void OptionsSaveTheSoundVolumeTheControlsAndShake()
 	{
 		Boot();
