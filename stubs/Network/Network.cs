@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Kind = UnityEngine.NetworkLink.Kind;
 
@@ -417,7 +418,7 @@ namespace UnityEngine
 			// the most derived method of that name marked [RPC] whose parameters take the arguments
 			for (Type k = script.GetType(); k != null && k != typeof(MonoBehaviour); k = k.BaseType)
 			{
-				foreach (System.Reflection.MethodInfo method in k.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				foreach (MethodInfo method in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (method.Name != name || !Attribute.IsDefined(method, typeof(RPCAttribute), true)) continue;
 					object[] call = NetworkScene.MatchArguments(method.GetParameters(), args, info);
