@@ -42,7 +42,7 @@ public static partial class Scenes
 
 	internal static BoxCollider Box(GameObject go, int layer, Vector3 center, Vector3 size, bool trigger)
 	{
-		BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+		BoxCollider box = go.GetComponent<BoxCollider>() ? go.GetComponent<BoxCollider>() : go.AddComponent<BoxCollider>();
 		go.layer = layer;
 		box.center = center;
 		box.size = size;
@@ -200,7 +200,7 @@ public static partial class Prefabs
 	static GameObject Part(string name, Transform parent)
 	{
 		GameObject part = Blank.Object(name, parent, typeof(MeshFilter), typeof(Renderer));
-		part.GetComponent<MeshFilter>().sharedMesh = new Mesh { uv = QuadUV };
+		part.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[QuadUV.Length], uv = QuadUV };
 		return part;
 	}
 
