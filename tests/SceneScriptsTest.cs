@@ -93,6 +93,13 @@ public class SceneScriptsTest : GameTest
 		Assert.Equal(0.6f, toy.collider.material.dynamicFriction);
 		Assert.Null(toy.GetComponent<FrictionOverride>());
 		Assert.True(Engine.RunUntil(() => Find("RumbleStrip").audio.isPlaying, 5f));
+		PlaySoundOnTriggerEntry rumble = Find("RumbleStrip").GetComponent<PlaySoundOnTriggerEntry>();
+		AudioSource speaker = rumble.sourceToPlayFrom = Find("Balloon").AddComponent<AudioSource>();   // a speaker of its own, the sound at half
+		speaker.clip = rumble.soundToPlay;
+		GameManager.user_settings_SoundVolume = 0.5f;
+		Assert.True(Engine.RunUntil(() => speaker.isPlaying, 5f));
+		Assert.Equal(0.5f, speaker.volume);
+		Assert.Equal(1f, rumble.audio.volume);
 		Assert.True(Engine.RunUntil(() => Enumerable.Range(1, 5).Any(car => Car(car).GetComponent<CarController_AI>().nitroChance >= 20f), 5f));
 		Assert.True(Engine.RunUntil(() => P31Prefs.GetInt("achievmentUnlocked_FlyMeToTheMoon") == 1, 5f));
 

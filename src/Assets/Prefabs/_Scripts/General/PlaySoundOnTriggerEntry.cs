@@ -10,18 +10,18 @@ public class PlaySoundOnTriggerEntry : MonoBehaviour {
 
 	public virtual void  Awake (){
 		if(sourceToPlayFrom == null) sourceToPlayFrom = (AudioSource)GetComponent( typeof( AudioSource ) ) ;
-		sourceToPlayFrom.clip = soundToPlay;
+		if(sourceToPlayFrom != null) sourceToPlayFrom.clip = soundToPlay;
 	}
 	
 	public virtual void  OnTriggerEnter ( Collider other   ){
-		audio.volume = GameManager.user_settings_SoundVolume;
+		if(sourceToPlayFrom != null) sourceToPlayFrom.volume = GameManager.user_settings_SoundVolume;
 		
-		if(varyPitch){
-		 	audio.pitch = Random.Range(1-pitchDeviation, 1+pitchDeviation);
+		if(varyPitch && sourceToPlayFrom != null){
+		 	sourceToPlayFrom.pitch = Random.Range(1-pitchDeviation, 1+pitchDeviation);
 		}
 				if(sourceToPlayFrom != null)
 					sourceToPlayFrom.Play();
 				else
-					AudioSource.PlayClipAtPoint(soundToPlay, transform.position);
+					AudioSource.PlayClipAtPoint(soundToPlay, transform.position, GameManager.user_settings_SoundVolume);
 	}
 }
