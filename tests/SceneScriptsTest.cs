@@ -103,9 +103,9 @@ public class SceneScriptsTest : GameTest
 		Assert.True(Engine.RunUntil(() => Enumerable.Range(1, 5).Any(car => Car(car).GetComponent<CarController_AI>().nitroChance >= 20f), 5f));
 		Assert.True(Engine.RunUntil(() => P31Prefs.GetInt("achievmentUnlocked_FlyMeToTheMoon") == 1, 5f));
 
-		AudioClip knock = toy.GetComponent<Physics_DestructableToy>().impactSoundFile[0];
+		AudioClip[] knocks = toy.GetComponent<Physics_DestructableToy>().impactSoundFile;
 		toy.transform.position += Vector3.up * 3f;   // dropped, the toy knocks, then breaks
-		Assert.True(Engine.RunUntil(() => AudioSource.lastOneShot == knock, 1.5f));
+		Assert.True(Engine.RunUntil(() => knocks.Contains(AudioSource.lastOneShot), 1.5f));
 		Assert.True(Engine.RunUntil(() => !toy, 6f));
 
 		Car(0).transform.position = Find("OutOfBounds").transform.position;

@@ -34,7 +34,7 @@ public class Physics_DestructableToy : MonoBehaviour {
 		
 		if(impactSound && collision.relativeVelocity.magnitude > minMagnitude)
 		{
-			AudioSource.PlayClipAtPoint(impactSoundFile[Random.Range(0,(impactSoundFile.Length -1))],trans.position);
+			AudioSource.PlayClipAtPoint(impactSoundFile[Random.Range(0,impactSoundFile.Length)],trans.position);
 		}
 	}
 

@@ -13,7 +13,7 @@ public class PickupTransmitter : MonoBehaviour
 	{
 		var hit = other.transform.parent;
 		
-		if (hit.tag == "Car") 
+		if (hit != null && hit.tag == "Car") 
 		{
 			var car  = (CarBaseLogic)hit.GetComponent(typeof (CarBaseLogic));
 			car.getPickup(pickupType);

@@ -19,7 +19,7 @@ public class ReverseOffset : MonoBehaviour
 
 		}
 
-		if(testOverride)
+		if(testOverride && !GameManager.race_Reverse)
 		{
 			Vector3 testAngles = transform.localEulerAngles;
 			testAngles.y = transform.localEulerAngles.y + yOffset;

@@ -79,7 +79,8 @@ public class ColorInterp : MonoBehaviour {
 		if (isTwoWayTrigger)
 			targetAlpha = twoWay_EntryTargetAlpha;
 		
-		StartCoroutine(InterpolateColorCoroutine());
+		StopCoroutine("InterpolateColorCoroutine");
+		StartCoroutine("InterpolateColorCoroutine");
 	}
 
 	public virtual IEnumerator OnTriggerExit (Collider other)
@@ -114,7 +115,8 @@ public class ColorInterp : MonoBehaviour {
 		
 		targetAlpha = twoWay_ExitTargetAlpha;
 
-		StartCoroutine(InterpolateColorCoroutine());
+		StopCoroutine("InterpolateColorCoroutine");
+		StartCoroutine("InterpolateColorCoroutine");
 	}
 	
 	public virtual IEnumerator InterpolateColorCoroutine ()
@@ -146,7 +148,7 @@ public class ColorInterp : MonoBehaviour {
 						mat.shader = _shaderDefault;
 					}
 				}
-				StopAllCoroutines();
+				yield break;
 			}
 			
 			yield return new WaitForSeconds(Time.deltaTime);

@@ -11,7 +11,7 @@ public class trigger_achievementsontrigger : MonoBehaviour {
 		if(flyMeToMoon)
 		{
 			if (!otherRootObject)
-				otherRootObject = gameObject;
+				otherRootObject = other.gameObject;
 			
 			if(otherRootObject.tag == "PlayerCar")
 				SocialKit.UnlockAchievement("FlyMeToTheMoon");
@@ -20,7 +20,7 @@ public class trigger_achievementsontrigger : MonoBehaviour {
 		if(jumpIsland)
 		{
 			if (!otherRootObject)
-				otherRootObject = gameObject;
+				otherRootObject = other.gameObject;
 			
 			if(otherRootObject.tag == "PlayerCar")
 				SocialKit.UnlockAchievement("UpNOver");
