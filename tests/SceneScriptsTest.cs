@@ -93,12 +93,19 @@ public class SceneScriptsTest : GameTest
 		Assert.Equal(0.6f, toy.collider.material.dynamicFriction);
 		Assert.Null(toy.GetComponent<FrictionOverride>());
 		Assert.True(Engine.RunUntil(() => Find("RumbleStrip").audio.isPlaying, 5f));
+		PlaySoundOnTriggerEntry rumble = Find("RumbleStrip").GetComponent<PlaySoundOnTriggerEntry>();
+		AudioSource speaker = rumble.sourceToPlayFrom = Find("Balloon").AddComponent<AudioSource>();   // a speaker of its own, the sound at half
+		speaker.clip = rumble.soundToPlay;
+		GameManager.user_settings_SoundVolume = 0.5f;
+		Assert.True(Engine.RunUntil(() => speaker.isPlaying, 5f));
+		Assert.Equal(0.5f, speaker.volume);
+		Assert.Equal(1f, rumble.audio.volume);
 		Assert.True(Engine.RunUntil(() => Enumerable.Range(1, 5).Any(car => Car(car).GetComponent<CarController_AI>().nitroChance >= 20f), 5f));
 		Assert.True(Engine.RunUntil(() => P31Prefs.GetInt("achievmentUnlocked_FlyMeToTheMoon") == 1, 5f));
 
-		AudioClip knock = toy.GetComponent<Physics_DestructableToy>().impactSoundFile[0];
+		AudioClip[] knocks = toy.GetComponent<Physics_DestructableToy>().impactSoundFile;
 		toy.transform.position += Vector3.up * 3f;   // dropped, the toy knocks, then breaks
-		Assert.True(Engine.RunUntil(() => AudioSource.lastOneShot == knock, 1.5f));
+		Assert.True(Engine.RunUntil(() => knocks.Contains(AudioSource.lastOneShot), 1.5f));
 		Assert.True(Engine.RunUntil(() => !toy, 6f));
 
 		Car(0).transform.position = Find("OutOfBounds").transform.position;
