@@ -97,6 +97,12 @@ public class MenuTest : GameTest
 		Boot();
 		GameManager.mainMenu_LaunchAtQuickRaceTrackSelect = true;
 		Application.LoadLevel("Track_Empty");
+		Engine.Frame();
+		Assert.True(Engine.RunUntil(() => GameObject.Find("MenuLogic") != null, 3f));
+		AnimationState quick = Menu.mainCamera.animation["Start-To-Quick"];
+		quick.length = 2.5f;   // the clips' own lengths: the camera is put at the end of the quick-race one
+		Engine.Frame();
+		Assert.True(Menu.quickRaceGUI.gameObject.active && !quick.enabled);   // already at its end, not playing on
 		Engine.Run(3f);
 		Assert.True(Menu.quickRaceTrackPanel.IsShowing);
 		Assert.Equal(2, Menu.droidTrack);

@@ -172,7 +172,7 @@ public partial class MenuLogic : MonoBehaviour
     //jump to the quick race track select
     public virtual IEnumerator jumpToQRTrackSelect()
     {
-        mainCamera.animation["Start-To-Quick"].time = mainCamera.animation["Garage-To-Cups"].length;
+        mainCamera.animation["Start-To-Quick"].time = mainCamera.animation["Start-To-Quick"].length;
         mainCamera.animation["Start-To-Quick"].enabled = true;
         mainCamera.animation.Sample();
         
