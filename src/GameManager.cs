@@ -862,7 +862,7 @@ using System;
 		if( ! hasStore ) {
 			for( int c_loop = 0; c_loop < carPurchasePrice.Length; c_loop++ ) {
 				int temp = carPurchasePrice[c_loop];
-				if( temp != -1 && CryptoManager.GetInt( "halfPrice" ) != 1 ) carPurchasePrice[c_loop] = temp / 2;
+				if( temp != -1 && ! Script__GameManager ) carPurchasePrice[c_loop] = temp / 2;
 			}
 			cupRaceWinningsMultiplier = 2f;
 			CryptoManager.SetFloat( "cupRaceWinningsMultiplier", 2f );
@@ -1767,6 +1767,8 @@ if(	isPC ) {
 		cupCurrentChampionship = 0;
 		saveCareerModeProgress();
 		cupCurrentChampionship = 1;
+		saveCareerModeProgress();
+		cupCurrentChampionship = 2;
 		saveCareerModeProgress();
 		cupCurrentChampionship = ccc;
 		saveCareerModeProgress();

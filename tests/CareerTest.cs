@@ -186,4 +186,32 @@ public class CareerTest : GameTest
 		Assert.False(MenuLogic.isBusy);
 		Assert.StartsWith("29", CryptoManager.GetString("cupRaceProgress").Substring(23));
 	}
+
+	[Fact]
+	public void UnlockingAllTheCupsKeepsEveryChampionshipOpenAtTheNextLaunch()
+	{
+		Boot();
+		GameManager.Script__GameManager.UnlockAllCareerCups();
+		Boot();   // a later run
+		for (int c = 0; c < 3; c++) Assert.DoesNotContain(0, GameManager.cupRaceProgress[c]);
+	}
+
+	[Fact]
+	public void WithoutAStoreCarsCostHalfAtEveryLaunch()
+	{
+		int[] prices = (int[])GameManager.carPurchasePrice.Clone();
+		GameManager.hasStore = false;
+		try {
+			for (int launch = 0; launch < 2; launch++) {
+				prices.CopyTo(GameManager.carPurchasePrice, 0);   // each launch starts from the prices the game is built with
+				GotoCareer(0);
+				for (int car = 1; car <= 5; car++) Press("escalateUp");
+				Assert.Equal("$15000", Menu.textUnlockPrice.Text);
+			}
+		} finally {
+			GameManager.hasStore = true;
+			GameManager.cupRaceWinningsMultiplier = 1f;
+			prices.CopyTo(GameManager.carPurchasePrice, 0);
+		}
+	}
 }
