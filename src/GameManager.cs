@@ -1665,6 +1665,8 @@ if(	isPC ) {
 					if( isDuplicate ) {
 						print("car " + playerNum + " rejected - Type: " + MPplayer[playerNum].carType + "   Skin: " + MPplayer[playerNum].carSkin );
 						MPplayer[playerNum].carSkin++;
+						maxSkinNumber = 4;
+						if( MPplayer[playerNum].carType == 12 ) maxSkinNumber = 1;
 						if( MPplayer[playerNum].carSkin >= maxSkinNumber ) MPplayer[playerNum].carSkin = 0;
 						{
 							loopies2++;
@@ -1683,7 +1685,7 @@ if(	isPC ) {
 								MPplayer[playerNum].carSkin		= UnityEngine.Random.Range( 0, 4 );
 								isDuplicate = false;
 								print("timed out - forced car " + playerNum + " to Type: " + MPplayer[playerNum].carType + "   Skin: " + MPplayer[playerNum].carSkin ); 
-								checkCarWithSkin[playerNum] = currentCarWithSkin;
+								checkCarWithSkin[playerNum] = ( MPplayer[playerNum].carType * 100 ) + MPplayer[playerNum].carSkin;
 								retries = 0;
 							}
 						}

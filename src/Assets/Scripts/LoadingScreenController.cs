@@ -108,6 +108,7 @@ public class LoadingScreenController : MonoBehaviour {
 		
 		alpha = .99f;
 		fadeSpeed = -1;
+		StopAllCoroutines();
 		StartCoroutine(FadeLoadingImage());
 	}
 }

@@ -146,7 +146,7 @@ public class Rotation : MonoBehaviour {
 		}
 		prevDelta = delta;
 		
-		if (Mathf.Abs(touchDelta.x * touchRatio) > touchRatio +0.10f) {
+		if (Mathf.Abs(touchDelta.x * touchRatio) > Mathf.Abs(touchRatio) +0.10f) {
 			pivotInertia = touchDelta.x * touchRatio;
 		}
 		
@@ -164,7 +164,7 @@ public class Rotation : MonoBehaviour {
 		if(hitCar) {
 			pivotInertia = Mathf.Lerp(pivotInertia,0,Time.deltaTime * 100);
 		}
-		else {
+		else if(spinOn) {
 			pivotInertia = Time.deltaTime*rotSpeed;
 		}
 	}

@@ -506,8 +506,8 @@ public class UIUserInputs : MonoBehaviour
 				UI_button_TurnRight.transform.localScale = new Vector3(scaleModifier, scaleModifier, scaleModifier);
 				UI_button_Nitro.transform.localScale = new Vector3(scaleModifier, scaleModifier, scaleModifier);
 				UI_button_Accelerator.transform.localScale = new Vector3(scaleModifier, scaleModifier, scaleModifier);
-				setLocalPositionY(UI_button_TurnLeft.transform, defaultY_Accel);
-				setLocalPositionY(UI_button_TurnRight.transform, defaultY_Accel);
+				setLocalPositionY(UI_button_TurnLeft.transform, defaultY_DPad);
+				setLocalPositionY(UI_button_TurnRight.transform, defaultY_DPad);
 				setLocalPositionY(UI_button_Accelerator.transform, defaultY_Accel);
 				setLocalPositionY(UI_button_Nitro.transform, defaultY_Nitro);
 				if (input_controlFlip)
@@ -585,8 +585,8 @@ public class UIUserInputs : MonoBehaviour
 				UI_button_Nitro.transform.localScale = new Vector3(scaleModifier, scaleModifier, scaleModifier);
 				UI_button_Nitro2.transform.localScale = new Vector3(scaleModifier, scaleModifier, scaleModifier);
 				UI_button_Accelerator.transform.localScale = new Vector3(scaleModifier, scaleModifier, scaleModifier);
-				setLocalPositionY(UI_button_TurnLeft.transform, defaultY_Accel);
-				setLocalPositionY(UI_button_TurnRight.transform, defaultY_Accel);
+				setLocalPositionY(UI_button_TurnLeft.transform, defaultY_DPad);
+				setLocalPositionY(UI_button_TurnRight.transform, defaultY_DPad);
 				setLocalPositionY(UI_button_Accelerator.transform, defaultY_Accel);
 				defaultY_Nitro = 11.5f;
 				setLocalPositionY(UI_button_Nitro.transform, defaultY_Nitro);

@@ -180,7 +180,7 @@ public class CupResults_EZ : MonoBehaviour
 	public virtual System.Collections.IEnumerator QuitToRaceSelect()
 	{
 		GameManager.mainMenu_LaunchAtQuickRaceTrackSelect = true;
-		GameManager.showLoadingScreen(GameManager.levelLoadingScreenNameString(GameManager.race_Track));
+		GameManager.showLoadingScreen(GameManager.levelLoadingScreenNameString(0));
 		StartCoroutine_Auto(fadeAudio());
 		yield return new WaitForSeconds(1f);
 		Application.LoadLevel(GameManager.levelFileNameString(0));

@@ -211,14 +211,14 @@ public class GameUIHandler : MonoBehaviour {
 					Script__CupRaceResultsMenu.setTrophy(finalRank - 1);
 					Script__CupRaceResultsMenu.setTrack(displayName,isDayRace,GameManager.race_Reverse);
 					string winningsString = String.Empty;
-					if(GameManager.cupRaceCash < 100) winningsString += "  ";
-					if(GameManager.cupRaceCash < 10) winningsString += " ";
+					if(GameManager.cupRaceCash*GameManager.cupRaceWinningsMultiplier < 100) winningsString += "  ";
+					if(GameManager.cupRaceCash*GameManager.cupRaceWinningsMultiplier < 10) winningsString += " ";
 					winningsString += "$" + (GameManager.cupRaceCash*GameManager.cupRaceWinningsMultiplier) + " + ";
 					if(GameManager.cupPickupCash < 100) winningsString += "  ";
 					if(GameManager.cupPickupCash < 10) winningsString += " ";
 					winningsString += "$" + GameManager.cupPickupCash + " = ";
-					if(GameManager.cupRaceCash + GameManager.cupPickupCash < 100) winningsString += "  ";
-					if(GameManager.cupRaceCash + GameManager.cupPickupCash < 10) winningsString += " ";
+					if(GameManager.cupRaceCash*GameManager.cupRaceWinningsMultiplier + GameManager.cupPickupCash < 100) winningsString += "  ";
+					if(GameManager.cupRaceCash*GameManager.cupRaceWinningsMultiplier + GameManager.cupPickupCash < 10) winningsString += " ";
 					winningsString += "$" + (GameManager.cupRaceCash*GameManager.cupRaceWinningsMultiplier + GameManager.cupPickupCash);
 					Script__CupRaceResultsMenu.showPrize(winningsString);
 					GameManager.cupPickupCash = 0;

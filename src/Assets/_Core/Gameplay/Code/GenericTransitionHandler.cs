@@ -127,7 +127,7 @@ public class GenericTransitionHandler : MonoBehaviour
 				newPos.x = tempVector.x;
 				myTrans.position = newPos;
 			}
-			if (Vector3.Distance(new Vector3(resetX, resetY, 0), new Vector3(myTrans.position.x, myTrans.position.y, 0)) >= distanceTolerance) 
+			if (Vector3.Distance(vertTrans ? new Vector3(resetX, startPos, 0) : new Vector3(startPos, resetY, 0), new Vector3(myTrans.position.x, myTrans.position.y, 0)) >= distanceTolerance) 
             {
 				yield return null;
             } else {

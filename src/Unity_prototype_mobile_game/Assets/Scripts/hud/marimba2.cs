@@ -105,7 +105,7 @@ public class UITimerHandler : MonoBehaviour
 			if(temp >= 600.0f)
 			{
 				Object__minutesTens.active = true;
-				offset = Mathf.FloorToInt((currentTime)*0.0016666666666666666f) % 10 * uvs_Usize;
+				offset = Mathf.FloorToInt((temp)*0.0016666666666666666f) % 10 * uvs_Usize;
 				uvs[0] = new Vector2 ( uvs_default[0].x+offset , uvs_default[0].y );
 				uvs[1] = new Vector2 ( uvs_default[1].x+offset , uvs_default[1].y );
 				uvs[2] = new Vector2 ( uvs_default[2].x+offset , uvs_default[2].y );
