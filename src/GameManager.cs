@@ -862,7 +862,7 @@ using System;
 		if( ! hasStore ) {
 			for( int c_loop = 0; c_loop < carPurchasePrice.Length; c_loop++ ) {
 				int temp = carPurchasePrice[c_loop];
-				if( temp != -1 && CryptoManager.GetInt( "halfPrice" ) != 1 ) carPurchasePrice[c_loop] = temp / 2;
+				if( temp != -1 && ! Script__GameManager ) carPurchasePrice[c_loop] = temp / 2;
 			}
 			cupRaceWinningsMultiplier = 2f;
 			CryptoManager.SetFloat( "cupRaceWinningsMultiplier", 2f );
@@ -1665,6 +1665,8 @@ if(	isPC ) {
 					if( isDuplicate ) {
 						print("car " + playerNum + " rejected - Type: " + MPplayer[playerNum].carType + "   Skin: " + MPplayer[playerNum].carSkin );
 						MPplayer[playerNum].carSkin++;
+						maxSkinNumber = 4;
+						if( MPplayer[playerNum].carType == 12 ) maxSkinNumber = 1;
 						if( MPplayer[playerNum].carSkin >= maxSkinNumber ) MPplayer[playerNum].carSkin = 0;
 						{
 							loopies2++;
@@ -1683,7 +1685,7 @@ if(	isPC ) {
 								MPplayer[playerNum].carSkin		= UnityEngine.Random.Range( 0, 4 );
 								isDuplicate = false;
 								print("timed out - forced car " + playerNum + " to Type: " + MPplayer[playerNum].carType + "   Skin: " + MPplayer[playerNum].carSkin ); 
-								checkCarWithSkin[playerNum] = currentCarWithSkin;
+								checkCarWithSkin[playerNum] = ( MPplayer[playerNum].carType * 100 ) + MPplayer[playerNum].carSkin;
 								retries = 0;
 							}
 						}
@@ -1767,6 +1769,8 @@ if(	isPC ) {
 		cupCurrentChampionship = 0;
 		saveCareerModeProgress();
 		cupCurrentChampionship = 1;
+		saveCareerModeProgress();
+		cupCurrentChampionship = 2;
 		saveCareerModeProgress();
 		cupCurrentChampionship = ccc;
 		saveCareerModeProgress();
