@@ -87,6 +87,11 @@ public class SceneScriptsTest : GameTest
 		CarCollisionParticleHandler effects = Find("CarCollisionEffectContainer").GetComponent<CarCollisionParticleHandler>();
 		Assert.True(Engine.RunUntil(() => effects.debris_Medium.emittedCount + effects.debris_Hard.emittedCount > 0, 1f));
 		Assert.True(Car(1).GetComponent<CarCollisionEffectHandler>().sourceToPlayFrom.isPlaying || Car(0).GetComponent<CarCollisionEffectHandler>().sourceToPlayFrom.isPlaying);
+		Vector3 across = (Car(2).transform.position - Car(3).transform.position).normalized;   // a soft knock
+		Car(3).transform.position = Car(2).transform.position - across;
+		Car(3).rigidbody.velocity = across * 4f;
+		Assert.True(Engine.RunUntil(() => effects.debris_Soft.emittedCount > 0, 1f));
+		Assert.Equal(Car(3).GetComponent<CarCollisionEffectHandler>().soundToPlay[0], Car(3).GetComponent<CarCollisionEffectHandler>().sourceToPlayFrom.clip);
 		Assert.NotEqual(balloon, Find("Balloon").transform.position);
 
 		Assert.True(Engine.RunUntil(() => Game.ready, 10f));

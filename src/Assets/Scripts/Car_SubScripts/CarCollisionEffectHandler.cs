@@ -35,7 +35,7 @@ public class CarCollisionEffectHandler : MonoBehaviour
 		int impactLevel;
 		if (collision.gameObject.layer == 12)
 		{
-			for (impactLevel = _impactThreshold.Length - 1; impactLevel > 0; impactLevel--)
+			for (impactLevel = _impactThreshold.Length - 1; impactLevel >= 0; impactLevel--)
 			{
 				if (!(collision.relativeVelocity.magnitude <= _impactThreshold[impactLevel]))
 				{
@@ -67,7 +67,7 @@ public class CarCollisionEffectHandler : MonoBehaviour
 			{
 				return;
 			}
-			for (impactLevel = _impactThreshold.Length - 1; impactLevel > 0; impactLevel--)
+			for (impactLevel = _impactThreshold.Length - 1; impactLevel >= 0; impactLevel--)
 			{
 				if (!(collision.relativeVelocity.magnitude <= _impactThreshold_CarVsWall[impactLevel]))
 				{
