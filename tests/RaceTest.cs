@@ -214,4 +214,19 @@ public class RaceTest : GameTest
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Equal(0, Engine.ErrorCount);
 	}
+
+	[Fact]
+	public void ACarThatBacksOverTheLineAndDrivesOnCountsItsNextLap()
+	{
+		StartOneLapRace();
+		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		while (System.Math.Atan2(Car(0).transform.position.z, Car(0).transform.position.x) < 0.7) DriveWithKeys(0.1f);   // past the second marker
+		Car(0).transform.position = GameObject.Find("Marker0").transform.position;   // back over the line
+		Engine.Run(0.1f);
+		Car(0).transform.position = Scenes.Ring(-0.25f, Scenes.Radius, 0.3f);
+		float start = Time.time;
+		while (!GameObject.Find("Result-Logic") && Time.time < start + 20f) DriveWithKeys(0.1f);
+		Assert.True(GameObject.Find("Result-Logic"), "no lap counted in " + (Time.time - start) + "s");
+		Assert.Equal(0, Engine.ErrorCount);
+	}
 }

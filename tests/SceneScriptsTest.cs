@@ -87,7 +87,7 @@ public class SceneScriptsTest : GameTest
 		CarCollisionParticleHandler effects = Find("CarCollisionEffectContainer").GetComponent<CarCollisionParticleHandler>();
 		Assert.True(Engine.RunUntil(() => effects.debris_Medium.emittedCount + effects.debris_Hard.emittedCount > 0, 1f));
 		Assert.True(Car(1).GetComponent<CarCollisionEffectHandler>().sourceToPlayFrom.isPlaying || Car(0).GetComponent<CarCollisionEffectHandler>().sourceToPlayFrom.isPlaying);
-		Vector3 across = (Car(2).transform.position - Car(3).transform.position).normalized;   // a soft knock
+		Vector3 across = (Car(2).transform.position - Car(3).transform.position).normalized;   // the fourth car, set beside the third, knocks it softly
 		Car(3).transform.position = Car(2).transform.position - across;
 		Car(3).rigidbody.velocity = across * 4f;
 		Assert.True(Engine.RunUntil(() => effects.debris_Soft.emittedCount > 0, 1f));

@@ -84,6 +84,10 @@ public class CarLapCounterHandler : UnityEngine.MonoBehaviour
 				{
 					movingForward = false;
 				}
+				else if(lastMarkerPassed == 0)
+				{
+					movingForward = true;
+				}
 			}
 			else if(thisMarker > lastMarkerPassed && movingForward == true)
 			{
@@ -114,7 +118,7 @@ public class CarLapCounterHandler : UnityEngine.MonoBehaviour
 	{
 		if(lastMarkerPassed != 12)
 		{
-			totalMarks = (highestLap * 12) + lastMarkerPassed + markUp;	
+			totalMarks = (highestLap * 12) + thisMarker + markUp;	
 		}
 		else
 		{
