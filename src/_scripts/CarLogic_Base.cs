@@ -331,7 +331,7 @@ public class CarBaseLogic : MonoBehaviour
 		currentTerrainDragFactor = 1.0f;
 		
 		updatePhysicsProperties();
-		setShaderParams(GameObject.Find("CarBody").renderer.material);
+		setShaderParams(transform.Find("CarBody").renderer.material);
 		
 		
 		//attach controller object - multiplayer: user or network object
@@ -550,9 +550,9 @@ public class CarBaseLogic : MonoBehaviour
 		controlledByAI = controller == typeof(CarController_AI);
 		if (isLocalPlayer)
 			if (controlledByAI)
-				GameObject.Find("LogicCollider").tag = "IgnoreMe";
+				transform.Find("LogicCollider").tag = "IgnoreMe";
 			else
-				GameObject.Find("LogicCollider").tag = "PlayerCar";
+				transform.Find("LogicCollider").tag = "PlayerCar";
 	}
 
 	
@@ -1118,8 +1118,8 @@ public class CarBaseLogic : MonoBehaviour
 		if (Application.loadedLevelName == "Track2" || Application.loadedLevelName == "Track2_Night")
 		if (isLocalPlayer)
 		{
-			minIterations += 6;
-			maxIterations += 4;
+			minIterations = 12;
+			maxIterations = 12;
 			rigidBody.solverIterationCount = minIterations;
 			rigidBody.angularDrag = 8.0f;
 		}
