@@ -62,7 +62,7 @@ public class CarController_AI : CarControllerLogic
 		if (GameManager.debugOn) print(RuntimeServices.Coerce(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AI car ", RuntimeServices.Coerce(Script__CarBaseLogic.carNum, typeof(object))), " difficulty: "), RuntimeServices.Coerce(_difficulty, typeof(object))), "   (based on race num "), RuntimeServices.Coerce(GameManager.cupCurrentRace[GameManager.cupCurrentChampionship], typeof(object))), ")"), typeof(string)));
 		if (GameManager.debugOn) print(RuntimeServices.Coerce(RuntimeServices.op_Addition("         speedModifier: ", RuntimeServices.Coerce(speedModifier, typeof(object))), typeof(string)));
 		aiPathBias = (float)(((float)(UnityEngine.Random.value + UnityEngine.Random.value)) * 0.5f);
-		if ((Script__CarBaseLogic.carNum == 0) || GameManager.TEST_BalanceTestMode) aiPathBias = (float)0.15f; else if ((GameManager.game_Mode == gameMode.career)) aiPathBias = (float)Mathf.Max((float)(1.2f - _difficulty - (UnityEngine.Random.value + UnityEngine.Random.value) * 0.1f), (float)1f);
+		if ((Script__CarBaseLogic.carNum == 0) || GameManager.TEST_BalanceTestMode) aiPathBias = (float)0.15f; else if ((GameManager.game_Mode == gameMode.career)) aiPathBias = (float)Mathf.Min((float)(1.2f - _difficulty - (UnityEngine.Random.value + UnityEngine.Random.value) * 0.1f), (float)1f);
 		totalNavPoints = aiManager.totalNavPoints;
 		aiBiasedPath = new Vector3[totalNavPoints];
 		if (GameManager.debugOn) Debug.Log(RuntimeServices.Coerce(RuntimeServices.op_Addition("total num of waypoints = ", RuntimeServices.Coerce(totalNavPoints, typeof(object))), typeof(string)));

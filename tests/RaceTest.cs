@@ -229,4 +229,21 @@ public class RaceTest : GameTest
 		Assert.True(GameObject.Find("Result-Logic"), "no lap counted in " + (Time.time - start) + "s");
 		Assert.Equal(0, Engine.ErrorCount);
 	}
+
+	[Fact]
+	public void LateInTheCareerTheAICarTakesTheFastLine()
+	{
+		Boot();
+		P31Prefs.SetInt("hasSeenControlsTutorial", 1);
+		GameManager.cupCurrentChampionship = 0;
+		GameManager.cupCurrentRace[0] = 80;   // the cup's 81st race, chosen: difficulty 0.8
+		GameManager.initGame(gameMode.career, 1, 1, 1, 6, true);
+		Application.LoadLevel(GameManager.levelFileName[1]);
+		Engine.Run(0.5f);
+		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		Engine.Run(0.5f);
+		Assert.InRange(Car(1).GetComponent<CarController_AI>().aiPathBias, 0.2f, 0.4f);   // 0 the fast line, 1 the slow
+		Assert.Equal(0, Engine.ErrorCount);
+		GameManager.cupCurrentRace[0] = 0;
+	}
 }
