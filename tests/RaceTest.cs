@@ -61,6 +61,7 @@ public class RaceTest : GameTest
 			Assert.True(Vector3.Distance(GameObject.Find("RaceSpawn" + (car + 1)).transform.position, Car(car).transform.position) < 0.5f);
 			Assert.Equal(car == 0, Car(car).GetComponent<CarController_UserInput>() != null);
 			Assert.Equal(car != 0, Car(car).GetComponent<CarController_AI>() != null);
+			Assert.NotEqual(Car(car).transform.Find("CarBody").GetComponent<MeshFilter>().mesh.uv[2], Car(car).transform.Find("Wheel_BackLeft").GetComponent<MeshFilter>().mesh.uv[2]);   // the wheels' own texture in the atlas
 		}
 		Engine.Run(2f);
 		Assert.NotNull(GameObject.Find("tutorial_controls(Clone)"));

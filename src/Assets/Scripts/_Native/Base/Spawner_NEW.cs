@@ -196,7 +196,7 @@ public class Spawner : MonoBehaviour
 					Vector2[] wheelAtlasUVs = new Vector2[wheelUVs.Length];
 					for (int uvIndex = 0; uvIndex < wheelUVs.Length; uvIndex++)
 					{
-						wheelAtlasUVs[uvIndex] = new Vector2(wheelUVs[uvIndex].x * width + x, wheelUVs[uvIndex].y * height + y);
+						wheelAtlasUVs[uvIndex] = new Vector2(wheelUVs[uvIndex].x * atlasRects[i * 4 + 3].width + atlasRects[i * 4 + 3].x, wheelUVs[uvIndex].y * atlasRects[i * 4 + 3].height + atlasRects[i * 4 + 3].y);
 					}
 					wheelMeshFilter = wheelObject.GetComponent(typeof(MeshFilter)) as MeshFilter;
 					wheelMeshFilter.mesh.uv = wheelAtlasUVs;
