@@ -73,11 +73,10 @@ public class ReplayHandler : MonoBehaviour
 		{
 			if(hit == replayCameraTrigger[i])
 			{
+				replayCamera[activeCamera].enabled = false;
 				activeCamera = i;
 				
-				mainCamera.transform.position = replayCamera[i].transform.position;
-				mainCamera.transform.rotation = replayCamera[i].transform.rotation;
-				mainCamera.fieldOfView = replayCamera[i].fieldOfView;
+				replayCamera[i].enabled = true;
 				
 			}
 		}
