@@ -49,9 +49,16 @@ public class SkinSelector : MonoBehaviour
         }
         if (P31Prefs.GetInt("careerCar") == car && chooseSkinOnBoot)
         {
+            int randomSkin = presentSkin;
             presentSkin = P31Prefs.GetInt("careerSkin");
             print("present skin is " + presentSkin);
-            skinCar(0.25f * presentSkin);
+            if (isMenu)
+            {
+                presentSkin -= 1;
+                incrementSkinMenu();
+            }
+            else
+                skinCar(0.25f * (presentSkin - randomSkin));
         }
     }
 
@@ -166,7 +173,8 @@ public class SkinSelector : MonoBehaviour
                 skinCar(0.25f);
             }
         }
-        P31Prefs.SetInt("careerSkin", presentSkin);
+        if (isMenu)
+            P31Prefs.SetInt("careerSkin", presentSkin);
         print("Skin set as " + presentSkin);
     }
 
