@@ -554,10 +554,10 @@ public class CarController_UserInput : CarControllerLogic
 			
 			
 			if(Input.GetKey("left") && !(steeringTorque < inputMin))
-				steeringTorque -= 0.18f;
+				steeringTorque = Mathf.Max(steeringTorque - 0.18f, inputMin);
 			
 			if(Input.GetKey("right") && !(steeringTorque > inputMax))
-				steeringTorque += 0.18f;
+				steeringTorque = Mathf.Min(steeringTorque + 0.18f, inputMax);
 			
 			if (Input.GetKey("joystick button 1") || Input.GetKey("joystick button 3") || Input.GetKey (KeyCode.LeftShift))
 			{
@@ -591,7 +591,7 @@ public class CarController_UserInput : CarControllerLogic
 						
 						
 					}
-					break;
+					continue;
 				}
 				else
 				{
@@ -746,7 +746,7 @@ public class CarController_UserInput : CarControllerLogic
 				}
 				else
 				{
-					if ((touch_X > (0.5f * inverseAspect)) && (touch_Y < 0.3f))	
+					if ((touch_X > (1 - (0.5f * inverseAspect))) && (touch_Y < 0.3f))	
 						UI_controls_Nitro_down = true;
 				}	
 			}
