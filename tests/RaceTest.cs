@@ -61,6 +61,7 @@ public class RaceTest : GameTest
 			Assert.True(Vector3.Distance(GameObject.Find("RaceSpawn" + (car + 1)).transform.position, Car(car).transform.position) < 0.5f);
 			Assert.Equal(car == 0, Car(car).GetComponent<CarController_UserInput>() != null);
 			Assert.Equal(car != 0, Car(car).GetComponent<CarController_AI>() != null);
+			Assert.NotEqual(Car(car).transform.Find("CarBody").GetComponent<MeshFilter>().mesh.uv[2], Car(car).transform.Find("Wheel_BackLeft").GetComponent<MeshFilter>().mesh.uv[2]);   // the wheels' own texture in the atlas
 		}
 		Engine.Run(2f);
 		Assert.NotNull(GameObject.Find("tutorial_controls(Clone)"));
@@ -213,5 +214,37 @@ public class RaceTest : GameTest
 		Press("wait 3");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Equal(0, Engine.ErrorCount);
+	}
+
+	[Fact]
+	public void ACarThatBacksOverTheLineAndDrivesOnCountsItsNextLap()
+	{
+		StartOneLapRace();
+		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		while (System.Math.Atan2(Car(0).transform.position.z, Car(0).transform.position.x) < 0.7) DriveWithKeys(0.1f);   // past the second marker
+		Car(0).transform.position = GameObject.Find("Marker0").transform.position;   // back over the line
+		Engine.Run(0.1f);
+		Car(0).transform.position = Scenes.Ring(-0.25f, Scenes.Radius, 0.3f);
+		float start = Time.time;
+		while (!GameObject.Find("Result-Logic") && Time.time < start + 20f) DriveWithKeys(0.1f);
+		Assert.True(GameObject.Find("Result-Logic"), "no lap counted in " + (Time.time - start) + "s");
+		Assert.Equal(0, Engine.ErrorCount);
+	}
+
+	[Fact]
+	public void LateInTheCareerTheAICarTakesTheFastLine()
+	{
+		Boot();
+		P31Prefs.SetInt("hasSeenControlsTutorial", 1);
+		GameManager.cupCurrentChampionship = 0;
+		GameManager.cupCurrentRace[0] = 80;   // the cup's 81st race, chosen: difficulty 0.8
+		GameManager.initGame(gameMode.career, 1, 1, 1, 6, true);
+		Application.LoadLevel(GameManager.levelFileName[1]);
+		Engine.Run(0.5f);
+		Assert.True(Engine.RunUntil(() => Game.ready, 10f));
+		Engine.Run(0.5f);
+		Assert.InRange(Car(1).GetComponent<CarController_AI>().aiPathBias, 0.2f, 0.4f);   // 0 the fast line, 1 the slow
+		Assert.Equal(0, Engine.ErrorCount);
+		GameManager.cupCurrentRace[0] = 0;
 	}
 }
