@@ -76,6 +76,9 @@ public class ReplayHandler : MonoBehaviour
 				replayCamera[activeCamera].enabled = false;
 				activeCamera = i;
 				
+				mainCamera.transform.position = replayCamera[i].transform.position;
+				mainCamera.transform.rotation = replayCamera[i].transform.rotation;
+				mainCamera.fieldOfView = replayCamera[i].fieldOfView;
 				replayCamera[i].enabled = true;
 				
 			}
