@@ -230,7 +230,7 @@ public class MultiplayerGUI : MonoBehaviour {
 			{
 				// We want to correct if we are in 1.5 using 1.4 cars
 				// as lonmg as the min client version supports 1.4 cars
-                if (!(double.Parse(GameManager.minClientVersion) >= 1.5f))
+                if (!(double.Parse(GameManager.minClientVersion, System.Globalization.CultureInfo.InvariantCulture) > 1.5f) && playerDesc._carType > 17)
                 {
                     Debug.Log("!!!!!!!!!ROLLING BACK CAR VERSION");
                     playerDesc._carType = 0;
@@ -385,7 +385,7 @@ public class MultiplayerGUI : MonoBehaviour {
 		{
 		// We want to correct if we are in 1.5 using 1.4 cars
 				// as lonmg as the min client version supports 1.4 cars
-                if (!(double.Parse(GameManager.minClientVersion) > 1.5f) && connectedPlayer._carType > 17)
+                if (!(double.Parse(GameManager.minClientVersion, System.Globalization.CultureInfo.InvariantCulture) > 1.5f) && connectedPlayer._carType > 17)
                 {
                     connectedPlayer._carType = 0;
                 }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -181,6 +182,33 @@ public class MultiplayerTest : GameTest
 		Assert.False(GameObject.Find("Car2"));
 		Assert.True(GameManager.MPplayer[1]._netID == "" && !GameManager.MPplayer[1].carObject);
 		Assert.Equal(0, Engine.ErrorCount);
+	}
+
+	// A phone whose numbers read "1,5" (the example's start sets the invariant culture): a session whose minimum
+	// client version (1.4) has none of the cars past 17, and the GameKit sample's touch message from a peer.
+	[Fact]
+	public void InACommaLocaleTheLobbyKeepsToTheCarsOfOlderClientsAndAPeersTouchArrives()
+	{
+		GameManager.minClientVersion = "1.4";
+		try {
+			HostLobby();
+			Press("wait 1");
+			for (int car = 0; car < 20; car++) Menu.cachedCarUnlocks[GameManager.carDisplayName[car] + "_unlocked"] = car == 0 || car == 16 || car > 17 ? 1 : 0;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Press("toggleMpCarModel");
+			Press("toggleMpCarModel");   // 17 is locked and 18 is past the limit: the first car
+			GameKitTestObjectJS sample = new GameObject("GameKitTestObject").AddComponent<GameKitTestObjectJS>();
+			sample.someTransform = sample.transform;
+			sample.touchMovedToLocation("1.5,-2.25");
+			Assert.Equal(new Vector3(1.5f, -2.25f, 0f), sample.transform.position);
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			Press("toggleMpCarModel");
+			Press("wait 1");
+			Assert.Equal(GameManager.carDisplayName[16], Menu.mpHostCarLabel[0].Text);   // an older car is sent as it is
+		} finally {
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			GameManager.minClientVersion = GameManager.gameVersion;
+		}
 	}
 
 	[Fact]

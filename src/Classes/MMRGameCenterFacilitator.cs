@@ -9,7 +9,7 @@ public class MMRGameCenterFacilitator : MonoBehaviour {
 	public bool OnMultiplayerMenu = false;
 	public bool OnFeedbackMenu = false;
 
-	bool _feedbackShown = false;
+	string _feedbackShown = null; // the status the feedback menu shows
 
 	public string WanNetID {
 		get {
@@ -22,13 +22,9 @@ public class MMRGameCenterFacilitator : MonoBehaviour {
 
 	public virtual void Update() {
 		if( !OnFeedbackMenu ) {
-			_feedbackShown = false;
+			_feedbackShown = null;
 			return;
 		}
-		if( _feedbackShown ) {
-			return;
-		}
-		_feedbackShown = true;
 
 		GameObject menuLogic = GameObject.Find( "MenuLogic" );
 		if( menuLogic == null ) {
@@ -44,6 +40,10 @@ public class MMRGameCenterFacilitator : MonoBehaviour {
 		} else {
 			status = "Waiting for players...";
 		}
+		if( status == _feedbackShown ) {
+			return;
+		}
+		_feedbackShown = status;
 		menuLogic.SendMessage( "SetFeedbackMenuItem", new string[] { "1", status }, SendMessageOptions.DontRequireReceiver );
 	}
 }

@@ -371,6 +371,7 @@ public virtual void LoginToGameCenter()
         saveName();
         StartCoroutine( animMainMenu(0,0));
         multiplayerPanel.Invoke("Dismiss",0);
+        StopCoroutine("UpdateLoginPanelButtonStatus");
         hideSearchingPanel();
         mainCamera.animation["Start-To-Multi"].time = mainCamera.animation["Start-To-Multi"].length;
         mainCamera.animation["Start-To-Multi"].speed = -1;

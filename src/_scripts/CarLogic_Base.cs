@@ -367,7 +367,7 @@ public class CarBaseLogic : MonoBehaviour
 			}
 			else if (NetService.connectionMode == NetService.ConnectionMode.MasterServer)
 			{
-				if(double.Parse(GameManager.minClientVersion) <= (1.5f))
+				if(double.Parse(GameManager.minClientVersion, System.Globalization.CultureInfo.InvariantCulture) <= (1.5f))
 				{
 				var thisScript15 = carObj.GetComponent(typeof(NetworkRigidbody15)) as NetworkRigidbody15;
 				Debug.Log(((thisScript15==null)).ToString() + " THAT THE THING IS NULL");

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 [Serializable]
 public class GameKitTestObjectJS : MonoBehaviour {
@@ -20,6 +21,18 @@ public class GameKitTestObjectJS : MonoBehaviour {
 		GameKitManager.receivedConnectionRequestFromPeer += receivedConnectionRequestFromPeer;
 		GameKitManager.peerConnectedForVoiceChat += onPeerConnectedForVoiceChat;
 		GameKitManager.peerDisconnectedFromVoiceChat += onPeerDisconnectedFromVoiceChat;
+	}
+	
+	
+	public virtual void OnDestroy() {
+		GameKitManager.peerConnected -= onPeerConnected;
+		GameKitManager.peerDisconnected -= onPeerDisconnect;
+		GameKitManager.peerPickerCancelled -= onPeerPickerCanceled;
+		GameKitManager.peerBecameAvailable -= peerBecameAvailable;
+		GameKitManager.peerBecameUnavailable -= peerBecameUnavailable;
+		GameKitManager.receivedConnectionRequestFromPeer -= receivedConnectionRequestFromPeer;
+		GameKitManager.peerConnectedForVoiceChat -= onPeerConnectedForVoiceChat;
+		GameKitManager.peerDisconnectedFromVoiceChat -= onPeerDisconnectedFromVoiceChat;
 	}
 	
 	
@@ -89,7 +102,7 @@ public class GameKitTestObjectJS : MonoBehaviour {
 						var fixedTouch = Camera.main.ScreenToWorldPoint( touchPoint );
 
 						// build a string to send out
-						string touchData = fixedTouch.x + "," + fixedTouch.y;
+						string touchData = fixedTouch.x.ToString( CultureInfo.InvariantCulture ) + "," + fixedTouch.y.ToString( CultureInfo.InvariantCulture );
 					
 						// send our data
 						GameKitBinding.sendData( "GameKitTestObject", "touchMovedToLocation", touchData, false );
@@ -107,8 +120,8 @@ public class GameKitTestObjectJS : MonoBehaviour {
 	public virtual void touchMovedToLocation( String param ) {
 		var tokens = param.Split( new char[]{','} );
 		if( tokens.Length == 2 ) {
-			var xPoint = float.Parse( tokens[0] );
-			var yPoint = float.Parse( tokens[1] );
+			var xPoint = float.Parse( tokens[0], CultureInfo.InvariantCulture );
+			var yPoint = float.Parse( tokens[1], CultureInfo.InvariantCulture );
 			
 			var fixedPoint = new Vector3( xPoint, yPoint, 0 );
 			someTransform.position = fixedPoint;

@@ -44,8 +44,8 @@ public class GlobalEventController : MonoBehaviour {
         string[] fields = data.Split(";"[0]);
         if ((fields.Length == 3)) {
             int carNo = int.Parse(fields[0]);
-            float raceTime = float.Parse(fields[1]);
-            float bestLapTime = float.Parse(fields[2]);
+            float raceTime = float.Parse(fields[1], System.Globalization.CultureInfo.InvariantCulture);
+            float bestLapTime = float.Parse(fields[2], System.Globalization.CultureInfo.InvariantCulture);
             if (((carNo < 0) || (carNo >= lapStore.Length) || (carNo >= raceStore.Length) || (carNo >= carStore.Length))) {
                 return;
             }
@@ -57,7 +57,7 @@ public class GlobalEventController : MonoBehaviour {
     
     public static void SendEndOfRaceEvent(int carNo, float raceTime, float bestLapTime) {
         string data = null;
-        data = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(carNo, ";"), raceTime), ";"), bestLapTime);
+        data = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(carNo, ";"), raceTime.ToString(System.Globalization.CultureInfo.InvariantCulture)), ";"), bestLapTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
         NetService.BroadcastMessageToEveryone(_instance, "RecieveEndOfRaceTime", data, true);
     }
     
@@ -258,6 +258,9 @@ public class GlobalEventController : MonoBehaviour {
     [RPC]
     public virtual void RecievePlayerFireNitro(string senderNetID) {
         GameObject gameObject = GameObject.Find(RuntimeServices.op_Addition("Car", senderNetID));
+        if ((gameObject == null)) {
+            return;
+        }
         CarBaseLogic tickReceiver = ((CarBaseLogic)(gameObject.GetComponent(typeof(CarBaseLogic))));
         tickReceiver.control_FireNitro = true;
     }

@@ -58,7 +58,7 @@ public class NetworkPlayerDesc : IComparable {
     
     public virtual string PackItself() {
         string data = _netID;
-        data = RuntimeServices.op_Addition(data, RuntimeServices.op_Addition(";", _userName));
+        data = RuntimeServices.op_Addition(data, RuntimeServices.op_Addition(";", _userName.Replace(";"[0], ":"[0])));
         data = RuntimeServices.op_Addition(data, RuntimeServices.op_Addition(";", _carType));
         data = RuntimeServices.op_Addition(data, RuntimeServices.op_Addition(";", _carSkin));
         data = RuntimeServices.op_Addition(data, RuntimeServices.op_Addition(";", _isReady));

@@ -754,7 +754,7 @@ public partial class MenuLogic : MonoBehaviour
 			beep();
 			currentQuickCar++;
 			int MAX_CAR_NUM;
-			if ((((float.Parse(GameManager.minClientVersion) > 1.5f)) || (currentQuickCar <= 17)))
+			if ((float.Parse(GameManager.minClientVersion, System.Globalization.CultureInfo.InvariantCulture) > 1.5f))
 			{
 				MAX_CAR_NUM = (quickRaceCars.Length - 1);
 			}
@@ -773,7 +773,7 @@ public partial class MenuLogic : MonoBehaviour
 			while ((!RuntimeServices.EqualityOperator(cachedCarUnlocks[new StringBuilder().Append(GameManager.carDisplayName[currentQuickCar]).Append("_unlocked").ToString()], 1)))
 			{
 				currentQuickCar++;
-				if ((currentQuickCar > (quickRaceCars.Length - 1)))
+				if ((currentQuickCar > MAX_CAR_NUM))
 				{
 					currentQuickCar = 0;
 					break;
