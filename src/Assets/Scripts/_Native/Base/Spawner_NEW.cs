@@ -171,6 +171,7 @@ public class Spawner : MonoBehaviour
 				}
 				meshFilter = carBody.GetComponent(typeof(MeshFilter)) as MeshFilter;
 				meshFilter.sharedMesh.uv = atlasUVs;
+				Rect wheelRect = atlasRects[i * 4 + 3];
 				for (int wheel = 0; wheel < 4; wheel++)
 				{
 					string wheelPath = string.Empty;
@@ -196,7 +197,7 @@ public class Spawner : MonoBehaviour
 					Vector2[] wheelAtlasUVs = new Vector2[wheelUVs.Length];
 					for (int uvIndex = 0; uvIndex < wheelUVs.Length; uvIndex++)
 					{
-						wheelAtlasUVs[uvIndex] = new Vector2(wheelUVs[uvIndex].x * atlasRects[i * 4 + 3].width + atlasRects[i * 4 + 3].x, wheelUVs[uvIndex].y * atlasRects[i * 4 + 3].height + atlasRects[i * 4 + 3].y);
+						wheelAtlasUVs[uvIndex] = new Vector2(wheelUVs[uvIndex].x * wheelRect.width + wheelRect.x, wheelUVs[uvIndex].y * wheelRect.height + wheelRect.y);
 					}
 					wheelMeshFilter = wheelObject.GetComponent(typeof(MeshFilter)) as MeshFilter;
 					wheelMeshFilter.mesh.uv = wheelAtlasUVs;
