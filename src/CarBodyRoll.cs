@@ -31,8 +31,8 @@ public class CarBodyRoll : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		thisCarRigidBody = ((Rigidbody)GetComponent("Rigidbody"));
-		thisCarBodyTrans = ((Transform)(((Transform)thisCarRigidBody.transform.Find("CarBody")).GetComponent("Transform")));
+		thisCarRigidBody = (Rigidbody)GetComponent("Rigidbody");
+		thisCarBodyTrans = (Transform)thisCarRigidBody.transform.Find("CarBody").GetComponent("Transform");
 		thisCarBodyRoll = 0f;
 		thisCarBodyRock = 0f;
 		thisCarPrevSpeed = 0f;
@@ -43,7 +43,7 @@ public class CarBodyRoll : MonoBehaviour
 	public virtual void SetTyresUpgradeLevel(int upgradeLevel)
 	{
 		tyresUpgradeLevel = upgradeLevel;
-		upgradedRideHeight = (float)rideHeight - ((float)0.0175f * (float)upgradeLevel);
+		upgradedRideHeight = rideHeight - 0.0175f * (float)upgradeLevel;
 		print(RuntimeServices.Coerce(RuntimeServices.op_Addition("tyreLevel set to ", RuntimeServices.Coerce(upgradeLevel, typeof(object))), typeof(string)));
 	}
 	
@@ -54,18 +54,18 @@ public class CarBodyRoll : MonoBehaviour
 	
 	public virtual void UpdateBodyRoll(Vector3 carVelocity)
 	{
-		drift = ((float)Utils.GetSignedXZAngle(carVelocity, thisCarBodyTrans.right));
-		targetBodyRoll = (float)((((float)((float)drift * (float)carVelocity.magnitude)) * (float)driftSpeedModifier) / (float)((float)((float)tyresUpgradeLevel * (float)0.5f) + (float)1));
-		targetBodyRoll = (float)Mathf.Clamp((float)targetBodyRoll, (float)(-maxCarRoll), (float)maxCarRoll);
-		thisCarBodyRoll = (float)Mathf.Lerp((float)thisCarBodyRoll, (float)targetBodyRoll, (float)carRollSpeed);
+		drift = Utils.GetSignedXZAngle(carVelocity, thisCarBodyTrans.right);
+		targetBodyRoll = drift * carVelocity.magnitude * driftSpeedModifier / ((float)tyresUpgradeLevel * 0.5f + 1f);
+		targetBodyRoll = Mathf.Clamp(targetBodyRoll, -maxCarRoll, maxCarRoll);
+		thisCarBodyRoll = Mathf.Lerp(thisCarBodyRoll, targetBodyRoll, carRollSpeed);
 	}
 	
 	public virtual void UpdateBodyRock(Vector3 carVelocity)
 	{
-		targetBodyRock += (float)((((float)((float)carVelocity.magnitude - thisCarPrevSpeed) * (float)rockSpeedModifier) / (float)((float)tyresUpgradeLevel + (float)1)));
-		targetBodyRock *= (float)0.9f;
-		targetBodyRock = (float)Mathf.Clamp((float)targetBodyRock, (float)(-maxCarRock), (float)maxCarRock);
-		thisCarBodyRock = (float)Mathf.Lerp((float)thisCarBodyRock, (float)targetBodyRock, (float)carRockSpeed);
+		targetBodyRock += (carVelocity.magnitude - thisCarPrevSpeed) * rockSpeedModifier / ((float)tyresUpgradeLevel + 1f);
+		targetBodyRock *= 0.9f;
+		targetBodyRock = Mathf.Clamp(targetBodyRock, -maxCarRock, maxCarRock);
+		thisCarBodyRock = Mathf.Lerp(thisCarBodyRock, targetBodyRock, carRockSpeed);
 	}
 	
 	public virtual void Update()
@@ -74,7 +74,7 @@ public class CarBodyRoll : MonoBehaviour
 		UpdateBodyRoll(carVelocity);
 		UpdateBodyRock(carVelocity);
 		thisCarPrevSpeed = carVelocity.magnitude;
-		thisCarBodyTrans.localEulerAngles = new Vector3((float)thisCarBodyRoll, (float)thisCarBodyRock, (float)0f);
-		thisCarBodyTrans.localPosition = new Vector3((float)defaultPosX, (float)defaultPosY, (float)upgradedRideHeight);
+		thisCarBodyTrans.localEulerAngles = new Vector3(thisCarBodyRoll, thisCarBodyRock, 0f);
+		thisCarBodyTrans.localPosition = new Vector3(defaultPosX, defaultPosY, upgradedRideHeight);
 	}
 }

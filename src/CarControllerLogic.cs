@@ -11,7 +11,7 @@ public class CarControllerLogic : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		Script__CarBaseLogic = (CarBaseLogic)((CarBaseLogic)GetComponent(typeof(CarBaseLogic)));
+		Script__CarBaseLogic = (CarBaseLogic)GetComponent(typeof(CarBaseLogic));
 	}
 	
 	public virtual void setRespawnNavPoint()

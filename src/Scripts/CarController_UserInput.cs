@@ -505,7 +505,7 @@ public class CarController_UserInput : CarControllerLogic
 			UI_controls_Accel_down = false;
 			UI_controls_Nitro_down = false;
 			
-			playerControlScheme = (int)GameManager.user_settings_ControlScheme;
+			playerControlScheme = GameManager.user_settings_ControlScheme;
 			input_controlFlip = GameManager.user_settings_ControlFlip;
 			input_controlAutoAccelerateActive = GameManager.user_settings_ControlAutoAccelerate;
 

@@ -155,7 +155,7 @@ public class Base_GameLogic_NEW : MonoBehaviour
 		if(GameManager.game_Mode == gameMode.none) 
 			GameManager.initGame(gameMode.quickRace, 0, 5, 1, 6, false);
 		
-		totalLaps = (int)GameManager.race_NumLaps;
+		totalLaps = GameManager.race_NumLaps;
 		
 		UI_InGame = (GameObject)Instantiate(InGameUIPrefab, new Vector3(-100, 0, 0), Quaternion.identity);
 		Script__GameUIHandler = (GameUIHandler)UI_InGame.GetComponent(typeof(GameUIHandler));

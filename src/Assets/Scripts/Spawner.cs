@@ -66,8 +66,8 @@ public class Spawner : MonoBehaviour
 			{
 				Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Setting up Multiplayer Car ", GameManager.MPplayer[carIndex]._netID), " "));
 				rigidbody = (Rigidbody)UnityEngine.Object.Instantiate(carPrefabs[GameManager.MPplayer[carIndex].carType], spawnPoints[GameManager.race_PlayerStartPosition[carIndex] - 1].position, spawnPoints[GameManager.race_PlayerStartPosition[carIndex] - 1].rotation);
-				((UnityEngine.Object)rigidbody).name = RuntimeServices.op_Addition("Car", GameManager.MPplayer[carIndex]._netID);
-				carBaseLogic = (CarBaseLogic)((Component)rigidbody).GetComponent(typeof(CarBaseLogic));
+				rigidbody.name = RuntimeServices.op_Addition("Car", GameManager.MPplayer[carIndex]._netID);
+				carBaseLogic = (CarBaseLogic)rigidbody.GetComponent(typeof(CarBaseLogic));
 				carBaseLogic.setCarID(carIndex);
 				carBaseLogic.race_Position = GameManager.race_PlayerStartPosition[carIndex];
 				carBaseLogic.setUpgrades(GameManager.MPplayer[carIndex].upgradeLevel_Tyres, GameManager.MPplayer[carIndex].upgradeLevel_Accel, GameManager.MPplayer[carIndex].upgradeLevel_Speed, GameManager.MPplayer[carIndex].upgradeLevel_Nitro);
@@ -78,22 +78,22 @@ public class Spawner : MonoBehaviour
 					NetConnectionUnityNetwork netConnectionUnityNetwork = NetService.connection as NetConnectionUnityNetwork;
 					string netID = GameManager.MPplayer[carIndex]._netID;
 					Debug.Log(RuntimeServices.op_Addition("passing in : ", GameManager.MPplayer[carIndex]._netID));
-					((Component)rigidbody).networkView.viewID = netConnectionUnityNetwork.GetConnectedNetworkViewID(netID);
-					Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Assigned a NVID", ((Component)rigidbody).networkView.viewID), " to player "), GameManager.MPplayer[carIndex]._netID));
+					rigidbody.networkView.viewID = netConnectionUnityNetwork.GetConnectedNetworkViewID(netID);
+					Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Assigned a NVID", rigidbody.networkView.viewID), " to player "), GameManager.MPplayer[carIndex]._netID));
 				}
-				GameManager.MPplayer[carIndex].carObject = ((Component)rigidbody).gameObject;
+				GameManager.MPplayer[carIndex].carObject = rigidbody.gameObject;
 			}
 		}
 		else if (GameManager.game_Mode == gameMode.timeTrial)
 		{
 			print(" - gameMode.timeTrial");
 			rigidbody = (Rigidbody)UnityEngine.Object.Instantiate(carPrefabs[GameManager.MPplayer[0].carType], spawnPoints[GameManager.race_PlayerStartPosition[0] - 1].position, spawnPoints[GameManager.race_PlayerStartPosition[0] - 1].rotation);
-			((UnityEngine.Object)rigidbody).name = RuntimeServices.op_Addition("Car", carIndex);
-			carBaseLogic = (CarBaseLogic)((Component)rigidbody).GetComponent(typeof(CarBaseLogic));
+			rigidbody.name = RuntimeServices.op_Addition("Car", carIndex);
+			carBaseLogic = (CarBaseLogic)rigidbody.GetComponent(typeof(CarBaseLogic));
 			carBaseLogic.setCarID(0);
 			carBaseLogic.race_Position = 1;
 			carBaseLogic.setRespawnPoint(spawnPoints[0]);
-			GameManager.MPplayer[carIndex].carObject = ((Component)rigidbody).gameObject;
+			GameManager.MPplayer[carIndex].carObject = rigidbody.gameObject;
 			print(RuntimeServices.op_Addition(" - Spawned car 0 locally, with skin ", GameManager.MPplayer[0].carSkin));
 		}
 		else
@@ -104,12 +104,12 @@ public class Spawner : MonoBehaviour
 			for (carIndex = 0; carIndex < GameManager.race_NumCars; carIndex++)
 			{
 				rigidbody = (Rigidbody)UnityEngine.Object.Instantiate(carPrefabs[GameManager.MPplayer[carIndex].carType], spawnPoints[GameManager.race_PlayerStartPosition[carIndex] - 1].position, spawnPoints[GameManager.race_PlayerStartPosition[carIndex] - 1].rotation);
-				((UnityEngine.Object)rigidbody).name = RuntimeServices.op_Addition("Car", carIndex);
-				carBaseLogic = (CarBaseLogic)((Component)rigidbody).GetComponent(typeof(CarBaseLogic));
+				rigidbody.name = RuntimeServices.op_Addition("Car", carIndex);
+				carBaseLogic = (CarBaseLogic)rigidbody.GetComponent(typeof(CarBaseLogic));
 				carBaseLogic.setCarID(carIndex);
 				carBaseLogic.race_Position = carIndex + 1;
 				carBaseLogic.setRespawnPoint(spawnPoints[carIndex]);
-				GameManager.MPplayer[carIndex].carObject = ((Component)rigidbody).gameObject;
+				GameManager.MPplayer[carIndex].carObject = rigidbody.gameObject;
 				print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" - Spawned car ", carIndex), " locally, with skin "), GameManager.MPplayer[carIndex].carSkin));
 			}
 		}
@@ -155,8 +155,8 @@ public class Spawner : MonoBehaviour
 		{
 			for (int i = 0; i < carCount; i++)
 			{
-				GameObject carBody = ((Component)GameManager.MPplayer[i].carObject.transform.Find("CarBody")).gameObject;
-				((Renderer)carBody.renderer).material = atlasMaterial;
+				GameObject carBody = GameManager.MPplayer[i].carObject.transform.Find("CarBody").gameObject;
+				carBody.renderer.material = atlasMaterial;
 				MeshFilter meshFilter = carBody.GetComponent(typeof(MeshFilter)) as MeshFilter;
 				Vector2[] uv = meshFilter.sharedMesh.uv;
 				Vector2[] atlasUVs = new Vector2[uv.Length];
@@ -190,8 +190,8 @@ public class Spawner : MonoBehaviour
 						wheelPath = "Wheel_BackRight";
 						break;
 					}
-					GameObject wheelObject = ((Component)GameManager.MPplayer[i].carObject.transform.Find(wheelPath)).gameObject;
-					((Renderer)wheelObject.renderer).material = atlasMaterial;
+					GameObject wheelObject = GameManager.MPplayer[i].carObject.transform.Find(wheelPath).gameObject;
+					wheelObject.renderer.material = atlasMaterial;
 					MeshFilter wheelMeshFilter = wheelObject.GetComponent(typeof(MeshFilter)) as MeshFilter;
 					Vector2[] wheelUVs = wheelMeshFilter.mesh.uv;
 					Vector2[] wheelAtlasUVs = new Vector2[wheelUVs.Length];

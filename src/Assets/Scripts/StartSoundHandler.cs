@@ -16,18 +16,18 @@ public class StartSoundHandler : MonoBehaviour
 
 	public virtual void SoundTrigger()
 	{
-		((Component)this).audio.Play();
+		audio.Play();
 	}
 
 	public virtual void pauseAudio()
 	{
-		((Component)this).audio.Pause();
+		audio.Pause();
 		allowPlay = true;
 	}
 
 	public virtual void playAudio()
 	{
-		((Component)this).audio.Play();
+		audio.Play();
 	}
 
 	public virtual void Start()
@@ -37,7 +37,7 @@ public class StartSoundHandler : MonoBehaviour
 
 	public virtual void DestroyWhenDone()
 	{
-		UnityEngine.Object.Destroy(((Component)this).gameObject);
+		UnityEngine.Object.Destroy(gameObject);
 	}
 
 	public virtual void Update()
@@ -56,6 +56,6 @@ public class StartSoundHandler : MonoBehaviour
 	public virtual void DestroyOneThing()
 	{
 		Base_GameLogic_NEW.soundState = false;
-		UnityEngine.Object.Destroy(((Component)this).gameObject);
+		UnityEngine.Object.Destroy(gameObject);
 	}
 }

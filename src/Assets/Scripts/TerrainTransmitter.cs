@@ -16,7 +16,7 @@ public class TerrainTransmitter : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		carLogic = (CarBaseLogic)((Component)((Component)other).transform.parent).GetComponent(typeof(CarBaseLogic));
+		carLogic = (CarBaseLogic)other.transform.parent.GetComponent(typeof(CarBaseLogic));
 		carLogic.SetTerrainType(terrainType);
 	}
 
@@ -24,7 +24,7 @@ public class TerrainTransmitter : MonoBehaviour
 	{
 		if (isArea)
 		{
-			carLogic = (CarBaseLogic)((Component)((Component)other).transform.parent).GetComponent(typeof(CarBaseLogic));
+			carLogic = (CarBaseLogic)other.transform.parent.GetComponent(typeof(CarBaseLogic));
 			if (!isExplicit)
 			{
 				carLogic.RevertTerrainType(terrainType);

@@ -10,15 +10,15 @@ public class TerrainTransmitterCustomEmitter : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		CarBaseLogic carBaseLogic = (CarBaseLogic)((Component)((Component)other).transform.parent).GetComponent(typeof(CarBaseLogic));
+		CarBaseLogic carBaseLogic = (CarBaseLogic)other.transform.parent.GetComponent(typeof(CarBaseLogic));
 		carBaseLogic.SetTerrainType(terrainType);
 		carBaseLogic.dustEmitter = emitter;
-		carBaseLogic.dustEmitterTransform = ((Component)emitter).transform;
+		carBaseLogic.dustEmitterTransform = emitter.transform;
 	}
 
 	public virtual void OnTriggerExit(Collider other)
 	{
-		CarBaseLogic carBaseLogic = (CarBaseLogic)((Component)((Component)other).transform.parent).GetComponent(typeof(CarBaseLogic));
+		CarBaseLogic carBaseLogic = (CarBaseLogic)other.transform.parent.GetComponent(typeof(CarBaseLogic));
 		carBaseLogic.RevertTerrainType(terrainType);
 	}
 }

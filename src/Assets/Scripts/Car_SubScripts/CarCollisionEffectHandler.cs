@@ -26,7 +26,7 @@ public class CarCollisionEffectHandler : MonoBehaviour
 		}
 		if (_impactParticleContainer)
 		{
-			_impactParticleHandler = (CarCollisionParticleHandler)((Component)_impactParticleContainer).gameObject.GetComponent(typeof(CarCollisionParticleHandler));
+			_impactParticleHandler = (CarCollisionParticleHandler)_impactParticleContainer.gameObject.GetComponent(typeof(CarCollisionParticleHandler));
 		}
 	}
 
@@ -55,7 +55,7 @@ public class CarCollisionEffectHandler : MonoBehaviour
 					}
 					else if (collision.gameObject.tag != "IgnoreMe")
 					{
-						AudioSource.PlayClipAtPoint(soundToPlay[impactLevel], ((Component)this).transform.position);
+						AudioSource.PlayClipAtPoint(soundToPlay[impactLevel], transform.position);
 					}
 					break;
 				}
@@ -87,7 +87,7 @@ public class CarCollisionEffectHandler : MonoBehaviour
 					}
 					else if (collision.gameObject.tag != "IgnoreMe")
 					{
-						AudioSource.PlayClipAtPoint(soundToPlay_CarVsWall[impactLevel], ((Component)this).transform.position);
+						AudioSource.PlayClipAtPoint(soundToPlay_CarVsWall[impactLevel], transform.position);
 					}
 					break;
 				}
