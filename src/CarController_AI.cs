@@ -142,7 +142,7 @@ public class CarController_AI : CarControllerLogic
 	
 	public virtual float DecayModifier(float modifier, float maxModifier, float recipTime)
 	{
-		if (!(modifier >= -1.401298E-45f)) {
+		if (!(modifier >= -float.Epsilon)) {
 			modifier += Time.deltaTime * recipTime;
 			if (!(modifier <= 0f)) modifier = 0f;
 		} else if (!(modifier <= float.Epsilon)) {

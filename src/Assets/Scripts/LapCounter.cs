@@ -29,7 +29,7 @@ public class LapCounter : MonoBehaviour {
 					{
 						if (num != 0) 
 						{
-							num = 13 - num;
+							num = Base_GameLogic_NEW.maxNoOfMarkers - num;
 						}
 					}
 				}
