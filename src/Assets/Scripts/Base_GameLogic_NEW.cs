@@ -66,8 +66,8 @@ public class Base_GameLogic_NEW : MonoBehaviour
 	public AudioClip raceCompletedSound;
 	public AudioClip raceWonSound;
 
-	private StartSoundHandler soundCheck;
-	private int preventPause;
+	private StartSoundHandler startSoundHandler;
+	private int countdownStarted;
 
 	public GameObject startCam0;
 	public GameObject startCam1;
@@ -138,7 +138,7 @@ public class Base_GameLogic_NEW : MonoBehaviour
 		
 		startSound.transform.parent = Camera.main.transform;
 		
-		soundCheck =  GameObject.Find("Main Camera/startSound(Clone)").GetComponent(typeof(StartSoundHandler)) as StartSoundHandler;
+		startSoundHandler =  GameObject.Find("Main Camera/startSound(Clone)").GetComponent(typeof(StartSoundHandler)) as StartSoundHandler;
 	}
 	
 	public virtual void StartAudio () { AudioListener.volume = 1.0f; }
@@ -302,17 +302,17 @@ public class Base_GameLogic_NEW : MonoBehaviour
         UpdateCamera();
 
         float dragHyst = 60 * ((float)Screen.height/(float)320);
-        float Test_X, Test_Y;
+        float touch_X, touch_Y;
 
-		foreach(Touch uaa in Input.touches)
+		foreach(Touch touch in Input.touches)
         {
-            Test_X = uaa.position.x;
-            Test_Y = uaa.position.y;
+            touch_X = touch.position.x;
+            touch_Y = touch.position.y;
 
-			if (!GlobalEventController.isGamePaused && preventPause == 1 && uaa.phase == TouchPhase.Began && canPause && !(Test_Y <= Screen.height * 0.75f) && !(Test_X <= Screen.width * 0.5f - dragHyst) && !(Test_X >= Screen.width * 0.5f + dragHyst))
+			if (!GlobalEventController.isGamePaused && countdownStarted == 1 && touch.phase == TouchPhase.Began && canPause && !(touch_Y <= Screen.height * 0.75f) && !(touch_X <= Screen.width * 0.5f - dragHyst) && !(touch_X >= Screen.width * 0.5f + dragHyst))
 			{
 				GlobalEventController.PauseGame(true);
-				if(soundState)soundCheck.pauseAudio();
+				if(soundState)startSoundHandler.pauseAudio();
 			}
         
         }
@@ -363,8 +363,8 @@ public class Base_GameLogic_NEW : MonoBehaviour
         if (isReverse) tempCam = reverseCams[1];
         else tempCam = startCam1;
 		
-		preventPause = 1;
-		soundCheck.SoundTrigger();
+		countdownStarted = 1;
+		startSoundHandler.SoundTrigger();
 		
 		mainCam.position = tempCam.transform.position;
 		mainCam.rotation = tempCam.transform.rotation;
