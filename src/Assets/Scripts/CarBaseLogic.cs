@@ -403,7 +403,7 @@ public class CarBaseLogic : MonoBehaviour
 			StartCoroutine(CheckFrameRate());
 	}
 
-	public virtual void DetermineControlSource(bool AIOrPlayer)
+	public virtual void DetermineControlSource(bool forceKeyboardControl)
 	{
 		attachControllerOfType(typeof(CarController_UserInput));
 	}
@@ -414,10 +414,10 @@ public class CarBaseLogic : MonoBehaviour
 		string[] vals = data.Split(';');
 		if (vals.Length == 2)
 		{
-			int lap = System.Int32.Parse(vals[0]);
-			int lastcheck = System.Int32.Parse(vals[1]);
+			int carNo = System.Int32.Parse(vals[0]);
+			int totalMarks = System.Int32.Parse(vals[1]);
 			
-			Script__GameLogic.SetCarRaceProgress(lap, lastcheck);
+			Script__GameLogic.SetCarRaceProgress(carNo, totalMarks);
 		}
 	}
 
@@ -445,10 +445,10 @@ public class CarBaseLogic : MonoBehaviour
 
 	public virtual void UpdateNetworkPlayerSpeed()
 	{
-		Vector3 diff = transform.position;
+		Vector3 currentPos = transform.position;
 
-		carCurrentSpeed = Vector3.Distance( carPreviousPos, diff) / Time.fixedDeltaTime;
-		carPreviousPos = diff;
+		carCurrentSpeed = Vector3.Distance( carPreviousPos, currentPos) / Time.fixedDeltaTime;
+		carPreviousPos = currentPos;
 	}
 	
 	public new IEnumerator CheckFrameRate()
@@ -456,18 +456,18 @@ public class CarBaseLogic : MonoBehaviour
 		MonoBehaviour.print("**************** Now polling framerate ****************");
 		yield return new WaitForSeconds(4);
 		
-		int tempCount = 0;
-		float tempTime = 0;
-		tempTime = Time.time;
+		int framesCounted = 0;
+		float loopStartTime = 0;
+		loopStartTime = Time.time;
 		while(true)
 		{
-			tempCount++;
-			if (Time.time - tempTime > 3) //3 second  loop
+			framesCounted++;
+			if (Time.time - loopStartTime > 3) //3 second  loop
 			{
-				if (tempCount * 0.33f < 30) //if ( < 30fps)
+				if (framesCounted * 0.33f < 30) //if ( < 30fps)
 					break;
-				tempTime = Time.time; //reset time
-				tempCount = 0;
+				loopStartTime = Time.time; //reset time
+				framesCounted = 0;
 			}
 			yield return null;
 		}
@@ -533,17 +533,17 @@ public class CarBaseLogic : MonoBehaviour
 	
 	public virtual new void attachControllerOfType(Type controller)
 	{
-		bool disableState = false;
+		bool enableState = false;
 		if (Script__ControllerLogic)
 		{
 			Destroy(Script__ControllerLogic);
-			disableState = true; //previous state requires this state
+			enableState = true; //previous state requires this state
 		}
 		
 		Script__ControllerLogic = gameObject.AddComponent(controller) as CarControllerLogic;
-		Script__ControllerLogic.enabled = disableState;
+		Script__ControllerLogic.enabled = enableState;
 
-		if (controller == typeof(CarController_AI) && disableState == false)
+		if (controller == typeof(CarController_AI) && enableState == false)
 		{
 			float aiStartDelay = ((AIManager)GameObject.Find("GameLogic").GetComponent(typeof(AIManager))).aiStartDelayTime;
 		}
@@ -693,17 +693,17 @@ public class CarBaseLogic : MonoBehaviour
 		
 		if (carGrounded)
 		{
-			float ss = carTrans.localEulerAngles.z + control_Steering * carSteerSpeed*(Time.deltaTime*60);
-			Vector3 rr = carTrans.localEulerAngles;
-			rr.z = ss;
-			carTrans.localEulerAngles = rr;
+			float steeredAngle = carTrans.localEulerAngles.z + control_Steering * carSteerSpeed*(Time.deltaTime*60);
+			Vector3 carAngles = carTrans.localEulerAngles;
+			carAngles.z = steeredAngle;
+			carTrans.localEulerAngles = carAngles;
 		}
 		else
 		{
-			float ss = carTrans.localEulerAngles.z + control_Steering * carSteerSpeed * 0.1f*(Time.deltaTime*60);
-			Vector3 rr = carTrans.localEulerAngles;
-			rr.z = ss;
-			carTrans.localEulerAngles = rr;
+			float steeredAngle = carTrans.localEulerAngles.z + control_Steering * carSteerSpeed * 0.1f*(Time.deltaTime*60);
+			Vector3 carAngles = carTrans.localEulerAngles;
+			carAngles.z = steeredAngle;
+			carTrans.localEulerAngles = carAngles;
 		}
 	}
 
