@@ -33,7 +33,7 @@ public class CarController_UserInput : CarControllerLogic
 	private bool ismac;
 	private bool iswindows;
 
-	private float myAccelerometer1, myAccelerometer2, myAccelerometer3;
+	private float smoothedAccelX, smoothedAccelY, smoothedAccelZ;
 
 	private bool allowUnpause = true;
 
@@ -510,13 +510,13 @@ public class CarController_UserInput : CarControllerLogic
 			input_controlAutoAccelerateActive = GameManager.user_settings_ControlAutoAccelerate;
 
 
-			myAccelerometer1 = Input.acceleration.x * 0.1f + myAccelerometer1 * (1.0f - 0.1f);
-			myAccelerometer2 = Input.acceleration.y * 0.1f + myAccelerometer2 * (1.0f - 0.1f);
-			myAccelerometer3 = Input.acceleration.z * 0.1f + myAccelerometer3 * (1.0f - 0.1f);
+			smoothedAccelX = Input.acceleration.x * 0.1f + smoothedAccelX * (1.0f - 0.1f);
+			smoothedAccelY = Input.acceleration.y * 0.1f + smoothedAccelY * (1.0f - 0.1f);
+			smoothedAccelZ = Input.acceleration.z * 0.1f + smoothedAccelZ * (1.0f - 0.1f);
 			
-			float deltaX = Input.acceleration.x - myAccelerometer1;
-			float deltaY = Input.acceleration.y - myAccelerometer2;
-			float deltaZ = Input.acceleration.z - myAccelerometer3;
+			float deltaX = Input.acceleration.x - smoothedAccelX;
+			float deltaY = Input.acceleration.y - smoothedAccelY;
+			float deltaZ = Input.acceleration.z - smoothedAccelZ;
 			
 			float shake_magnitude = Mathf.Sqrt(deltaX * deltaX + deltaY * deltaY + deltaZ * deltaZ);
 			

@@ -9,26 +9,26 @@ public class AIManager : MonoBehaviour {
 
 	public static GameObject FindWaypoint(GameObject obj, int index, int waypointType) {
 		for(int i= 0; i < waypointNames[waypointType].Length; ++i) {
-			string indexStr					= waypointNames[waypointType][i];						
-				if(index<10) indexStr+= "0" ;	indexStr+= index;						
-			GameObject target=GameObject.Find(indexStr);
+			string waypointName					= waypointNames[waypointType][i];						
+				if(index<10) waypointName+= "0" ;	waypointName+= index;						
+			GameObject target=GameObject.Find(waypointName);
 				if(target)	return target;
 		}
 		return null;
 	}
 
 	public static Transform[] GatherWaypoints(GameObject obj, WaypointType wpType) {
-		Array wp= new Array();
+		Array waypoints= new Array();
 		for(int failSafe = 0, i = 0; failSafe < 3;  ++i) {
 			GameObject target= FindWaypoint(obj, i, (int)wpType);
 			if (target) { 
-				wp.push(target.transform);
+				waypoints.push(target.transform);
 				failSafe = 0;
 			} else failSafe++;
 		}
 			
-		if(GameManager.race_Reverse== true) wp.reverse();
-			return (Transform[])wp.ToBuiltin(typeof(Transform));
+		if(GameManager.race_Reverse== true) waypoints.reverse();
+			return (Transform[])waypoints.ToBuiltin(typeof(Transform));
 	}
 
 	public Transform[] fastWaypoints;

@@ -19,7 +19,7 @@ public class AINitroPointTransmitter : MonoBehaviour {
 	public virtual void OnTriggerEnter(Collider other) {	
 		if(GameManager.game_Mode == gameMode.multiplayer) return;
 		if(other.tag== "PlayerCar")	return;
-				var temp = (CarController_AI)other.transform.parent.GetComponent(typeof(CarController_AI));
-				temp.AddNitroModifier(nitroModifier);	
+				var aiController = (CarController_AI)other.transform.parent.GetComponent(typeof(CarController_AI));
+				aiController.AddNitroModifier(nitroModifier);	
 	}
 }

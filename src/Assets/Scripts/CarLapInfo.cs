@@ -12,10 +12,10 @@ public class CarLapInfo : System.IComparable {
 	{					
 		if(!(other is CarLapInfo) ){ return 0; }
 		
-		var tmp = other as CarLapInfo;
-		if( tmp.markersPassed == markersPassed) return index.CompareTo( tmp.index );
+		var otherInfo = other as CarLapInfo;
+		if( otherInfo.markersPassed == markersPassed) return index.CompareTo( otherInfo.index );
 
-		return tmp.markersPassed.CompareTo( markersPassed );
+		return otherInfo.markersPassed.CompareTo( markersPassed );
 
 	}
 }

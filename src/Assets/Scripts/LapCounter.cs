@@ -42,7 +42,7 @@ public class LapCounter : MonoBehaviour {
 		}
 	}
 	
-	public virtual void OnTriggerEnter( Collider @object )  {
-	    ((CarLapCounterHandler)@object.GetComponent(typeof(CarLapCounterHandler))).hitTrigger(num);
+	public virtual void OnTriggerEnter( Collider other )  {
+	    ((CarLapCounterHandler)other.GetComponent(typeof(CarLapCounterHandler))).hitTrigger(num);
 	}
 }

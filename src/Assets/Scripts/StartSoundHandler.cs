@@ -6,7 +6,7 @@ public class StartSoundHandler : MonoBehaviour
 {
 	public AudioClip raceCountdownSound;
 
-	private Spawner scriptCheck;
+	private Spawner spawner;
 
 	private bool paused;
 
@@ -32,7 +32,7 @@ public class StartSoundHandler : MonoBehaviour
 
 	public virtual void Start()
 	{
-		scriptCheck = GameObject.Find("Spawner").GetComponent(typeof(Spawner)) as Spawner;
+		spawner = GameObject.Find("Spawner").GetComponent(typeof(Spawner)) as Spawner;
 	}
 
 	public virtual void DestroyWhenDone()
