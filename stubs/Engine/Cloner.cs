@@ -34,9 +34,9 @@ namespace UnityEngine
                 if (o is Component c && !(c is Transform)) c.ResetAfterClone();
 
             Transform rt = root.tr;
-            rt.lp = place ? position : src.tr.position;
-            rt.lr = place ? rotation : src.tr.rotation;
-            rt.ls = src.tr.lossyScale;
+            rt.m_LocalPosition = place ? position : src.tr.position;
+            rt.m_LocalRotation = place ? rotation : src.tr.rotation;
+            rt.m_LocalScale = src.tr.lossyScale;
             rt.Changed();
             root.name = src.name + "(Clone)";
             Engine.RefreshTree(root);
@@ -51,9 +51,9 @@ namespace UnityEngine
             go.activeSelfFlag = src.activeSelfFlag;
             ctx.map[src] = go;
             ctx.map[src.tr] = go.tr;
-            go.tr.lp = src.tr.lp;
-            go.tr.lr = src.tr.lr;
-            go.tr.ls = src.tr.ls;
+            go.tr.m_LocalPosition = src.tr.m_LocalPosition;
+            go.tr.m_LocalRotation = src.tr.m_LocalRotation;
+            go.tr.m_LocalScale = src.tr.m_LocalScale;
             if (parent != null) { go.tr.parentT = parent; parent.children.Add(go.tr); }
             foreach (Component c in src.components)
             {

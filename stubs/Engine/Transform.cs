@@ -9,9 +9,9 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        internal Vector3 lp;
-        internal Quaternion lr = Quaternion.identity;
-        internal Vector3 ls = Vector3.one;
+        internal Vector3 m_LocalPosition;
+        internal Quaternion m_LocalRotation = Quaternion.identity;
+        internal Vector3 m_LocalScale = Vector3.one;
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
         // Stamp of the last change of this transform (from one global counter), so colliders can keep their world box.
@@ -48,7 +48,7 @@ namespace UnityEngine
             position = wp;
             rotation = wr;
             Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
-            ls = new Vector3(Div(wsc.x, ps.x), Div(wsc.y, ps.y), Div(wsc.z, ps.z));
+            m_LocalScale = new Vector3(Div(wsc.x, ps.x), Div(wsc.y, ps.y), Div(wsc.z, ps.z));
             Changed();
             Engine.RefreshTree(go);
         }
@@ -87,10 +87,10 @@ namespace UnityEngine
         }
 
         // ---- local values ----
-        public Vector3 localPosition { get { return lp; } set { lp = value; Changed(); } }
-        public Quaternion localRotation { get { return lr; } set { lr = Norm(value); Changed(); } }
-        public Vector3 localScale { get { return ls; } set { ls = value; Changed(); } }
-        public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); Changed(); } }
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; Changed(); } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Norm(value); Changed(); } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; Changed(); } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); Changed(); } }
 
         static Quaternion Norm(Quaternion q)
         {
@@ -102,21 +102,21 @@ namespace UnityEngine
         // ---- world values ----
         public Vector3 position
         {
-            get { return parentT == null ? lp : parentT.TransformPoint(lp); }
-            set { lp = parentT == null ? value : parentT.InverseTransformPoint(value); Changed(); }
+            get { return parentT == null ? m_LocalPosition : parentT.TransformPoint(m_LocalPosition); }
+            set { m_LocalPosition = parentT == null ? value : parentT.InverseTransformPoint(value); Changed(); }
         }
 
         public Quaternion rotation
         {
-            get { return parentT == null ? lr : parentT.rotation * lr; }
-            set { lr = Norm(parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value); Changed(); }
+            get { return parentT == null ? m_LocalRotation : parentT.rotation * m_LocalRotation; }
+            set { m_LocalRotation = Norm(parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value); Changed(); }
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale
         {
-            get { return parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls); }
+            get { return parentT == null ? m_LocalScale : Vector3.Scale(parentT.lossyScale, m_LocalScale); }
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
@@ -126,15 +126,15 @@ namespace UnityEngine
         // ---- conversions ----
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 r = lp + lr * Vector3.Scale(ls, p);
+            Vector3 r = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
             return parentT == null ? r : parentT.TransformPoint(r);
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 q = parentT == null ? p : parentT.InverseTransformPoint(p);
-            q = Quaternion.Inverse(lr) * (q - lp);
-            return new Vector3(Div(q.x, ls.x), Div(q.y, ls.y), Div(q.z, ls.z));
+            q = Quaternion.Inverse(m_LocalRotation) * (q - m_LocalPosition);
+            return new Vector3(Div(q.x, m_LocalScale.x), Div(q.y, m_LocalScale.y), Div(q.z, m_LocalScale.z));
         }
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
@@ -156,7 +156,7 @@ namespace UnityEngine
         public void Rotate(Vector3 eulerAngles, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(eulerAngles);
-            if (relativeTo == Space.Self) localRotation = lr * q;
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }
 
@@ -168,7 +168,7 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) localRotation = lr * q;
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }
     }
