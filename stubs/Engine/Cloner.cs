@@ -79,7 +79,7 @@ namespace UnityEngine
             if (copy is null)
             {
                 copy = (Component)c.CloneRaw();
-                if (copy is Behaviour b0) b0.enabledFlag = ((Behaviour)c).enabledFlag;
+                if (copy is Behaviour behaviour) behaviour.enabledFlag = ((Behaviour)c).enabledFlag;
             }
             copy.instanceId = Object.NextId();
             copy.destroyed = false;
@@ -145,12 +145,12 @@ namespace UnityEngine
             if (ctx.copied.TryGetValue(v, out object done)) return done;
             if (v is Array arr)
             {
-                var na = (Array)arr.Clone();
-                ctx.copied[v] = na;
+                var arrayCopy = (Array)arr.Clone();
+                ctx.copied[v] = arrayCopy;
                 Type et = t.GetElementType();
                 if (!(et.IsPrimitive || et.IsEnum || et == typeof(string)))
-                    for (int i = 0; i < na.Length; i++) na.SetValue(CopyValue(na.GetValue(i), ctx), i);
-                return na;
+                    for (int i = 0; i < arrayCopy.Length; i++) arrayCopy.SetValue(CopyValue(arrayCopy.GetValue(i), ctx), i);
+                return arrayCopy;
             }
             if (t.IsValueType)
             {
@@ -167,10 +167,10 @@ namespace UnityEngine
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
-                var nl = (IList)Activator.CreateInstance(t);
-                ctx.copied[v] = nl;
-                foreach (object item in (IList)v) nl.Add(CopyValue(item, ctx));
-                return nl;
+                var listCopy = (IList)Activator.CreateInstance(t);
+                ctx.copied[v] = listCopy;
+                foreach (object item in (IList)v) listCopy.Add(CopyValue(item, ctx));
+                return listCopy;
             }
             if (IsGameSerializable(t))
             {
