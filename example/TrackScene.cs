@@ -302,8 +302,7 @@ public static partial class Prefabs
 		PauseMenu_EZ pause = Blank.Object("Pause-Logic", root.transform, typeof(PauseMenu_EZ)).GetComponent<PauseMenu_EZ>();
 		foreach (string slider in new[] { "Music", "Sound" }) {
 			UISlider control = Blank.Object(slider + "Slider", audio, typeof(UISlider)).GetComponent<UISlider>();
-			control.scriptWithMethodToInvoke = pause;
-			control.methodToInvoke = "change" + slider + "Volume";
+			Scenes.Wire(control, pause, "change" + slider + "Volume");
 		}
 		Scenes.Wire(controls.Find("Button_FlipControls").GetComponent<UIStateToggleBtn>(), pause, "controlToggleFlip");
 		Scenes.Wire(controls.Find("Button_AutoAccel").GetComponent<UIStateToggleBtn>(), pause, "controlToggleAccel");
