@@ -11,7 +11,7 @@ public static partial class Scenes
 
 	// The arrays MenuLogic indexes, with the lengths it indexes them by.
 	static readonly (string field, int length)[] menuArrays = {
-		("quickRaceCars", 20), ("carMaterials", 20), ("elevator", 3), ("soundUpgrades", 4), ("purchaseButtons", 8),
+		("quickRaceCars", GameManager.carDisplayName.Length), ("carMaterials", GameManager.carDisplayName.Length), ("elevator", 3), ("soundUpgrades", 4), ("purchaseButtons", 8),
 		("upgradePrices", 4), ("UpgradePipColor", 3), ("optionsControlModePanelsLeft", 4), ("optionsControlModePanelsRight", 4),
 		("optionsAccelerators", 2), ("optionsSelectionObjectPos", 3), ("mpHostPlayerNotch", 4), ("mpHostPlayerLabel", 4),
 		("mpHostCarLabel", 4), ("mpHostPaintjobLabel", 4), ("mpHostStatusLabel", 4), ("hostedGamePanel", 3),
