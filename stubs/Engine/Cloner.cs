@@ -34,9 +34,9 @@ namespace UnityEngine
                 if (o is Component c && !(c is Transform)) c.ResetAfterClone();
 
             Transform rt = root.tr;
-            rt.lp = place ? position : src.tr.position;
-            rt.lr = place ? rotation : src.tr.rotation;
-            rt.ls = src.tr.lossyScale;
+            rt.m_LocalPosition = place ? position : src.tr.position;
+            rt.m_LocalRotation = place ? rotation : src.tr.rotation;
+            rt.m_LocalScale = src.tr.lossyScale;
             rt.Changed();
             root.name = src.name + "(Clone)";
             Engine.RefreshTree(root);
@@ -51,9 +51,9 @@ namespace UnityEngine
             go.activeSelfFlag = src.activeSelfFlag;
             ctx.map[src] = go;
             ctx.map[src.tr] = go.tr;
-            go.tr.lp = src.tr.lp;
-            go.tr.lr = src.tr.lr;
-            go.tr.ls = src.tr.ls;
+            go.tr.m_LocalPosition = src.tr.m_LocalPosition;
+            go.tr.m_LocalRotation = src.tr.m_LocalRotation;
+            go.tr.m_LocalScale = src.tr.m_LocalScale;
             if (parent != null) { go.tr.parentT = parent; parent.children.Add(go.tr); }
             foreach (Component c in src.components)
             {
@@ -79,7 +79,7 @@ namespace UnityEngine
             if (copy is null)
             {
                 copy = (Component)c.CloneRaw();
-                if (copy is Behaviour b0) b0.enabledFlag = ((Behaviour)c).enabledFlag;
+                if (copy is Behaviour behaviour) behaviour.enabledFlag = ((Behaviour)c).enabledFlag;
             }
             copy.instanceId = Object.NextId();
             copy.destroyed = false;
@@ -145,12 +145,12 @@ namespace UnityEngine
             if (ctx.copied.TryGetValue(v, out object done)) return done;
             if (v is Array arr)
             {
-                var na = (Array)arr.Clone();
-                ctx.copied[v] = na;
+                var arrayCopy = (Array)arr.Clone();
+                ctx.copied[v] = arrayCopy;
                 Type et = t.GetElementType();
                 if (!(et.IsPrimitive || et.IsEnum || et == typeof(string)))
-                    for (int i = 0; i < na.Length; i++) na.SetValue(CopyValue(na.GetValue(i), ctx), i);
-                return na;
+                    for (int i = 0; i < arrayCopy.Length; i++) arrayCopy.SetValue(CopyValue(arrayCopy.GetValue(i), ctx), i);
+                return arrayCopy;
             }
             if (t.IsValueType)
             {
@@ -167,10 +167,10 @@ namespace UnityEngine
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
-                var nl = (IList)Activator.CreateInstance(t);
-                ctx.copied[v] = nl;
-                foreach (object item in (IList)v) nl.Add(CopyValue(item, ctx));
-                return nl;
+                var listCopy = (IList)Activator.CreateInstance(t);
+                ctx.copied[v] = listCopy;
+                foreach (object item in (IList)v) listCopy.Add(CopyValue(item, ctx));
+                return listCopy;
             }
             if (IsGameSerializable(t))
             {
