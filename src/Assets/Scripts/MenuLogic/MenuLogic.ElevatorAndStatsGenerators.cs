@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The other halves of the decompiled generator classes of MenuLogic.cs beside this file:
+// The other halves of the decompiled generator classes of MenuLogic.Generators.cs beside this file:
 // dn/dp (the elevator that moves to the next or previous car) and en/eo (stats display of a car).
 public partial class MenuLogic : MonoBehaviour
 {
