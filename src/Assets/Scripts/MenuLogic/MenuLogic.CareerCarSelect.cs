@@ -658,7 +658,7 @@ public partial class MenuLogic : MonoBehaviour
     //move the cabinet up or down
     public virtual IEnumerator moveElevator(int dir)
     {
-        StartCoroutine(new dn(dir, this).GetEnumerator()); //the elevator that changes the car
+        StartCoroutine(new ElevatorGenerator(dir, this).GetEnumerator()); //the elevator that changes the car
                 
         if (dir == 0) //go up
         {

@@ -4,70 +4,70 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // The other halves of the decompiled generator classes of MenuLogic.Generators.cs beside this file:
-// dn/dp (the elevator that moves to the next or previous car) and en/eo (stats display of a car).
+// ElevatorGenerator (the elevator that moves to the next or previous car) and StatsDisplayGenerator (stats display of a car).
 public partial class MenuLogic : MonoBehaviour
 {
-    internal sealed partial class dn : Boo.Lang.GenericGenerator<object>
+    internal sealed partial class ElevatorGenerator : Boo.Lang.GenericGenerator<object>
     {
-        internal int sh;
+        internal int dir;
 
-        internal MenuLogic si;
+        internal MenuLogic self_;
 
-        public dn(int dir, MenuLogic self_)
+        public ElevatorGenerator(int dir, MenuLogic self_)
         {
-            sh = dir;
-            si = self_;
+            this.dir = dir;
+            this.self_ = self_;
         }
 
         public override System.Collections.Generic.IEnumerator<object> GetEnumerator()
         {
-            return new dp(
-                        sh, si);
+            return new Enumerator(
+                        dir, self_);
         }
 
-        internal sealed partial class dp : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
-            internal int rx;
+            internal int i;
 
-            internal Vector3 ry;
+            internal Vector3 startPosition;
 
-            internal float rz;
+            internal float progress;
 
-            internal Vector3 rw;
+            internal Vector3 destination;
 
-            internal Transform sa;
+            internal Transform swap;
 
-            internal float sb;
+            internal float nextCarY;
 
-            internal Vector3 sc;
+            internal Vector3 nextCarPosition;
 
-            internal float sd;
+            internal float previousCarY;
 
-            internal Vector3 se;
+            internal Vector3 previousCarPosition;
 
-            internal int sf;
+            internal int dir;
 
-            internal MenuLogic sg;
+            internal MenuLogic self_;
 
-            public dp(int dir, MenuLogic self_)
+            public Enumerator(int dir, MenuLogic self_)
             {
-                sf = dir;
-                sg = self_;
+                this.dir = dir;
+                this.self_ = self_;
             }
         }
     }
 
-    internal sealed partial class en : Boo.Lang.GenericGenerator<WaitForSeconds>
+    internal sealed partial class StatsDisplayGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
     {
-        internal sealed partial class eo : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+        internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
         {
-            internal IEnumerator ut;
+            internal IEnumerator statsDisplay;
 
             public override bool MoveNext()
             {
-                if (ut == null) ut = us.UpdateStatsDisplayForCar(uq, ur);
-                if (!ut.MoveNext()) return false;
-                return Yield(2, ut.Current as WaitForSeconds);
+                if (statsDisplay == null) statsDisplay = self_.UpdateStatsDisplayForCar(carNo, delay);
+                if (!statsDisplay.MoveNext()) return false;
+                return Yield(2, statsDisplay.Current as WaitForSeconds);
             }
         }
     }

@@ -6,9 +6,9 @@ using Boo.Lang.Runtime;
 
 public partial class MenuLogic : MonoBehaviour
 {
-    internal sealed partial class dn : Boo.Lang.GenericGenerator<object>
+    internal sealed partial class ElevatorGenerator : Boo.Lang.GenericGenerator<object>
     {
-        internal sealed partial class dp : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
             public override bool MoveNext()
             {
@@ -17,97 +17,97 @@ public partial class MenuLogic : MonoBehaviour
                     case 1:
                         return false;
                     case 2:
-                        rx = 0;
-                        for (; rx < sg.elevator.Length; rx++) sg.elevator[rx].parent = sg.elevatorDummy;
-                        sg.loadedCars[0].parent = sg.elevatorDummy;
-                        sg.loadedCars[1].parent = sg.elevatorDummy;
-                        sg.carName.Text = GameManager.carDisplayName[sg.currentCar];
-                        ry = sg.elevatorDummy.position;
-                        rz = 0;
+                        i = 0;
+                        for (; i < self_.elevator.Length; i++) self_.elevator[i].parent = self_.elevatorDummy;
+                        self_.loadedCars[0].parent = self_.elevatorDummy;
+                        self_.loadedCars[1].parent = self_.elevatorDummy;
+                        self_.carName.Text = GameManager.carDisplayName[self_.currentCar];
+                        startPosition = self_.elevatorDummy.position;
+                        progress = 0;
                         break;
                     case 3:
                         break;
                     default:
                         {
-                            sg.isElevating = true;
+                            self_.isElevating = true;
                             MenuLogic.isBusy = true;
-                            rw = default(Vector3);
-                            if (sf == 0)
+                            destination = default(Vector3);
+                            if (dir == 0)
                             {
-                                rw = sg.elevatorFloorReset[0];
-                                sg.currentCar = sg.currentCar + 1;
-                                if (sg.currentCar >= sg.carResourceName.Length) sg.currentCar = 0;
-                                sg.loadedCars[1] = UnityEngine.Object.Instantiate(Resources.Load(sg.carResourceName[sg.currentCar], typeof(Transform))) as UnityEngine.Transform;
-                                sg.loadedCars[1].position = sg.elevatorFloorReset[2];
+                                destination = self_.elevatorFloorReset[0];
+                                self_.currentCar = self_.currentCar + 1;
+                                if (self_.currentCar >= self_.carResourceName.Length) self_.currentCar = 0;
+                                self_.loadedCars[1] = UnityEngine.Object.Instantiate(Resources.Load(self_.carResourceName[self_.currentCar], typeof(Transform))) as UnityEngine.Transform;
+                                self_.loadedCars[1].position = self_.elevatorFloorReset[2];
                                 float r;
-                                sb = r = sg.loadedCars[1].position.y + sg.spawnOffset;
+                                nextCarY = r = self_.loadedCars[1].position.y + self_.spawnOffset;
                                 Vector3 s;
-                                sc = s = sg.loadedCars[1].position;
+                                nextCarPosition = s = self_.loadedCars[1].position;
                                 float t;
-                                sc.y = t = sb;
+                                nextCarPosition.y = t = nextCarY;
                                 Vector3 u;
-                                sg.loadedCars[1].position = u = sc;
+                                self_.loadedCars[1].position = u = nextCarPosition;
                             }
                             else
                             {
-                                rw = sg.elevatorFloorReset[2];
-                                sg.currentCar = sg.currentCar - 1;
-                                if (sg.currentCar < 0) sg.currentCar = sg.carResourceName.Length - 1;
-                                sg.loadedCars[1] = UnityEngine.Object.Instantiate(Resources.Load(sg.carResourceName[sg.currentCar], typeof(Transform))) as UnityEngine.Transform;
-                                sg.loadedCars[1].position = sg.elevatorFloorReset[0];
+                                destination = self_.elevatorFloorReset[2];
+                                self_.currentCar = self_.currentCar - 1;
+                                if (self_.currentCar < 0) self_.currentCar = self_.carResourceName.Length - 1;
+                                self_.loadedCars[1] = UnityEngine.Object.Instantiate(Resources.Load(self_.carResourceName[self_.currentCar], typeof(Transform))) as UnityEngine.Transform;
+                                self_.loadedCars[1].position = self_.elevatorFloorReset[0];
                                 float v;
-                                sd = v = sg.loadedCars[1].position.y + sg.spawnOffset;
+                                previousCarY = v = self_.loadedCars[1].position.y + self_.spawnOffset;
                                 Vector3 w;
-                                se = w = sg.loadedCars[1].position;
+                                previousCarPosition = w = self_.loadedCars[1].position;
                                 float x;
-                                se.y = x = sd;
+                                previousCarPosition.y = x = previousCarY;
                                 Vector3 y;
-                                sg.loadedCars[1].position = y = se;
+                                self_.loadedCars[1].position = y = previousCarPosition;
                             }
                             return YieldDefault(2);
                         }
                 }
-                if (!(rz >= 0.99f) && !sg.doubleMove)
+                if (!(progress >= 0.99f) && !self_.doubleMove)
                 {
-                    rz += Time.deltaTime * sg.elevatorSpeed;
-                    sg.elevatorDummy.position = Vector3.Lerp(ry, rw, rz);
+                    progress += Time.deltaTime * self_.elevatorSpeed;
+                    self_.elevatorDummy.position = Vector3.Lerp(startPosition, destination, progress);
                     return YieldDefault(3);
                 }
                 print("Move completed");
-                sg.elevatorDummy.position = rw;
-                sg.syncPips();
-                sg.checkLockButtons(true);
-                rx = 0;
-                for (; rx < sg.elevator.Length; rx++) sg.elevator[rx].parent = null;
-                sg.loadedCars[0].parent = null;
-                sg.loadedCars[1].parent = null;
-                sg.elevatorDummy.position = sg.elevatorFloorReset[1];
-                sa = null;
-                if (sf == 0)
+                self_.elevatorDummy.position = destination;
+                self_.syncPips();
+                self_.checkLockButtons(true);
+                i = 0;
+                for (; i < self_.elevator.Length; i++) self_.elevator[i].parent = null;
+                self_.loadedCars[0].parent = null;
+                self_.loadedCars[1].parent = null;
+                self_.elevatorDummy.position = self_.elevatorFloorReset[1];
+                swap = null;
+                if (dir == 0)
                 {
-                    sg.elevator[0].position = sg.elevatorFloorReset[2];
-                    sa = sg.elevator[0];
-                    sg.elevator[0] = sg.elevator[1];
-                    sg.elevator[1] = sg.elevator[2];
-                    sg.elevator[2] = sa;
+                    self_.elevator[0].position = self_.elevatorFloorReset[2];
+                    swap = self_.elevator[0];
+                    self_.elevator[0] = self_.elevator[1];
+                    self_.elevator[1] = self_.elevator[2];
+                    self_.elevator[2] = swap;
                 }
                 else
                 {
-                    sg.elevator[2].position = sg.elevatorFloorReset[0];
-                    sa = sg.elevator[0];
-                    sg.elevator[0] = sg.elevator[2];
-                    sg.elevator[2] = sg.elevator[1];
-                    sg.elevator[1] = sa;
+                    self_.elevator[2].position = self_.elevatorFloorReset[0];
+                    swap = self_.elevator[0];
+                    self_.elevator[0] = self_.elevator[2];
+                    self_.elevator[2] = self_.elevator[1];
+                    self_.elevator[1] = swap;
                 }
-                sa = sg.loadedCars[0];
-                sg.loadedCars[0] = sg.loadedCars[1];
-                sg.loadedCars[1] = sa;
-                UnityEngine.Object.Destroy(sg.loadedCars[1].gameObject);
+                swap = self_.loadedCars[0];
+                self_.loadedCars[0] = self_.loadedCars[1];
+                self_.loadedCars[1] = swap;
+                UnityEngine.Object.Destroy(self_.loadedCars[1].gameObject);
                 System.GC.Collect();
-                P31Prefs.SetInt("careerCar", sg.currentCar);
+                P31Prefs.SetInt("careerCar", self_.currentCar);
                 MenuLogic.isBusy = false;
-                sg.isElevating = false;
-                sg.doubleMove = false;
+                self_.isElevating = false;
+                self_.doubleMove = false;
                 YieldDefault(1);
                 return false;
             }
@@ -647,61 +647,62 @@ public partial class MenuLogic : MonoBehaviour
     }
 
     [System.Serializable]
-    internal sealed partial class en : Boo.Lang.GenericGenerator<WaitForSeconds>
+    internal sealed partial class StatsDisplayGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
     {
-        internal int ud;
+        internal int carNo;
 
-        internal float ue;
+        internal float delay;
 
-        internal MenuLogic uf;
+        internal MenuLogic self_;
 
-        public en(int carNo, float delay, MenuLogic self_)
+        public StatsDisplayGenerator(int carNo, float delay, MenuLogic self_)
         {
-            ud = carNo;
-            ue = delay;
-            uf = self_;
+            this.carNo = carNo;
+            this.delay = delay;
+            this.self_ = self_;
         }
 
         public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new eo(
-                        ud, ue, uf);
+            return new Enumerator(
+                        carNo, delay, self_);
         }
 
         [System.Serializable]
-        internal sealed partial class eo : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+        internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
         {
-            internal float ug;
+            // the locals of UpdateStatsDisplayForCar, which its MoveNext hands on to
+            internal float accelGaugeNormaliser;
 
-            internal float uh;
+            internal float speedGaugeNormaliser;
 
-            internal int ui;
+            internal int pipNum;
 
-            internal float uj;
+            internal float defaultX;
 
-            internal float uk;
+            internal float defaultY;
 
-            internal float ul;
+            internal float defaultZ;
 
-            internal float um;
+            internal float pipSize;
 
-            internal int un;
+            internal int gauge;
 
-            internal int uo;
+            internal int i;
 
-            internal int up;
+            internal int gaugeSwitch;
 
-            internal int uq;
+            internal int carNo;
 
-            internal float ur;
+            internal float delay;
 
-            internal MenuLogic us;
+            internal MenuLogic self_;
 
-            public eo(int carNo, float delay, MenuLogic self_)
+            public Enumerator(int carNo, float delay, MenuLogic self_)
             {
-                uq = carNo;
-                ur = delay;
-                us = self_;
+                this.carNo = carNo;
+                this.delay = delay;
+                this.self_ = self_;
             }
         }
     }
