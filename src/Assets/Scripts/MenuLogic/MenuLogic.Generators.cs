@@ -39,14 +39,10 @@ public partial class MenuLogic : MonoBehaviour
                                 if (self_.currentCar >= self_.carResourceName.Length) self_.currentCar = 0;
                                 self_.loadedCars[1] = UnityEngine.Object.Instantiate(Resources.Load(self_.carResourceName[self_.currentCar], typeof(Transform))) as UnityEngine.Transform;
                                 self_.loadedCars[1].position = self_.elevatorFloorReset[2];
-                                float r;
-                                nextCarY = r = self_.loadedCars[1].position.y + self_.spawnOffset;
-                                Vector3 s;
-                                nextCarPosition = s = self_.loadedCars[1].position;
-                                float t;
-                                nextCarPosition.y = t = nextCarY;
-                                Vector3 u;
-                                self_.loadedCars[1].position = u = nextCarPosition;
+                                nextCarY = self_.loadedCars[1].position.y + self_.spawnOffset;
+                                nextCarPosition = self_.loadedCars[1].position;
+                                nextCarPosition.y = nextCarY;
+                                self_.loadedCars[1].position = nextCarPosition;
                             }
                             else
                             {
@@ -55,14 +51,10 @@ public partial class MenuLogic : MonoBehaviour
                                 if (self_.currentCar < 0) self_.currentCar = self_.carResourceName.Length - 1;
                                 self_.loadedCars[1] = UnityEngine.Object.Instantiate(Resources.Load(self_.carResourceName[self_.currentCar], typeof(Transform))) as UnityEngine.Transform;
                                 self_.loadedCars[1].position = self_.elevatorFloorReset[0];
-                                float v;
-                                previousCarY = v = self_.loadedCars[1].position.y + self_.spawnOffset;
-                                Vector3 w;
-                                previousCarPosition = w = self_.loadedCars[1].position;
-                                float x;
-                                previousCarPosition.y = x = previousCarY;
-                                Vector3 y;
-                                self_.loadedCars[1].position = y = previousCarPosition;
+                                previousCarY = self_.loadedCars[1].position.y + self_.spawnOffset;
+                                previousCarPosition = self_.loadedCars[1].position;
+                                previousCarPosition.y = previousCarY;
+                                self_.loadedCars[1].position = previousCarPosition;
                             }
                             return YieldDefault(2);
                         }
