@@ -16,7 +16,7 @@ public partial class MenuLogic : MonoBehaviour
 	public void CupSelectRightArrow()
 	{
 		GameObject leftControlSymbol = GameObject.Find("Controls_Right");
-		if ((!((UnityEngine.Object) leftControlSymbol)))
+		if ((!leftControlSymbol))
 		{
 			
 		}
@@ -45,7 +45,7 @@ public partial class MenuLogic : MonoBehaviour
 
 	public IEnumerator LoadCupSelectScreen(string textureName, float delay)
 	{
-		yield return (object) new WaitForSeconds(delay);
+		yield return new WaitForSeconds(delay);
 		cupSelectGUI.texture = (Texture2D) Resources.Load(new StringBuilder().Append("CareerCupSelectScreens/").Append(textureName).ToString(), typeof(Texture2D));
 	}
 
@@ -156,7 +156,7 @@ public partial class MenuLogic : MonoBehaviour
 
 	public IEnumerator UpdateCupDisplayArrows(float delay)
 	{
-		yield return (object) new WaitForSeconds(delay);
+		yield return new WaitForSeconds(delay);
 		UpdateCupDisplayArrows();
 	}
 
@@ -164,19 +164,19 @@ public partial class MenuLogic : MonoBehaviour
 	{
 		if (GameManager.currentlySelectedCupPage == (GameManager.totalCupPages[GameManager.cupCurrentChampionship] - 1))
 		{
-			StartCoroutine_Auto(timedActive(((Component) cupSelectRightArrow).gameObject, false, 0.11f));
+			StartCoroutine_Auto(timedActive(cupSelectRightArrow.gameObject, false, 0.11f));
 		}
 		else
 		{
-			StartCoroutine_Auto(timedActive(((Component) cupSelectRightArrow).gameObject, true, 0.11f));
+			StartCoroutine_Auto(timedActive(cupSelectRightArrow.gameObject, true, 0.11f));
 		}
 		if (GameManager.currentlySelectedCupPage == 0)
 		{
-			StartCoroutine_Auto(timedActive(((Component) cupSelectLeftArrow).gameObject, false, 0.11f));
+			StartCoroutine_Auto(timedActive(cupSelectLeftArrow.gameObject, false, 0.11f));
 		}
 		else
 		{
-			StartCoroutine_Auto(timedActive(((Component) cupSelectLeftArrow).gameObject, true, 0.11f));
+			StartCoroutine_Auto(timedActive(cupSelectLeftArrow.gameObject, true, 0.11f));
 		}
 	}
 
@@ -187,19 +187,19 @@ public partial class MenuLogic : MonoBehaviour
 		{
 			if (GameManager.currentlySelectedCupPage == (GameManager.totalCupPages[GameManager.cupCurrentChampionship] - 1))
 			{
-				((Component) cupSelectRightArrow).gameObject.active = false;
+				cupSelectRightArrow.gameObject.active = false;
 			}
 			else
 			{
-				((Component) cupSelectRightArrow).gameObject.active = true;
+				cupSelectRightArrow.gameObject.active = true;
 			}
 			if (GameManager.currentlySelectedCupPage == 0)
 			{
-				((Component) cupSelectLeftArrow).gameObject.active = false;
+				cupSelectLeftArrow.gameObject.active = false;
 			}
 			else
 			{
-				((Component) cupSelectLeftArrow).gameObject.active = true;
+				cupSelectLeftArrow.gameObject.active = true;
 			}
 		}
 		cupNameSpriteText.Text = (GameManager.cupSelectionPageNames[GameManager.cupCurrentChampionship])[GameManager.currentlySelectedCupPage];
@@ -213,11 +213,11 @@ public partial class MenuLogic : MonoBehaviour
 				{
 					cupProgress = 4;
 				}
-				((UIStateToggleBtn) ((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn)))).SetToggleState(cupProgress - 1);
+				((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn))).SetToggleState(cupProgress - 1);
 			}
 			else
 			{
-				((UIStateToggleBtn) ((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn)))).SetToggleState(4);
+				((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn))).SetToggleState(4);
 			}
 			long progress;
 			float col2BlackTransparency;
@@ -258,21 +258,21 @@ public partial class MenuLogic : MonoBehaviour
 			{
 				timeOfDay = 0;
 			}
-			((SpriteText) ((SpriteText) GameObject.Find(new StringBuilder().Append("Text_TrackName_").Append(i).ToString()).GetComponent(typeof(SpriteText)))).Text = name;
-			((UIStateToggleBtn) ((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("TimeOfDay_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn)))).SetState(timeOfDay);
-			((SpriteText) ((SpriteText) GameObject.Find(new StringBuilder().Append("Text_RaceLaps_").Append(i).ToString()).GetComponent(typeof(SpriteText)))).Text = new StringBuilder().Append(new StringBuilder().Append(string.Empty).Append((GameManager.cupRaceLaps[GameManager.cupCurrentChampionship])[(int) progress]).ToString()).Append(" Laps").ToString();
+			((SpriteText) GameObject.Find(new StringBuilder().Append("Text_TrackName_").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = name;
+			((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("TimeOfDay_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn))).SetState(timeOfDay);
+			((SpriteText) GameObject.Find(new StringBuilder().Append("Text_RaceLaps_").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = new StringBuilder().Append(new StringBuilder().Append(string.Empty).Append((GameManager.cupRaceLaps[GameManager.cupCurrentChampionship])[(int) progress]).ToString()).Append(" Laps").ToString();
 			if ((cupProgress != 0))
 			{
-				((SpriteText) ((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText)))).Text = new StringBuilder().Append("$").Append(Mathf.RoundToInt((GameManager.cupRacePrize[GameManager.cupCurrentChampionship])[(int) progress] * GameManager.cupRaceWinningsMultiplier)).ToString();
+				((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = new StringBuilder().Append("$").Append(Mathf.RoundToInt((GameManager.cupRacePrize[GameManager.cupCurrentChampionship])[(int) progress] * GameManager.cupRaceWinningsMultiplier)).ToString();
 			}
 			else
 			{
-				((SpriteText) ((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText)))).Text = string.Empty;
+				((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = string.Empty;
 			}
 			if (newPage)
 			{
 				(cupGUIPanels[i]).gameObject.active = true;
-				(cupGUIPanels[i]).guiTexture.texture = (Texture) PackedManager.LoadTexture(PackedManager.bundleGroups.MP_MENU_TRACK_PRELOADS, (GameManager.cupTrackArt[Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) progress])]));
+				(cupGUIPanels[i]).guiTexture.texture = PackedManager.LoadTexture(PackedManager.bundleGroups.MP_MENU_TRACK_PRELOADS, (GameManager.cupTrackArt[Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) progress])]));
 			}
 			i++;
 		}
@@ -285,7 +285,7 @@ public partial class MenuLogic : MonoBehaviour
 
 	public IEnumerator UpdateCupDisplay(float delay, bool needsButtons, bool newPage)
 	{
-		yield return (object) new WaitForSeconds(delay);
+		yield return new WaitForSeconds(delay);
 		UpdateCupDisplay(needsButtons, newPage);
 	}
 
@@ -293,9 +293,9 @@ public partial class MenuLogic : MonoBehaviour
 	{
 		isBusy = true;
 		winningsTextContainer.SetActiveRecursively(true);
-		SpriteText cashDisplay = (SpriteText) ((SpriteText) GameObject.Find("Text_Winnings").GetComponent(typeof(SpriteText)));
+		SpriteText cashDisplay = (SpriteText) GameObject.Find("Text_Winnings").GetComponent(typeof(SpriteText));
 		cashDisplay.Text = new StringBuilder().Append("$").Append(GameManager.careerCash).ToString();
-		yield return (object) new WaitForSeconds(1f);
+		yield return new WaitForSeconds(1f);
 		beep(soundMoney);
 		MonoBehaviour.print(new StringBuilder().Append(new StringBuilder().Append(new StringBuilder().Append("current cash: $").Append(GameManager.careerCash).ToString()).Append("   winnings: $").ToString()).Append(Mathf.RoundToInt(GameManager.cupRaceWinnings * GameManager.cupRaceWinningsMultiplier)).ToString());
 		GameManager.careerCash = GameManager.careerCash + Mathf.RoundToInt(GameManager.cupRaceWinnings * GameManager.cupRaceWinningsMultiplier);
@@ -304,7 +304,7 @@ public partial class MenuLogic : MonoBehaviour
 		cashDisplay.Text = new StringBuilder().Append("$").Append(GameManager.careerCash).ToString();
 		MonoBehaviour.print(new StringBuilder().Append(new StringBuilder().Append(new StringBuilder().Append("current cash now: $").Append(GameManager.careerCash).ToString()).Append("   winnings now: $").ToString()).Append(GameManager.cupRaceWinnings).ToString());
 		CryptoManager.SetInt.Invoke("careerCash", GameManager.careerCash);
-		yield return (object) new WaitForSeconds(1f);
+		yield return new WaitForSeconds(1f);
 		isBusy = false;
 	}
 
@@ -317,7 +317,7 @@ public partial class MenuLogic : MonoBehaviour
 		}
 		int temp = cupRace % 4;
 		int lr = temp % 2;
-		int tb = (int) temp / 2;
+		int tb = temp / 2;
 		float xpos = 0;
 		float ypos = 0;
 		float zpos = 0;
@@ -341,7 +341,7 @@ public partial class MenuLogic : MonoBehaviour
 		particleEmitter_LockShatterBurst.transform.localPosition = new Vector3(xpos, ypos, zpos);
 		particleEmitter_TrackRevealBurst.transform.localPosition = new Vector3(xpos, ypos, zpos);
 		int prevCupPage = GameManager.currentlySelectedCupPage;
-		GameManager.currentlySelectedCupPage = (int) cupRace / 4;
+		GameManager.currentlySelectedCupPage = cupRace / 4;
 		(GameManager.cupRaceProgress[GameManager.cupCurrentChampionship])[cupRace] = 9;
 		if ((GameManager.currentlySelectedCupPage != prevCupPage))
 		{
@@ -406,8 +406,8 @@ public partial class MenuLogic : MonoBehaviour
 
 	public void openHostPanel()
 	{
-		GameObject multiplayerMenu = (GameObject) GameObject.Find("MultiplayerMenu");
-		if ((multiplayerMenu != ((GameObject) null)))
+		GameObject multiplayerMenu = GameObject.Find("MultiplayerMenu");
+		if ((multiplayerMenu != null))
 		{
 			multiplayerMenu.active = true;
 		}
@@ -424,9 +424,9 @@ public partial class MenuLogic : MonoBehaviour
 		hideOnlinePanel();
 		currentMpTrack = 1;
 		UpdateMPTrackNameLabel();
-		StartCoroutine_Auto(timedActive(((Component) mpHostReadyButton).gameObject, true, 0.2f));
+		StartCoroutine_Auto(timedActive(mpHostReadyButton.gameObject, true, 0.2f));
 		hideHostedGamePanel();
-		StartCoroutine_Auto(timedActive(((Component) mpHostWaitingButton).gameObject, true, 0.2f));
+		StartCoroutine_Auto(timedActive(mpHostWaitingButton.gameObject, true, 0.2f));
 		multiplayerPanel.Invoke("Dismiss", (float) 0);
 		hostPanel.Invoke("BringIn", (float) 0);
 		inLobby = true;
@@ -568,7 +568,7 @@ public partial class MenuLogic : MonoBehaviour
 			}
 		}
 		bool isServer = (NetService.netID == NetService.serverNetID);
-		yield return (object) new WaitForSeconds((float) 0);
+		yield return new WaitForSeconds((float) 0);
 		if (isServer)
 		{
 			if ((mpHostLapsButton.StateNum != lapsButtonState))
@@ -836,17 +836,17 @@ public partial class MenuLogic : MonoBehaviour
 		{
 			beep();
 			bool iAmServer = NetService.netID == NetService.serverNetID;
-			StartCoroutine_Auto(timedActive(((Component) mpHostLeftButton).gameObject, iAmServer, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostRightButton).gameObject, iAmServer, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component)mpHostReadyButton).gameObject, true, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component)mpHostEditButton).gameObject, false, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostUpgradesButton).gameObject, iAmServer, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostUpgradesLabel).gameObject, (!iAmServer), (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostLapsButton).gameObject, iAmServer, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostLapsLabel).gameObject, (!iAmServer), (float) 0));
-			StartCoroutine_Auto(timedActive(((Component)mpHostPaintButton).gameObject, true, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostPaintLabel).gameObject, false, (float) 0));
-			((Component) mpHostCarButton).gameObject.active = true;
+			StartCoroutine_Auto(timedActive(mpHostLeftButton.gameObject, iAmServer, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostRightButton.gameObject, iAmServer, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostReadyButton.gameObject, true, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostEditButton.gameObject, false, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostUpgradesButton.gameObject, iAmServer, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostUpgradesLabel.gameObject, (!iAmServer), (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostLapsButton.gameObject, iAmServer, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostLapsLabel.gameObject, (!iAmServer), (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostPaintButton.gameObject, true, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostPaintLabel.gameObject, false, (float) 0));
+			mpHostCarButton.gameObject.active = true;
 			multiplayerGUILogic.SetReady(false);
 		}
 	}
