@@ -19,36 +19,36 @@ public partial class MenuLogic : MonoBehaviour
                 yield return null;
             resetPaint();
 
-            (quickRacePanel as MonoBehaviour).Invoke("BringIn", (float)0);
+            quickRacePanel.Invoke("BringIn", (float)0);
 
             StartCoroutine_Auto(timedActive(quickRaceCamera, true, (float)0));
 
-            StartCoroutine_Auto(timedActiveRecursively(((GameObject[])quickRaceCars)[currentQuickCar], true, (float)0));
+            StartCoroutine_Auto(timedActiveRecursively(quickRaceCars[currentQuickCar], true, (float)0));
 
             P31Prefs.SetInt("tutorialQuickrace", 1);
-            Invoke("syncQRCarPips", (float)0.01f);
-            Invoke("updateQRCarPips", (float)0.4f);
+            Invoke("syncQRCarPips", 0.01f);
+            Invoke("updateQRCarPips", 0.4f);
         } else {
-            (quickRacePanel as MonoBehaviour).Invoke("BringIn", (float)(mainCamera.animation["Start-To-Quick"].length+0.2f));
-            (((UIButton)quickRacePaintButton.GetComponent(typeof(UIButton))) as SpriteRoot).Color=Color.white;
-            Invoke("resetPaint", (float)(mainCamera.animation["Start-To-Quick"].length+0.05f));
+            quickRacePanel.Invoke("BringIn", mainCamera.animation["Start-To-Quick"].length+0.2f);
+            ((UIButton)quickRacePaintButton.GetComponent(typeof(UIButton))).Color=Color.white;
+            Invoke("resetPaint", mainCamera.animation["Start-To-Quick"].length+0.05f);
 
             mainCamera.animation.Rewind("Start-To-Quick");
             mainCamera.animation["Start-To-Quick"].speed=1f;
             mainCamera.animation.Play("Start-To-Quick");
 
-            StartCoroutine_Auto(timedActive(quickRaceCamera, true, (float)(mainCamera.animation["Start-To-Quick"].length+0.1f)));
+            StartCoroutine_Auto(timedActive(quickRaceCamera, true, mainCamera.animation["Start-To-Quick"].length+0.1f));
 
-            StartCoroutine_Auto(timedActiveRecursively(((GameObject[])quickRaceCars)[currentQuickCar], true, (float)(mainCamera.animation["Start-To-Quick"].length+0.1f)));
+            StartCoroutine_Auto(timedActiveRecursively(quickRaceCars[currentQuickCar], true, mainCamera.animation["Start-To-Quick"].length+0.1f));
 
-            Invoke("syncQRCarPips", (float)2.01f);
-            Invoke("updateQuickCarMaterial", (float)(mainCamera.animation["Start-To-Quick"].length+0.1f));
+            Invoke("syncQRCarPips", 2.01f);
+            Invoke("updateQuickCarMaterial", mainCamera.animation["Start-To-Quick"].length+0.1f);
 		}
     }
 
     public virtual   void hideQRPips () {
         for (int i = 0;i<qrCarPips.Length;i++)
-            ((Component)qrCarPips[i]).gameObject.active=false;
+            qrCarPips[i].gameObject.active=false;
         textUnlockInCareer.active=false;
         genericLock.active=false;
     }
@@ -62,14 +62,14 @@ public partial class MenuLogic : MonoBehaviour
         if((currentQuickCar>quickRaceCars.Length-1))
             currentQuickCar=0;
         P31Prefs.SetInt("carType", currentQuickCar);
-        quickCarSkin=(int)PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("car_",currentQuickCar), "_presentSkin"), 1);
+        quickCarSkin=PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("car_",currentQuickCar), "_presentSkin"), 1);
         for(int i = 0;i<quickRaceCars.Length;i++) {
             if(i!=currentQuickCar)
-                ((GameObject[])quickRaceCars)[i].SetActiveRecursively(false);
+                quickRaceCars[i].SetActiveRecursively(false);
         }
         updateQuickCarMaterial();
         syncQRCarPips();
-        Invoke("confirmCurrent", (float)0.1f);
+        Invoke("confirmCurrent", 0.1f);
     }
 
     public virtual   void QuickRaceCarSelectRightArrow () {
@@ -80,55 +80,55 @@ public partial class MenuLogic : MonoBehaviour
         if((currentQuickCar>quickRaceCars.Length-1))
             currentQuickCar=0;
         P31Prefs.SetInt("carType", currentQuickCar);
-        quickCarSkin=(int)PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("car_",currentQuickCar), "_presentSkin"), 1);
+        quickCarSkin=PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("car_",currentQuickCar), "_presentSkin"), 1);
         for(int i = 0;i<quickRaceCars.Length;i++) {
             if(i!=currentQuickCar)
-                ((GameObject[])quickRaceCars)[i].SetActiveRecursively(false);
+                quickRaceCars[i].SetActiveRecursively(false);
         }
         updateQuickCarMaterial();
         syncQRCarPips();
-        Invoke("confirmCurrent", (float)0.1f);
+        Invoke("confirmCurrent", 0.1f);
     }
 
     public virtual   void confirmCurrent () {
         for(int i = 0;i<quickRaceCars.Length;i++) {
             if(i!=currentQuickCar)
-                ((GameObject[])quickRaceCars)[i].SetActiveRecursively(false);
+                quickRaceCars[i].SetActiveRecursively(false);
             else
-                ((GameObject[])quickRaceCars)[i].SetActiveRecursively(true);
+                quickRaceCars[i].SetActiveRecursively(true);
         }
     }
 
     public virtual   void GoToQuickRaceTrackSelect () {
         beep();
         droidTrack=2;
-        if((P31Prefs.GetInt(RuntimeServices.op_Addition(((string[])GameManager.carDisplayName)[currentQuickCar], "_unlocked"), 0)==1)) {
-            StartCoroutine_Auto(lockGui((float)0.25f));
+        if((P31Prefs.GetInt(RuntimeServices.op_Addition(GameManager.carDisplayName[currentQuickCar], "_unlocked"), 0)==1)) {
+            StartCoroutine_Auto(lockGui(0.25f));
 
-            ((GameObject)quickRacePaintButton).SetActiveRecursively(false);
+            quickRacePaintButton.SetActiveRecursively(false);
             Rotation.toggleStateOff();
 
             hideQRPips();
 
-            (quickRacePanel as MonoBehaviour).Invoke("Dismiss", (float)0);
+            quickRacePanel.Invoke("Dismiss", (float)0);
             quickRaceText.active=false;
-            (quickRaceTrackPanel as MonoBehaviour).Invoke("BringIn", (float)0.3f);
+            quickRaceTrackPanel.Invoke("BringIn", 0.3f);
             quickRaceCamera.active=false;
-            ((GameObject[])quickRaceCars)[currentQuickCar].SetActiveRecursively(false);
+            quickRaceCars[currentQuickCar].SetActiveRecursively(false);
             syncTrackPips();
 
-            StartCoroutine_Auto(timedActive(((GUITexture)quickRaceGUI).gameObject, true, (float)0.3f));
+            StartCoroutine_Auto(timedActive(quickRaceGUI.gameObject, true, 0.3f));
 
             if((currentQuickCar==12))
                 quickCarSkin=1;
             P31Prefs.SetInt("QRSkinTemp", (quickCarSkin-1));
 
-            StartCoroutine_Auto(LoadQuickRaceTrackScreen(((string[])GameManager.quickRaceTrackSelectScreens)[currentQuickMap], (float)0));
+            StartCoroutine_Auto(LoadQuickRaceTrackScreen(GameManager.quickRaceTrackSelectScreens[currentQuickMap], (float)0));
             syncTrackPips();
-            Invoke("QRpipsync", (float)0.8f);
-            Invoke("checkTrackState", (float)0.6f);
+            Invoke("QRpipsync", 0.8f);
+            Invoke("checkTrackState", 0.6f);
             UpdateQuickRaceTrackLapTime();
-            (genericLock as GameObject).active=false;
+            genericLock.active=false;
             lockBackground.active=false;
         }
     }
@@ -137,9 +137,9 @@ public partial class MenuLogic : MonoBehaviour
         if((button_QuickRaceTrackSelectStart==null))
             button_QuickRaceTrackSelectStart=(GameObject.Find("Panel-QuickRace-TrackSelect/StartRight").GetComponent(typeof(UIButton)) as UIButton);
         if(greyCheck)
-            (button_QuickRaceTrackSelectStart as SpriteRoot).Color=Color.grey;
+            button_QuickRaceTrackSelectStart.Color=Color.grey;
         else
-            (button_QuickRaceTrackSelectStart as SpriteRoot).Color=Color.white;
+            button_QuickRaceTrackSelectStart.Color=Color.white;
 
     }
 
@@ -164,11 +164,11 @@ public partial class MenuLogic : MonoBehaviour
                 currentQuickMap=GameManager.quickRaceTrackSelectScreens.Length-1;
             if((currentQuickMap>GameManager.quickRaceTrackSelectScreens.Length-1))
                 currentQuickMap=0;
-            if(((bool[])GameManager.quickraceTrackLocked)[currentQuickMap])
+            if(GameManager.quickraceTrackLocked[currentQuickMap])
                 ghostButton(button_QuickRaceTrackSelectStart, true);
             else
                 ghostButton(button_QuickRaceTrackSelectStart, false);
-            StartCoroutine_Auto(LoadQuickRaceTrackScreen(((string[])GameManager.quickRaceTrackSelectScreens)[currentQuickMap], (float)0));
+            StartCoroutine_Auto(LoadQuickRaceTrackScreen(GameManager.quickRaceTrackSelectScreens[currentQuickMap], (float)0));
             syncTrackPips();
             StartCoroutine_Auto(lockGui());
             UpdateQuickRaceTrackLapTime();
@@ -186,12 +186,12 @@ public partial class MenuLogic : MonoBehaviour
                 currentQuickMap=GameManager.quickRaceTrackSelectScreens.Length-1;
             if((currentQuickMap>GameManager.quickRaceTrackSelectScreens.Length-1))
                 currentQuickMap=0;
-            if(((bool[])GameManager.quickraceTrackLocked)[currentQuickMap])
+            if(GameManager.quickraceTrackLocked[currentQuickMap])
                 ghostButton(button_QuickRaceTrackSelectStart, true);
             else
                 ghostButton(button_QuickRaceTrackSelectStart, false);
-            print(RuntimeServices.op_Addition("   screen to load = ",((string[])GameManager.quickRaceTrackSelectScreens)[currentQuickMap]));
-            StartCoroutine_Auto(LoadQuickRaceTrackScreen(((string[])GameManager.quickRaceTrackSelectScreens)[currentQuickMap], (float)0));
+            print(RuntimeServices.op_Addition("   screen to load = ",GameManager.quickRaceTrackSelectScreens[currentQuickMap]));
+            StartCoroutine_Auto(LoadQuickRaceTrackScreen(GameManager.quickRaceTrackSelectScreens[currentQuickMap], (float)0));
             syncTrackPips();
             StartCoroutine_Auto(lockGui());
             UpdateQuickRaceTrackLapTime();
@@ -204,31 +204,31 @@ public partial class MenuLogic : MonoBehaviour
         Rotation.toggleStateOn();
         beep();
         droidTrack=1;
-        (quickRaceTrackPanel as MonoBehaviour).Invoke("Dismiss", (float)0);
-        (quickRacePanel as MonoBehaviour).Invoke("BringIn", (float)0.3f);
+        quickRaceTrackPanel.Invoke("Dismiss", (float)0);
+        quickRacePanel.Invoke("BringIn", 0.3f);
 
-        ((GUITexture)quickRaceGUI).gameObject.active=false;
-        StartCoroutine_Auto(timedActive(quickRaceCamera, true, (float)0.3f));
+        quickRaceGUI.gameObject.active=false;
+        StartCoroutine_Auto(timedActive(quickRaceCamera, true, 0.3f));
 
-        StartCoroutine_Auto(timedActiveRecursively(((GameObject[])quickRaceCars)[currentQuickCar], true, (float)0.3f));
+        StartCoroutine_Auto(timedActiveRecursively(quickRaceCars[currentQuickCar], true, 0.3f));
         print(RuntimeServices.op_Addition("Current selection = ",currentQuickCar));
-        Invoke("updateQRCarPips", (float)0.5f);
+        Invoke("updateQRCarPips", 0.5f);
     }
 
     public virtual   System.Collections.IEnumerator LoadQuickRaceTrackScreen ( string textureName , float delay  )  {
         yield return new WaitForSeconds(delay);
-        Texture2D nextTexture=PackedManager.LoadTexture(PackedManager.bundleGroups.aiDrones, (string)textureName) as Texture2D;
+        Texture2D nextTexture=PackedManager.LoadTexture(PackedManager.bundleGroups.aiDrones, textureName) as Texture2D;
         if((nextTexture!=null))
-            ((GUITexture)quickRaceGUI).texture=nextTexture;
+            quickRaceGUI.texture=nextTexture;
         syncTrackPips();
     }
 
     public virtual   void StartQuickRace () {
-        if((!isBusy&&!((bool[])GameManager.quickraceTrackLocked)[currentQuickMap])) {
-            beep((AudioClip)soundStartRace);
-            if(((bool[])GameManager.quickraceTrackLocked)[currentQuickMap])
+        if((!isBusy&&!GameManager.quickraceTrackLocked[currentQuickMap])) {
+            beep(soundStartRace);
+            if(GameManager.quickraceTrackLocked[currentQuickMap])
                 return ;
-            (genericLock as GameObject).active=false;
+            genericLock.active=false;
             lockBackground.active=false;
             GameManager.localPlayer.carType=currentQuickCar;
             GameManager.localPlayer.carSkin=0;
@@ -243,22 +243,22 @@ public partial class MenuLogic : MonoBehaviour
     public virtual   System.Collections.IEnumerator loadLevel ( int level  )  {
         isBusy=true;
         if((level==-1337)) {
-            GameManager.showLoadingScreen(((string[])GameManager.loadingScreenName)[0]);
-            yield return new WaitForSeconds((float)1.2f);
+            GameManager.showLoadingScreen(GameManager.loadingScreenName[0]);
+            yield return new WaitForSeconds(1.2f);
             Application.LoadLevel("Track_Credits");
             yield break;
         }
-        ((GameObject)GameObject.Find("/UI-Manager")).active=false;
-        GameManager.showLoadingScreen(((string[])GameManager.loadingScreenName)[Mathf.Abs(level)]);
+        GameObject.Find("/UI-Manager").active=false;
+        GameManager.showLoadingScreen(GameManager.loadingScreenName[Mathf.Abs(level)]);
 
-        yield return new WaitForSeconds((float)1.2f);
+        yield return new WaitForSeconds(1.2f);
 
-        Application.LoadLevel(((string[])GameManager.levelFileName)[Mathf.Abs(level)]);
+        Application.LoadLevel(GameManager.levelFileName[Mathf.Abs(level)]);
     }
 
     public virtual   void gotoGarage () {
         if(!isBusy) {
-            if(!((int)CryptoManager.GetInt(RuntimeServices.op_Addition(((string[])GameManager.carDisplayName)[currentCar], "_unlocked"))==1))
+            if(!(CryptoManager.GetInt(RuntimeServices.op_Addition(GameManager.carDisplayName[currentCar], "_unlocked"))==1))
                 return ;
             isBusy=true;
             textUnlockInCareer.active=false;
@@ -277,10 +277,10 @@ public partial class MenuLogic : MonoBehaviour
     public virtual   System.Collections.IEnumerator openGaragePanels ( bool requireTute  )  {
         if(requireTute) {
             isBusy=true;
-            (carSelectPanel as MonoBehaviour).Invoke("Dismiss", (float)0);
+            carSelectPanel.Invoke("Dismiss", (float)0);
             StartCoroutine_Auto(timedActiveRecursively(careerTextContainer, false, (float)0));
             StartCoroutine_Auto(timedActiveRecursively(cashTextContainer, false, (float)0));
-            (carPerformancePanel as MonoBehaviour).Invoke("Dismiss", (float)0);
+            carPerformancePanel.Invoke("Dismiss", (float)0);
             mainCamera.animation.Rewind("Car-To-Garage");
             mainCamera.animation["Car-To-Garage"].speed=1f;
 
@@ -293,22 +293,22 @@ public partial class MenuLogic : MonoBehaviour
 
             StartCoroutine_Auto(timedActiveRecursively(upgradesTextContainer, true, (float)0));
 
-            (carPerformancePanel as MonoBehaviour).Invoke("BringIn", (float)0);
-            (garagePanel as MonoBehaviour).Invoke("BringIn", (float)0);
-            (upgradesPanel as MonoBehaviour).Invoke("BringIn", (float)0);
+            carPerformancePanel.Invoke("BringIn", (float)0);
+            garagePanel.Invoke("BringIn", (float)0);
+            upgradesPanel.Invoke("BringIn", (float)0);
             winningsTextContainer.SetActiveRecursively(true);
             Debug.Log("**Set tutorialUpgrades to 1");
             P31Prefs.SetInt("tutorialUpgrades", 1);
         } else {
             StartCoroutine_Auto(lockGui(mainCamera.animation["Car-To-Garage"].length));
 
-            (garagePanel as MonoBehaviour).Invoke("BringIn", (float)(mainCamera.animation["Car-To-Garage"].length-0.2f));
-            (upgradesPanel as MonoBehaviour).Invoke("BringIn", (float)(mainCamera.animation["Car-To-Garage"].length-0.1f));
-            (carSelectPanel as MonoBehaviour).Invoke("Dismiss", (float)0);
-            StartCoroutine_Auto(timedActiveRecursively(winningsTextContainer, true, (float)(mainCamera.animation["Car-To-Garage"].length-0.2f)));
+            garagePanel.Invoke("BringIn", mainCamera.animation["Car-To-Garage"].length-0.2f);
+            upgradesPanel.Invoke("BringIn", mainCamera.animation["Car-To-Garage"].length-0.1f);
+            carSelectPanel.Invoke("Dismiss", (float)0);
+            StartCoroutine_Auto(timedActiveRecursively(winningsTextContainer, true, mainCamera.animation["Car-To-Garage"].length-0.2f));
             StartCoroutine_Auto(timedActiveRecursively(careerTextContainer, false, (float)0));
             StartCoroutine_Auto(timedActiveRecursively(cashTextContainer, false, (float)0));
-            StartCoroutine_Auto(timedActiveRecursively(upgradesTextContainer, true, (float)(mainCamera.animation["Car-To-Garage"].length-0.1f)));
+            StartCoroutine_Auto(timedActiveRecursively(upgradesTextContainer, true, mainCamera.animation["Car-To-Garage"].length-0.1f));
             mainCamera.animation.Rewind("Car-To-Garage");
             mainCamera.animation["Car-To-Garage"].speed=1f;
 
@@ -327,20 +327,20 @@ public partial class MenuLogic : MonoBehaviour
         if((cashSpentOnUpgradesThisSession>0)) {
             navToCups=false;
             StartCoroutine_Auto(timedActiveRecursively(upgradesTextContainer, false, (float)0));
-            (panelConfirm as MonoBehaviour).Invoke("BringIn", (float)0.25f);
-            (upgradesPanel as MonoBehaviour).Invoke("Dismiss", (float)0);
+            panelConfirm.Invoke("BringIn", 0.25f);
+            upgradesPanel.Invoke("Dismiss", (float)0);
             isBusy=true;
         } else {
             StartCoroutine_Auto(lockGui(mainCamera.animation["Car-To-Garage"].length));
 
             winningsTextContainer.SetActiveRecursively(false);
-            (garagePanel as MonoBehaviour).Invoke("Dismiss", (float)0);
-            (upgradesPanel as MonoBehaviour).Invoke("Dismiss", (float)0);
+            garagePanel.Invoke("Dismiss", (float)0);
+            upgradesPanel.Invoke("Dismiss", (float)0);
             StartCoroutine_Auto(timedActiveRecursively(upgradesTextContainer, false, (float)0));
 
-            (carSelectPanel as MonoBehaviour).Invoke("BringIn", (float)(mainCamera.animation["Car-To-Garage"].length-0.2f));
-            StartCoroutine_Auto(timedActiveRecursively(careerTextContainer, true, (float)(mainCamera.animation["Car-To-Garage"].length-0.2f)));
-            StartCoroutine_Auto(timedActiveRecursively(cashTextContainer, true, (float)(mainCamera.animation["Car-To-Garage"].length-0.2f)));
+            carSelectPanel.Invoke("BringIn", mainCamera.animation["Car-To-Garage"].length-0.2f);
+            StartCoroutine_Auto(timedActiveRecursively(careerTextContainer, true, mainCamera.animation["Car-To-Garage"].length-0.2f));
+            StartCoroutine_Auto(timedActiveRecursively(cashTextContainer, true, mainCamera.animation["Car-To-Garage"].length-0.2f));
 
             mainCamera.animation["Car-To-Garage"].time=mainCamera.animation["Car-To-Garage"].length;
             mainCamera.animation["Car-To-Garage"].speed=-1f;
@@ -357,54 +357,54 @@ public partial class MenuLogic : MonoBehaviour
         float AccelGaugeNormaliser=0.5f;
         float SpeedGaugeNormaliser=6f;
 
-        (carStatBaseLevelDisplay_Tyres as SpriteRoot).SetSize((float)((float[])((float[][])GameManager.carBaseStats)[carNo])[0]/GameManager.MaxPossibleTyres*16.2f, 0.28f);
-        (carStatBaseLevelDisplay_Nitro as SpriteRoot).SetSize((float)((float[])((float[][])GameManager.carBaseStats)[carNo])[1]/GameManager.MaxPossibleNitro*16.2f, 0.28f);
-        (carStatBaseLevelDisplay_Accel as SpriteRoot).SetSize(((float)((float[])((float[][])GameManager.carBaseStats)[carNo])[2]-AccelGaugeNormaliser)/(GameManager.MaxPossibleAccel-AccelGaugeNormaliser)*16.2f, 0.28f);
-        (carStatBaseLevelDisplay_Speed as SpriteRoot).SetSize(((float)((float[])((float[][])GameManager.carBaseStats)[carNo])[3]-SpeedGaugeNormaliser)/(GameManager.MaxPossibleSpeed-SpeedGaugeNormaliser)*16.2f, 0.28f);
+        carStatBaseLevelDisplay_Tyres.SetSize(GameManager.carBaseStats[carNo][0]/GameManager.MaxPossibleTyres*16.2f, 0.28f);
+        carStatBaseLevelDisplay_Nitro.SetSize(GameManager.carBaseStats[carNo][1]/GameManager.MaxPossibleNitro*16.2f, 0.28f);
+        carStatBaseLevelDisplay_Accel.SetSize((GameManager.carBaseStats[carNo][2]-AccelGaugeNormaliser)/(GameManager.MaxPossibleAccel-AccelGaugeNormaliser)*16.2f, 0.28f);
+        carStatBaseLevelDisplay_Speed.SetSize((GameManager.carBaseStats[carNo][3]-SpeedGaugeNormaliser)/(GameManager.MaxPossibleSpeed-SpeedGaugeNormaliser)*16.2f, 0.28f);
 
         int pipNum = 0;
 
-        float defaultX=(carStatBaseLevelDisplay_Tyres as Component).transform.position.x+((SpriteRoot)carStatBaseLevelDisplay_Tyres).width;
-        float defaultY=(carStatBaseLevelDisplay_Tyres as Component).transform.position.y;
-        float defaultZ=(carStatBaseLevelDisplay_Tyres as Component).transform.position.z;
+        float defaultX=carStatBaseLevelDisplay_Tyres.transform.position.x+carStatBaseLevelDisplay_Tyres.width;
+        float defaultY=carStatBaseLevelDisplay_Tyres.transform.position.y;
+        float defaultZ=carStatBaseLevelDisplay_Tyres.transform.position.z;
         float pipSize=0.7f;
 
         for(int gauge = 0;gauge<4;gauge++) {
             switch(gauge) {
             case 0:
-                defaultX=(carStatBaseLevelDisplay_Tyres as Component).transform.position.x+((SpriteRoot)carStatBaseLevelDisplay_Tyres).width*((Component)carStatUpgradePip[pipNum]).transform.parent.lossyScale.x;
-                defaultY=(carStatBaseLevelDisplay_Tyres as Component).transform.position.y;
-                pipSize=((((float[])((float[][])GameManager.carFullyUpgradedStats)[carNo])[gauge]-((float[])((float[][])GameManager.carBaseStats)[carNo])[gauge])/GameManager.MaxPossibleTyres*16.2f/((int[])((int[][])GameManager.carNumUpgrades)[carNo])[gauge])-0.1f;
+                defaultX=carStatBaseLevelDisplay_Tyres.transform.position.x+carStatBaseLevelDisplay_Tyres.width*carStatUpgradePip[pipNum].transform.parent.lossyScale.x;
+                defaultY=carStatBaseLevelDisplay_Tyres.transform.position.y;
+                pipSize=((GameManager.carFullyUpgradedStats[carNo][gauge]-GameManager.carBaseStats[carNo][gauge])/GameManager.MaxPossibleTyres*16.2f/GameManager.carNumUpgrades[carNo][gauge])-0.1f;
                 break;
             case 1:
-                defaultX=(carStatBaseLevelDisplay_Nitro as Component).transform.position.x+((SpriteRoot)carStatBaseLevelDisplay_Nitro).width*((Component)carStatUpgradePip[pipNum]).transform.parent.lossyScale.x;
-                defaultY=(carStatBaseLevelDisplay_Nitro as Component).transform.position.y;
+                defaultX=carStatBaseLevelDisplay_Nitro.transform.position.x+carStatBaseLevelDisplay_Nitro.width*carStatUpgradePip[pipNum].transform.parent.lossyScale.x;
+                defaultY=carStatBaseLevelDisplay_Nitro.transform.position.y;
                 pipSize=16.2f/GameManager.MaxPossibleNitro-0.1f;
                 break;
             case 2:
-                defaultX=(carStatBaseLevelDisplay_Accel as Component).transform.position.x+((SpriteRoot)carStatBaseLevelDisplay_Accel).width*((Component)carStatUpgradePip[pipNum]).transform.parent.lossyScale.x;
-                defaultY=(carStatBaseLevelDisplay_Accel as Component).transform.position.y;
-                pipSize=((((float[])((float[][])GameManager.carFullyUpgradedStats)[carNo])[gauge]-((float[])((float[][])GameManager.carBaseStats)[carNo])[gauge])/(GameManager.MaxPossibleAccel-AccelGaugeNormaliser)*16.2f/((int[])((int[][])GameManager.carNumUpgrades)[carNo])[gauge])-0.1f;
+                defaultX=carStatBaseLevelDisplay_Accel.transform.position.x+carStatBaseLevelDisplay_Accel.width*carStatUpgradePip[pipNum].transform.parent.lossyScale.x;
+                defaultY=carStatBaseLevelDisplay_Accel.transform.position.y;
+                pipSize=((GameManager.carFullyUpgradedStats[carNo][gauge]-GameManager.carBaseStats[carNo][gauge])/(GameManager.MaxPossibleAccel-AccelGaugeNormaliser)*16.2f/GameManager.carNumUpgrades[carNo][gauge])-0.1f;
                 break;
             case 3:
-                defaultX=(carStatBaseLevelDisplay_Speed as Component).transform.position.x+((SpriteRoot)carStatBaseLevelDisplay_Speed).width*((Component)carStatUpgradePip[pipNum]).transform.parent.lossyScale.x;
-                defaultY=(carStatBaseLevelDisplay_Speed as Component).transform.position.y;
-                pipSize=((((float[])((float[][])GameManager.carFullyUpgradedStats)[carNo])[gauge]-((float[])((float[][])GameManager.carBaseStats)[carNo])[gauge])/(GameManager.MaxPossibleSpeed-SpeedGaugeNormaliser)*16.2f/((int[])((int[][])GameManager.carNumUpgrades)[carNo])[gauge])-0.1f;
+                defaultX=carStatBaseLevelDisplay_Speed.transform.position.x+carStatBaseLevelDisplay_Speed.width*carStatUpgradePip[pipNum].transform.parent.lossyScale.x;
+                defaultY=carStatBaseLevelDisplay_Speed.transform.position.y;
+                pipSize=((GameManager.carFullyUpgradedStats[carNo][gauge]-GameManager.carBaseStats[carNo][gauge])/(GameManager.MaxPossibleSpeed-SpeedGaugeNormaliser)*16.2f/GameManager.carNumUpgrades[carNo][gauge])-0.1f;
                 break;
             default:
                 break;
             }
 
-            for(int i = 0;i<((int[])((int[][])GameManager.carNumUpgrades)[carNo])[gauge];i++) {
-                ((SpriteRoot)carStatUpgradePip[pipNum]).SetSize(pipSize, 0.28f);
-                ((Component)carStatUpgradePip[pipNum]).transform.position=new Vector3(defaultX+(0.1f+(0.1f+pipSize)*i)*((Component)carStatUpgradePip[pipNum]).transform.parent.lossyScale.x, defaultY, defaultZ);
+            for(int i = 0;i<GameManager.carNumUpgrades[carNo][gauge];i++) {
+                carStatUpgradePip[pipNum].SetSize(pipSize, 0.28f);
+                carStatUpgradePip[pipNum].transform.position=new Vector3(defaultX+(0.1f+(0.1f+pipSize)*i)*carStatUpgradePip[pipNum].transform.parent.lossyScale.x, defaultY, defaultZ);
 
-                if(i<(int)((int[])currentStatUpgradeLevel)[gauge])
-                    ((SpriteRoot)carStatUpgradePip[pipNum]).SetColor(((Color[])UpgradePipColor)[2]);
-                else if(i<((int[])currentStatUpgradeLevel)[gauge]+((int[])tempStatUpgradeLevel)[gauge])
-                    ((SpriteRoot)carStatUpgradePip[pipNum]).SetColor(((Color[])UpgradePipColor)[1]);
+                if(i<currentStatUpgradeLevel[gauge])
+                    carStatUpgradePip[pipNum].SetColor(UpgradePipColor[2]);
+                else if(i<currentStatUpgradeLevel[gauge]+tempStatUpgradeLevel[gauge])
+                    carStatUpgradePip[pipNum].SetColor(UpgradePipColor[1]);
                 else
-                    ((SpriteRoot)carStatUpgradePip[pipNum]).SetColor(((Color[])UpgradePipColor)[0]);
+                    carStatUpgradePip[pipNum].SetColor(UpgradePipColor[0]);
                 pipNum++ ;
             }
         }
@@ -421,7 +421,7 @@ public partial class MenuLogic : MonoBehaviour
             P31Prefs.SetInt("moneyBagsAchievement", 1);
         }
         int max;
-        max=(int)P31Prefs.GetInt("maximumCareerCash", 0);
+        max=P31Prefs.GetInt("maximumCareerCash", 0);
         if((GameManager.careerCash>max))
             P31Prefs.SetInt("maximumCareerCash", GameManager.careerCash);
     }
@@ -429,11 +429,11 @@ public partial class MenuLogic : MonoBehaviour
     public virtual   void UpdateUpgradePriceDisplays () {
         int x = 0;
         for(int i = 0;i<4;i++) {
-            x=(int)((int[][])GameManager.upgradeValue)[i][currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]];
-            if((currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]>=((int[][])GameManager.carNumUpgrades)[currentCar][i])) {
+            x=GameManager.upgradeValue[i][currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]];
+            if((currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]>=GameManager.carNumUpgrades[currentCar][i])) {
                 upgradePrices[i].Text="MAXED";
                 upgradePrices[i].Color=Color.white;
-            } else if((((GameManager.careerCash<((int[][])GameManager.upgradeValue)[i][currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]])))) {
+            } else if((((GameManager.careerCash<GameManager.upgradeValue[i][currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]])))) {
                 upgradePrices[i].Color=new Color(0.7764706f, 0.24313726f, 0.23137255f);
                 upgradePrices[i].Text=RuntimeServices.op_Addition("$", x);
             } else {
@@ -460,16 +460,16 @@ public partial class MenuLogic : MonoBehaviour
     }
 
     public virtual   void UpgradeAttribute ( int attributeIndex  ) {
-        if((currentStatUpgradeLevel[attributeIndex]+tempStatUpgradeLevel[attributeIndex]>=((int[][])GameManager.carNumUpgrades)[currentCar][attributeIndex]))
+        if((currentStatUpgradeLevel[attributeIndex]+tempStatUpgradeLevel[attributeIndex]>=GameManager.carNumUpgrades[currentCar][attributeIndex]))
             print(RuntimeServices.op_Addition(RuntimeServices.op_Addition("upgrade ",attributeIndex), " at MAX!"));
-        else if((GameManager.careerCash<((int[][])GameManager.upgradeValue)[attributeIndex][currentStatUpgradeLevel[attributeIndex]+tempStatUpgradeLevel[attributeIndex]]))
+        else if((GameManager.careerCash<GameManager.upgradeValue[attributeIndex][currentStatUpgradeLevel[attributeIndex]+tempStatUpgradeLevel[attributeIndex]]))
             print("not enough cash!");
         else {
-            beep((AudioClip)soundUpgrades[attributeIndex]);
-            int cost = (int)((int[][])GameManager.upgradeValue)[attributeIndex][currentStatUpgradeLevel[attributeIndex]+tempStatUpgradeLevel[attributeIndex]];
-            cashSpentOnUpgradesThisSession+=(int)cost;
-            GameManager.careerCash-=(int)cost;
-            tempStatUpgradeLevel[attributeIndex]=(int)tempStatUpgradeLevel[attributeIndex]+1;
+            beep(soundUpgrades[attributeIndex]);
+            int cost = GameManager.upgradeValue[attributeIndex][currentStatUpgradeLevel[attributeIndex]+tempStatUpgradeLevel[attributeIndex]];
+            cashSpentOnUpgradesThisSession+=cost;
+            GameManager.careerCash-=cost;
+            tempStatUpgradeLevel[attributeIndex]=tempStatUpgradeLevel[attributeIndex]+1;
             StartCoroutine_Auto(UpdateStatsDisplayForCar(currentCar, (float)0));
             CheckUpgradeAvailability();
         }
@@ -483,13 +483,13 @@ public partial class MenuLogic : MonoBehaviour
         tempStatUpgradeLevel[3]=0;
         StartCoroutine_Auto(UpdateStatsDisplayForCar(currentCar, (float)0));
 
-        GameManager.careerCash+=(int)cashSpentOnUpgradesThisSession;
+        GameManager.careerCash+=cashSpentOnUpgradesThisSession;
         cashSpentOnUpgradesThisSession=0;
         CheckUpgradeAvailability();
     }
 
     public virtual   void ApplyUpgrades () {
-        CryptoManager.SetInt("careerCash", ((int)((int)GameManager.careerCash)));
+        CryptoManager.SetInt("careerCash", GameManager.careerCash);
         CryptoManager.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("car",currentCar+1), "Tires"), currentStatUpgradeLevel[0]+tempStatUpgradeLevel[0]);
         CryptoManager.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("car",currentCar+1), "Nitro"), currentStatUpgradeLevel[1]+tempStatUpgradeLevel[1]);
         CryptoManager.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("car",currentCar+1), "Accel"), currentStatUpgradeLevel[2]+tempStatUpgradeLevel[2]);
@@ -506,7 +506,7 @@ public partial class MenuLogic : MonoBehaviour
         float achiPoints=0f;
         for(int i = 0;i<4;i++) {
             print(RuntimeServices.op_Addition("CURRENT UPGRADE THING THROUGH SEBS SHIT ",currentStatUpgradeLevel[i]));
-            if((currentStatUpgradeLevel[i]==((int[][])GameManager.carNumUpgrades)[currentCar][i]))
+            if((currentStatUpgradeLevel[i]==GameManager.carNumUpgrades[currentCar][i]))
                 achiPoints=achiPoints+25f;
         }
         if((achiPoints>0)) {
