@@ -756,7 +756,7 @@ public partial class MenuLogic : MonoBehaviour
     {   
         if(!isBusy)
         {
-            Debug.Log(currentCar as object);
+            Debug.Log(currentCar);
             changeCarMaterial(currentCar);
             beep(soundPaint);
         }
@@ -880,8 +880,8 @@ public partial class MenuLogic : MonoBehaviour
             StartCoroutine(timedActiveRecursively(careerTextContainer,false,0));
             StartCoroutine(timedActiveRecursively(cashTextContainer,false,0));
             
-            ((MonoBehaviour)carPerformancePanel).Invoke("Dismiss",0);
-            ((MonoBehaviour)carSelectPanel).Invoke("Dismiss",0);
+            carPerformancePanel.Invoke("Dismiss",0);
+            carSelectPanel.Invoke("Dismiss",0);
             
             ResourceCleanup(mainCamera.animation["Start-To-Car"].length+0.15f);
             

@@ -609,7 +609,7 @@ public void EnableGiftCollider()
 
             case MultiplayerGUIState.Lobby:
             {
-                GameObject panelMultiplayerHost = GameObject.Find("/UI-Container/Panel-Multiplayer-Host") as GameObject;
+                GameObject panelMultiplayerHost = GameObject.Find("/UI-Container/Panel-Multiplayer-Host");
                 if(panelMultiplayerHost == null) 
                 {
                     hostPanel.transform.gameObject.active = true;

@@ -65,13 +65,13 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 				scaleY3.y = 640 / screenSize.y;
 				transform.localScale = scaleY3;
 			}
-			if ((float)screenSize.x <= (float)480)
+			if (screenSize.x <= (float)480)
 			{
-				transform.localScale *= (float)0.5f;
+				transform.localScale *= 0.5f;
 			}
-			else if ((float)screenSize.x <= (float)855)
+			else if (screenSize.x <= (float)855)
 			{
-				transform.localScale *= (float)0.7f;
+				transform.localScale *= 0.7f;
 			}
 			if (UnityEngine.Screen.width > 1920)
 			{
@@ -123,21 +123,21 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 		UnityEngine.Vector2 textureSize;
 		textureSize = new UnityEngine.Vector2((float)guiTexture.texture.width, (float)guiTexture.texture.height);
 		float scale = 1F;
-		if ((float)screenSize.x < (float)960)
+		if (screenSize.x < (float)960)
 		{
-			scale = (float)screenSize.x / 960;
+			scale = screenSize.x / 960;
 		}
 		UnityEngine.Vector3 scaleX = transform.localScale;
-		scaleX.x = (float)textureSize.x / (float)screenSize.x * scale;
+		scaleX.x = textureSize.x / screenSize.x * scale;
 		transform.localScale = scaleX;
 		UnityEngine.Vector3 scaleY = transform.localScale;
-		scaleY.y = (float)textureSize.y / (float)screenSize.y * scale;
+		scaleY.y = textureSize.y / screenSize.y * scale;
 		transform.localScale = scaleY;
 	}
 	public virtual void Justify()
 	{
 		float x;
-		x = 1.0F - (float) transform.localScale.x / 2;
+		x = 1.0F - transform.localScale.x / 2;
 		UnityEngine.Vector3 position = transform.position;
 		position.x = x;
 		transform.position = position;
@@ -145,10 +145,10 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 	public virtual void Offset()
 	{
 		UnityEngine.Vector3 positionX = transform.position;
-		positionX.x = (float)transform.position.x + (float)offset.x;
+		positionX.x = transform.position.x + offset.x;
 		transform.position = positionX;
 		UnityEngine.Vector3 positionY = transform.position;
-		positionY.y = (float)transform.position.y + (float)offset.y;
+		positionY.y = transform.position.y + offset.y;
 		transform.position = positionY;
 		if (isCareerPopUp && this.gameObject.name == "Page")
 		{
@@ -163,11 +163,11 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 	{
 		if (isCareerPopUp)
 		{
-			if ((bool)readyToProceed)
+			if (readyToProceed)
 			{
 				if (this.gameObject.name != "Page")
 				{
-					if ((bool)isButton)
+					if (isButton)
 					{
 						if (UnityEngine.Input.GetMouseButtonUp(0))
 						{
@@ -180,7 +180,7 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 				}
 			}
 		}
-		else if ((bool)isButton)
+		else if (isButton)
 		{
 			if (this.gameObject.name != "Page")
 			{
@@ -201,9 +201,9 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 	public virtual void HandleTutorialClose()
 	{
 		print(this.gameObject.name);
-		if ((bool)isCareerPopUp)
+		if (isCareerPopUp)
 		{
-			if ((bool)(this.gameObject.name == "Skip"))
+			if (this.gameObject.name == "Skip")
 			{
 				MenuLogic.isBusy = false;
 				if (!menu.isCupPopUp)
@@ -219,7 +219,7 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 				UnityEngine.Object.Destroy(transform.parent.parent.gameObject);
 				menu.winningsTextContainer.SetActiveRecursively(true);
 			}
-			else if ((bool)(this.gameObject.name == "Buy"))
+			else if (this.gameObject.name == "Buy")
 			{
 				MenuLogic.isBusy = false;
 				menu.purchaseFromAd();
@@ -230,7 +230,7 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				if ((bool)(this.gameObject.name == "Store"))
+				if (this.gameObject.name == "Store")
 				{
 					menu.storeFromAd();
 					menu.killTutorial();
@@ -242,7 +242,7 @@ public class TutorialHandler : UnityEngine.MonoBehaviour
 				}
 			}
 		}
-		else if ((bool)(this.gameObject.name == "CreditButton"))
+		else if (this.gameObject.name == "CreditButton")
 		{
 			print("HIT ME!");
 			UnityEngine.Camera.main.gameObject.SendMessage("endCredits", null, UnityEngine.SendMessageOptions.DontRequireReceiver);
