@@ -55,18 +55,16 @@ public class AdController : MonoBehaviour
 		}
 		if (forward)
 		{
-			float num = gameObject.transform.localPosition.x + 0.05f * Time.deltaTime;
+			float x = gameObject.transform.localPosition.x + 0.05f * Time.deltaTime;
 			Vector3 localPosition = gameObject.transform.localPosition;
-			float z = num;
-			localPosition.x = z;
+			localPosition.x = x;
 			gameObject.transform.localPosition = localPosition;
 		}
 		if (backward)
 		{
-			float num2 = gameObject.transform.localPosition.x - 0.05f * Time.deltaTime;
+			float x = gameObject.transform.localPosition.x - 0.05f * Time.deltaTime;
 			Vector3 localPosition2 = gameObject.transform.localPosition;
-			float z = num2;
-			localPosition2.x = z;
+			localPosition2.x = x;
 			gameObject.transform.localPosition = localPosition2;
 		}
 	}
@@ -87,8 +85,7 @@ public class AdController : MonoBehaviour
 		{
 			float a = renderer.material.color.a - 2 * Time.deltaTime;
 			Color color = renderer.material.color;
-			float a2 = a;
-			color.a = a2;
+			color.a = a;
 			renderer.material.color = color;
 		}
 		yield break;
@@ -113,8 +110,7 @@ public class AdController : MonoBehaviour
 		{
 			float a = renderer.material.color.a + 2 * Time.deltaTime;
 			Color color = renderer.material.color;
-			float a2 = a;
-			color.a = a2;
+			color.a = a;
 			renderer.material.color = color;
 		}
 		yield break;

@@ -40,7 +40,7 @@ public class AndroidBack : MonoBehaviour
 	public virtual System.Collections.IEnumerator Start()
 	{
 		bool isTrueMainMenu = true;
-		GameObject gameObject = (UIManager = GameObject.Find("/UI-Manager"));
+		UIManager = GameObject.Find("/UI-Manager");
 		yield return null;
 		if (ObjectTrack.active == isTrueMainMenu)
 		{

@@ -30,7 +30,6 @@ public class CreditHandler : MonoBehaviour
 		screenToFade.color = fadeColor;
 		screenToFade.gameObject.active = true;
 		float startTime;
-		startTime = default(float);
 		startTime = Time.time;
 		while (true)
 		{

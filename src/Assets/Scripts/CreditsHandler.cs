@@ -63,7 +63,6 @@ public class CreditsHandler : MonoBehaviour
                 lastTime = Time.time + restartTime;
                 Ray ray = rayCam.ScreenPointToRay(Input.mousePosition);
                 RaycastHit hit;
-                hit = default(RaycastHit);
                 if (isScrolling)
                     isScrolling = false;
                 if (Physics.Raycast(ray, out hit, 10))

@@ -59,7 +59,6 @@ public class GenericTransitionHandler : MonoBehaviour
             Vector3 newPos = myTrans.position;
             newPos.y = startPos;
             myTrans.position = newPos;
-            tempVector = default(Vector3);
         }
         isOnTheWayIn = true;
         while (true)
@@ -105,7 +104,6 @@ public class GenericTransitionHandler : MonoBehaviour
             myTrans.position = newPos;
         }
         Vector3 tempVector;
-        tempVector = default(Vector3);
         while (true) 
 		{
 			if (isOnTheWayIn)

@@ -224,8 +224,7 @@ public partial class MenuLogic : MonoBehaviour
 			if ((cupProgress != 0))
 			{
 				Color coverColor = ((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color;
-				float coverAlpha = (0);
-				coverColor.a = coverAlpha;
+				coverColor.a = 0;
 				((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color = coverColor;
 				cupLocks[i].active = false;
 			}
@@ -234,8 +233,7 @@ public partial class MenuLogic : MonoBehaviour
 				cupLocks[i].active = true;
 				col2BlackTransparency = ((180f + (Mathf.Max((GameManager.currentlySelectedCupPage + 1 - GameManager.highestUnlockedCupPage[GameManager.cupCurrentChampionship]), 0) * 35f)) / 255f);
 				Color lockedCoverColor = ((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color;
-				float lockedCoverAlpha = col2BlackTransparency;
-				lockedCoverColor.a = lockedCoverAlpha;
+				lockedCoverColor.a = col2BlackTransparency;
 				((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color = lockedCoverColor;
 			}
 			progress = (GameManager.currentlySelectedCupPage * 4) + i;
