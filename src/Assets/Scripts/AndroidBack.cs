@@ -63,8 +63,8 @@ public class AndroidBack : MonoBehaviour
 	public virtual void Update()
 	{
 		bool flag = true;
-		float axis = Input.GetAxis("triggerleft");
-		float axis2 = Input.GetAxis("triggerright");
+		float triggerLeft = Input.GetAxis("triggerleft");
+		float triggerRight = Input.GetAxis("triggerright");
 		if (disableStart)
 		{
 			return;
@@ -75,8 +75,8 @@ public class AndroidBack : MonoBehaviour
 			{
 				return;
 			}
-			int num = script.droidTrack;
-			if (num == 0)
+			int droidTrack = script.droidTrack;
+			if (droidTrack == 0)
 			{
 				if (script.droidTrack == 0 && allowControl)
 				{
@@ -89,7 +89,7 @@ public class AndroidBack : MonoBehaviour
 					allowControl = true;
 				}
 			}
-			else if (num == 1)
+			else if (droidTrack == 1)
 			{
 				if (allowControl)
 				{
@@ -98,7 +98,7 @@ public class AndroidBack : MonoBehaviour
 					Invoke("allowControlStart", 0.7f);
 				}
 			}
-			else if (num == 2)
+			else if (droidTrack == 2)
 			{
 				if (allowControl)
 				{
@@ -107,23 +107,23 @@ public class AndroidBack : MonoBehaviour
 					Invoke("allowControlStart", 0.7f);
 				}
 			}
-			else if (num == 3)
+			else if (droidTrack == 3)
 			{
 				script.leaveOptions();
 			}
-			else if (num == 4)
+			else if (droidTrack == 4)
 			{
 				script.leaveMPLogin();
 			}
-			else if (num == 5)
+			else if (droidTrack == 5)
 			{
 				script.leaveJoinPanel();
 			}
-			else if (num == 6)
+			else if (droidTrack == 6)
 			{
 				script.closeHostPanel();
 			}
-			else if (num == 7)
+			else if (droidTrack == 7)
 			{
 				if (script.sponsorReturn != string.Empty)
 				{
@@ -131,7 +131,7 @@ public class AndroidBack : MonoBehaviour
 				}
 				script.leaveCareer();
 			}
-			else if (num == 8)
+			else if (droidTrack == 8)
 			{
 				if (script.sponsorReturn == "garage")
 				{
@@ -146,7 +146,7 @@ public class AndroidBack : MonoBehaviour
 					script.leaveGarage();
 				}
 			}
-			else if (num == 9)
+			else if (droidTrack == 9)
 			{
 				if (script.sponsorReturn == "cup")
 				{
@@ -154,11 +154,11 @@ public class AndroidBack : MonoBehaviour
 				}
 				script.leaveCups();
 			}
-			else if (num == 10)
+			else if (droidTrack == 10)
 			{
 				script.cancelCareerPurchase();
 			}
-			else if (num == 11)
+			else if (droidTrack == 11)
 			{
 				script.closeCarSuggestion();
 			}

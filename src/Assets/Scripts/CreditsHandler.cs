@@ -76,10 +76,10 @@ public class CreditsHandler : MonoBehaviour
                         offset = true;
                         camOffset = scrollCam.position.y;
                     }
-                    float yalf = Mathf.Clamp(
+                    float camY = Mathf.Clamp(
                         camOffset + ((hit.point.y - hitOffset) * -1 * touchSpeed), camMaxY, camResetY);
                     Vector3 camPos = scrollCam.position;
-                    camPos.y = yalf;
+                    camPos.y = camY;
                     scrollCam.position = camPos;
                 }
             }

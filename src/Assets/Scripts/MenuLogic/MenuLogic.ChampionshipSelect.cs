@@ -601,9 +601,9 @@ public partial class MenuLogic : MonoBehaviour {
 
 	public void CupSelectLeftArrow () {
 
-		GameObject bt = GameObject.Find("Controls_Left");
-		if (bt)
-			bt.gameObject.transform.localScale = new Vector3(1, 1, 1);
+		GameObject leftControlSymbol = GameObject.Find("Controls_Left");
+		if (leftControlSymbol)
+			leftControlSymbol.gameObject.transform.localScale = new Vector3(1, 1, 1);
 
 		beep();
 		if (isBusy || updatingCupScreen)

@@ -15,14 +15,14 @@ public partial class MenuLogic : MonoBehaviour
 {
 	public void CupSelectRightArrow()
 	{
-		GameObject leftControlSymbol = GameObject.Find("Controls_Right");
-		if ((!leftControlSymbol))
+		GameObject rightControlSymbol = GameObject.Find("Controls_Right");
+		if ((!rightControlSymbol))
 		{
 			
 		}
 		else
 		{
-			leftControlSymbol.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+			rightControlSymbol.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 		}
 		beep();
 		if (((!isBusy) && (!updatingCupScreen)))
@@ -219,7 +219,7 @@ public partial class MenuLogic : MonoBehaviour
 			{
 				((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn))).SetToggleState(4);
 			}
-			long progress;
+			long cupRace;
 			float col2BlackTransparency;
 			if ((cupProgress != 0))
 			{
@@ -236,11 +236,11 @@ public partial class MenuLogic : MonoBehaviour
 				lockedCoverColor.a = col2BlackTransparency;
 				((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color = lockedCoverColor;
 			}
-			progress = (GameManager.currentlySelectedCupPage * 4) + i;
-			string name = new StringBuilder().Append(string.Empty).Append(GameManager.levelDisplayName[(Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) progress]))]).ToString();
+			cupRace = (GameManager.currentlySelectedCupPage * 4) + i;
+			string name = new StringBuilder().Append(string.Empty).Append(GameManager.levelDisplayName[(Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) cupRace]))]).ToString();
 			string[] nameStrSplit = name.Split(new char[]{'('});
 			name = nameStrSplit[0].Substring(0, nameStrSplit[0].Length - 1);
-			if (((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) progress] < 0))
+			if (((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) cupRace] < 0))
 			{
 				if (name.Length >= 8)
 				{
@@ -258,10 +258,10 @@ public partial class MenuLogic : MonoBehaviour
 			}
 			((SpriteText) GameObject.Find(new StringBuilder().Append("Text_TrackName_").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = name;
 			((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("TimeOfDay_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn))).SetState(timeOfDay);
-			((SpriteText) GameObject.Find(new StringBuilder().Append("Text_RaceLaps_").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = new StringBuilder().Append(new StringBuilder().Append(string.Empty).Append((GameManager.cupRaceLaps[GameManager.cupCurrentChampionship])[(int) progress]).ToString()).Append(" Laps").ToString();
+			((SpriteText) GameObject.Find(new StringBuilder().Append("Text_RaceLaps_").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = new StringBuilder().Append(new StringBuilder().Append(string.Empty).Append((GameManager.cupRaceLaps[GameManager.cupCurrentChampionship])[(int) cupRace]).ToString()).Append(" Laps").ToString();
 			if ((cupProgress != 0))
 			{
-				((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = new StringBuilder().Append("$").Append(Mathf.RoundToInt((GameManager.cupRacePrize[GameManager.cupCurrentChampionship])[(int) progress] * GameManager.cupRaceWinningsMultiplier)).ToString();
+				((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = new StringBuilder().Append("$").Append(Mathf.RoundToInt((GameManager.cupRacePrize[GameManager.cupCurrentChampionship])[(int) cupRace] * GameManager.cupRaceWinningsMultiplier)).ToString();
 			}
 			else
 			{
@@ -270,7 +270,7 @@ public partial class MenuLogic : MonoBehaviour
 			if (newPage)
 			{
 				(cupGUIPanels[i]).gameObject.active = true;
-				(cupGUIPanels[i]).guiTexture.texture = PackedManager.LoadTexture(PackedManager.bundleGroups.MP_MENU_TRACK_PRELOADS, (GameManager.cupTrackArt[Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) progress])]));
+				(cupGUIPanels[i]).guiTexture.texture = PackedManager.LoadTexture(PackedManager.bundleGroups.MP_MENU_TRACK_PRELOADS, (GameManager.cupTrackArt[Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) cupRace])]));
 			}
 			i++;
 		}
@@ -313,13 +313,13 @@ public partial class MenuLogic : MonoBehaviour
 		{
 			yield break;
 		}
-		int temp = cupRace % 4;
-		int lr = temp % 2;
-		int tb = temp / 2;
+		int pageSlot = cupRace % 4;
+		int column = pageSlot % 2;
+		int row = pageSlot / 2;
 		float xpos = 0;
 		float ypos = 0;
 		float zpos = 0;
-		if ((lr == 0))
+		if ((column == 0))
 		{
 			xpos = 6.72f;
 		}
@@ -327,7 +327,7 @@ public partial class MenuLogic : MonoBehaviour
 		{
 			xpos = -6.724f;
 		}
-		if ((tb == 0))
+		if ((row == 0))
 		{
 			ypos = 3.62f;
 		}

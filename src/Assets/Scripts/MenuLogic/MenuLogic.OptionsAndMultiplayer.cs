@@ -325,8 +325,8 @@ public virtual void LoginToGameCenter()
 
     public virtual void MissmatchNotification()
     {
-        string msg2 = GameManager.currentLiveVersionAndroid;
-        ShowMPError( "Online Play requires v" + msg2 + ", you currently have v" + GameManager.gameVersion + ".");
+        string liveVersion = GameManager.currentLiveVersionAndroid;
+        ShowMPError( "Online Play requires v" + liveVersion + ", you currently have v" + GameManager.gameVersion + ".");
     }
 
     public virtual IEnumerator UpdateCarrierConnectivity(){ yield break; }

@@ -427,18 +427,18 @@ public partial class MenuLogic : MonoBehaviour
     }
 
     public virtual   void UpdateUpgradePriceDisplays () {
-        int x = 0;
+        int price = 0;
         for(int i = 0;i<4;i++) {
-            x=GameManager.upgradeValue[i][currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]];
+            price=GameManager.upgradeValue[i][currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]];
             if((currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]>=GameManager.carNumUpgrades[currentCar][i])) {
                 upgradePrices[i].Text="MAXED";
                 upgradePrices[i].Color=Color.white;
             } else if((((GameManager.careerCash<GameManager.upgradeValue[i][currentStatUpgradeLevel[i]+tempStatUpgradeLevel[i]])))) {
                 upgradePrices[i].Color=new Color(0.7764706f, 0.24313726f, 0.23137255f);
-                upgradePrices[i].Text=RuntimeServices.op_Addition("$", x);
+                upgradePrices[i].Text=RuntimeServices.op_Addition("$", price);
             } else {
                 upgradePrices[i].Color=new Color(0.62352943f, 0.8980392f, 0.62352943f);
-                upgradePrices[i].Text=RuntimeServices.op_Addition("$", x);
+                upgradePrices[i].Text=RuntimeServices.op_Addition("$", price);
             }
         }
     }

@@ -235,8 +235,8 @@ public partial class MenuLogic : MonoBehaviour
 
     public virtual void PerformIntent()
     {
-        string a = this.genericPanelIntent;
-        if (a == "Facebook")
+        string intent = this.genericPanelIntent;
+        if (intent == "Facebook")
         {
             if (!P31Prefs.HasKey("giftedForSocial"))
             {
@@ -247,7 +247,7 @@ public partial class MenuLogic : MonoBehaviour
             Application.OpenURL("http://www.facebook.com/ExampleStudio");
             return;
         }
-        if (a == "Twitter")
+        if (intent == "Twitter")
         {
             if (!P31Prefs.HasKey("giftedForSocial"))
             {
@@ -258,7 +258,7 @@ public partial class MenuLogic : MonoBehaviour
             Application.OpenURL("http://twitter.com/#!/ExampleStudio");
             return;
         }
-        if (a == "Steam")
+        if (intent == "Steam")
         {
             if (!P31Prefs.HasKey("giftedForSocial"))
             {
@@ -269,7 +269,7 @@ public partial class MenuLogic : MonoBehaviour
             Application.OpenURL("http://steamcommunity.com//app/STEAM_APP_ID");
             return;
         }
-        if (a == "Google")
+        if (intent == "Google")
         {
             if (!P31Prefs.HasKey("giftedForSocial"))
             {

@@ -731,32 +731,32 @@ public partial class MenuLogic : MonoBehaviour {
     }
 
     public virtual void WriteCarOwnershipToString() {
-        string ret = null;
-        ret = string.Empty;
+        string ownershipArray = null;
+        ownershipArray = string.Empty;
 
-        string ret2 = null;
-        ret2 = string.Empty;
+        string upgradeArray = null;
+        upgradeArray = string.Empty;
 
         //process statuses
         for (int i = 0; i < GameManager.carDisplayName.Length; i++) {
-            ret = ret + i + ",";
-            ret = ret + cachedCarUnlocks[GameManager.carDisplayName[i] + "_unlocked"] + "|";
+            ownershipArray = ownershipArray + i + ",";
+            ownershipArray = ownershipArray + cachedCarUnlocks[GameManager.carDisplayName[i] + "_unlocked"] + "|";
 
-            ret2 = ret2 + i + ",";
-            ret2 = ret2 + CryptoManager.GetInt("car" + i + "Tires") + ",";
-            ret2 = ret2 + CryptoManager.GetInt("car" + i + "Nitro") + ",";
-            ret2 = ret2 + CryptoManager.GetInt("car" + i + "Accel") + ",";
-            ret2 = ret2 + CryptoManager.GetInt("car" + i + "Speed") + "|";
+            upgradeArray = upgradeArray + i + ",";
+            upgradeArray = upgradeArray + CryptoManager.GetInt("car" + i + "Tires") + ",";
+            upgradeArray = upgradeArray + CryptoManager.GetInt("car" + i + "Nitro") + ",";
+            upgradeArray = upgradeArray + CryptoManager.GetInt("car" + i + "Accel") + ",";
+            upgradeArray = upgradeArray + CryptoManager.GetInt("car" + i + "Speed") + "|";
 
         }
 
         //set the crypto key
-        CryptoManager.SetString("carUpgradeArray", ret2);
-        CryptoManager.SetString("carOwnershipArray", ret);
+        CryptoManager.SetString("carUpgradeArray", upgradeArray);
+        CryptoManager.SetString("carOwnershipArray", ownershipArray);
 
         if (GameManager.debugOn) {
-            print("Saved carOwnershipArray as : " + ret);
-            print("saved carUpgradeArray as : " + ret2);
+            print("Saved carOwnershipArray as : " + ownershipArray);
+            print("saved carUpgradeArray as : " + upgradeArray);
         }
 
         System.GC.Collect();
