@@ -170,11 +170,11 @@ public partial class MenuLogic : MonoBehaviour
                                 return Yield(2, new WaitForSeconds(self_.mainCamera.animation["Start-To-Car"].length));
                             }
                             self_.StartCoroutine_Auto(self_.lockGui(self_.mainCamera.animation["Start-To-Car"].length));
-                            self_.carPerformancePanel.Invoke("BringIn", self_.mainCamera.animation["Start-To-Car"].length - 0.20000000298023224f);
-                            self_.carSelectPanel.Invoke("BringIn", self_.mainCamera.animation["Start-To-Car"].length - 0.20000000298023224f);
+                            self_.carPerformancePanel.Invoke("BringIn", self_.mainCamera.animation["Start-To-Car"].length - 0.2f);
+                            self_.carSelectPanel.Invoke("BringIn", self_.mainCamera.animation["Start-To-Car"].length - 0.2f);
                             self_.GetUpgradeLevelsForCar(self_.currentCar);
-                            self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.careerTextContainer, true, self_.mainCamera.animation["Start-To-Car"].length - 0.20000000298023224f));
-                            self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.cashTextContainer, true, self_.mainCamera.animation["Start-To-Car"].length - 0.20000000298023224f));
+                            self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.careerTextContainer, true, self_.mainCamera.animation["Start-To-Car"].length - 0.2f));
+                            self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.cashTextContainer, true, self_.mainCamera.animation["Start-To-Car"].length - 0.2f));
                             self_.StartCoroutine_Auto(self_.UpdateStatsDisplayForCar(self_.currentCar, self_.mainCamera.animation["Start-To-Car"].length - 0.199999f));
                             self_.GetUpgradeLevelsForCar(self_.currentCar);
                             self_.StartCoroutine_Auto(self_.UpdateStatsDisplayForCar(self_.currentCar, 0.4f));
@@ -607,13 +607,13 @@ public partial class MenuLogic : MonoBehaviour
                                 return Yield(2, new WaitForSeconds(self_.mainCamera.animation["Car-To-Garage"].length));
                             }
                             self_.StartCoroutine_Auto(self_.lockGui(self_.mainCamera.animation["Car-To-Garage"].length));
-                            self_.garagePanel.Invoke("BringIn", self_.mainCamera.animation["Car-To-Garage"].length - 0.20000000298023224f);
-                            self_.upgradesPanel.Invoke("BringIn", self_.mainCamera.animation["Car-To-Garage"].length - 0.10000000149011612f);
+                            self_.garagePanel.Invoke("BringIn", self_.mainCamera.animation["Car-To-Garage"].length - 0.2f);
+                            self_.upgradesPanel.Invoke("BringIn", self_.mainCamera.animation["Car-To-Garage"].length - 0.1f);
                             self_.carSelectPanel.Invoke("Dismiss", 0);
-                            self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.winningsTextContainer, true, self_.mainCamera.animation["Car-To-Garage"].length - 0.20000000298023224f));
+                            self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.winningsTextContainer, true, self_.mainCamera.animation["Car-To-Garage"].length - 0.2f));
                             self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.careerTextContainer, false, 0));
                             self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.cashTextContainer, false, 0));
-                            self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.upgradesTextContainer, true, self_.mainCamera.animation["Car-To-Garage"].length - 0.10000000149011612f));
+                            self_.StartCoroutine_Auto(self_.timedActiveRecursively(self_.upgradesTextContainer, true, self_.mainCamera.animation["Car-To-Garage"].length - 0.1f));
                             self_.mainCamera.animation.Rewind("Car-To-Garage");
                             self_.mainCamera.animation["Car-To-Garage"].speed = 1f;
                             self_.mainCamera.animation.Play("Car-To-Garage");
