@@ -15,14 +15,14 @@ public partial class MenuLogic : MonoBehaviour
 {
 	public void CupSelectRightArrow()
 	{
-		GameObject leftControlSymbol = GameObject.Find("Controls_Right");
-		if ((!((UnityEngine.Object) leftControlSymbol)))
+		GameObject rightControlSymbol = GameObject.Find("Controls_Right");
+		if ((!rightControlSymbol))
 		{
 			
 		}
 		else
 		{
-			leftControlSymbol.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+			rightControlSymbol.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 		}
 		beep();
 		if (((!isBusy) && (!updatingCupScreen)))
@@ -45,7 +45,7 @@ public partial class MenuLogic : MonoBehaviour
 
 	public IEnumerator LoadCupSelectScreen(string textureName, float delay)
 	{
-		yield return (object) new WaitForSeconds(delay);
+		yield return new WaitForSeconds(delay);
 		cupSelectGUI.texture = (Texture2D) Resources.Load(new StringBuilder().Append("CareerCupSelectScreens/").Append(textureName).ToString(), typeof(Texture2D));
 	}
 
@@ -156,7 +156,7 @@ public partial class MenuLogic : MonoBehaviour
 
 	public IEnumerator UpdateCupDisplayArrows(float delay)
 	{
-		yield return (object) new WaitForSeconds(delay);
+		yield return new WaitForSeconds(delay);
 		UpdateCupDisplayArrows();
 	}
 
@@ -164,19 +164,19 @@ public partial class MenuLogic : MonoBehaviour
 	{
 		if (GameManager.currentlySelectedCupPage == (GameManager.totalCupPages[GameManager.cupCurrentChampionship] - 1))
 		{
-			StartCoroutine_Auto(timedActive(((Component) cupSelectRightArrow).gameObject, false, 0.11f));
+			StartCoroutine_Auto(timedActive(cupSelectRightArrow.gameObject, false, 0.11f));
 		}
 		else
 		{
-			StartCoroutine_Auto(timedActive(((Component) cupSelectRightArrow).gameObject, true, 0.11f));
+			StartCoroutine_Auto(timedActive(cupSelectRightArrow.gameObject, true, 0.11f));
 		}
 		if (GameManager.currentlySelectedCupPage == 0)
 		{
-			StartCoroutine_Auto(timedActive(((Component) cupSelectLeftArrow).gameObject, false, 0.11f));
+			StartCoroutine_Auto(timedActive(cupSelectLeftArrow.gameObject, false, 0.11f));
 		}
 		else
 		{
-			StartCoroutine_Auto(timedActive(((Component) cupSelectLeftArrow).gameObject, true, 0.11f));
+			StartCoroutine_Auto(timedActive(cupSelectLeftArrow.gameObject, true, 0.11f));
 		}
 	}
 
@@ -187,19 +187,19 @@ public partial class MenuLogic : MonoBehaviour
 		{
 			if (GameManager.currentlySelectedCupPage == (GameManager.totalCupPages[GameManager.cupCurrentChampionship] - 1))
 			{
-				((Component) cupSelectRightArrow).gameObject.active = false;
+				cupSelectRightArrow.gameObject.active = false;
 			}
 			else
 			{
-				((Component) cupSelectRightArrow).gameObject.active = true;
+				cupSelectRightArrow.gameObject.active = true;
 			}
 			if (GameManager.currentlySelectedCupPage == 0)
 			{
-				((Component) cupSelectLeftArrow).gameObject.active = false;
+				cupSelectLeftArrow.gameObject.active = false;
 			}
 			else
 			{
-				((Component) cupSelectLeftArrow).gameObject.active = true;
+				cupSelectLeftArrow.gameObject.active = true;
 			}
 		}
 		cupNameSpriteText.Text = (GameManager.cupSelectionPageNames[GameManager.cupCurrentChampionship])[GameManager.currentlySelectedCupPage];
@@ -213,19 +213,18 @@ public partial class MenuLogic : MonoBehaviour
 				{
 					cupProgress = 4;
 				}
-				((UIStateToggleBtn) ((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn)))).SetToggleState(cupProgress - 1);
+				((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn))).SetToggleState(cupProgress - 1);
 			}
 			else
 			{
-				((UIStateToggleBtn) ((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn)))).SetToggleState(4);
+				((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("Trophy_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn))).SetToggleState(4);
 			}
-			long progress;
+			long cupRace;
 			float col2BlackTransparency;
 			if ((cupProgress != 0))
 			{
 				Color coverColor = ((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color;
-				float coverAlpha = (0);
-				coverColor.a = coverAlpha;
+				coverColor.a = 0;
 				((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color = coverColor;
 				cupLocks[i].active = false;
 			}
@@ -234,15 +233,14 @@ public partial class MenuLogic : MonoBehaviour
 				cupLocks[i].active = true;
 				col2BlackTransparency = ((180f + (Mathf.Max((GameManager.currentlySelectedCupPage + 1 - GameManager.highestUnlockedCupPage[GameManager.cupCurrentChampionship]), 0) * 35f)) / 255f);
 				Color lockedCoverColor = ((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color;
-				float lockedCoverAlpha = col2BlackTransparency;
-				lockedCoverColor.a = lockedCoverAlpha;
+				lockedCoverColor.a = col2BlackTransparency;
 				((UIButton) GameObject.Find(new StringBuilder().Append("LockedCupCover_").Append(i).ToString()).GetComponent(typeof(UIButton))).Color = lockedCoverColor;
 			}
-			progress = (GameManager.currentlySelectedCupPage * 4) + i;
-			string name = new StringBuilder().Append(string.Empty).Append(GameManager.levelDisplayName[(Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) progress]))]).ToString();
+			cupRace = (GameManager.currentlySelectedCupPage * 4) + i;
+			string name = new StringBuilder().Append(string.Empty).Append(GameManager.levelDisplayName[(Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) cupRace]))]).ToString();
 			string[] nameStrSplit = name.Split(new char[]{'('});
 			name = nameStrSplit[0].Substring(0, nameStrSplit[0].Length - 1);
-			if (((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) progress] < 0))
+			if (((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) cupRace] < 0))
 			{
 				if (name.Length >= 8)
 				{
@@ -258,21 +256,21 @@ public partial class MenuLogic : MonoBehaviour
 			{
 				timeOfDay = 0;
 			}
-			((SpriteText) ((SpriteText) GameObject.Find(new StringBuilder().Append("Text_TrackName_").Append(i).ToString()).GetComponent(typeof(SpriteText)))).Text = name;
-			((UIStateToggleBtn) ((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("TimeOfDay_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn)))).SetState(timeOfDay);
-			((SpriteText) ((SpriteText) GameObject.Find(new StringBuilder().Append("Text_RaceLaps_").Append(i).ToString()).GetComponent(typeof(SpriteText)))).Text = new StringBuilder().Append(new StringBuilder().Append(string.Empty).Append((GameManager.cupRaceLaps[GameManager.cupCurrentChampionship])[(int) progress]).ToString()).Append(" Laps").ToString();
+			((SpriteText) GameObject.Find(new StringBuilder().Append("Text_TrackName_").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = name;
+			((UIStateToggleBtn) GameObject.Find(new StringBuilder().Append("TimeOfDay_").Append(i).ToString()).GetComponent(typeof(UIStateToggleBtn))).SetState(timeOfDay);
+			((SpriteText) GameObject.Find(new StringBuilder().Append("Text_RaceLaps_").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = new StringBuilder().Append(new StringBuilder().Append(string.Empty).Append((GameManager.cupRaceLaps[GameManager.cupCurrentChampionship])[(int) cupRace]).ToString()).Append(" Laps").ToString();
 			if ((cupProgress != 0))
 			{
-				((SpriteText) ((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText)))).Text = new StringBuilder().Append("$").Append(Mathf.RoundToInt((GameManager.cupRacePrize[GameManager.cupCurrentChampionship])[(int) progress] * GameManager.cupRaceWinningsMultiplier)).ToString();
+				((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = new StringBuilder().Append("$").Append(Mathf.RoundToInt((GameManager.cupRacePrize[GameManager.cupCurrentChampionship])[(int) cupRace] * GameManager.cupRaceWinningsMultiplier)).ToString();
 			}
 			else
 			{
-				((SpriteText) ((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText)))).Text = string.Empty;
+				((SpriteText) GameObject.Find(new StringBuilder().Append("Text_Prize").Append(i).ToString()).GetComponent(typeof(SpriteText))).Text = string.Empty;
 			}
 			if (newPage)
 			{
 				(cupGUIPanels[i]).gameObject.active = true;
-				(cupGUIPanels[i]).guiTexture.texture = (Texture) PackedManager.LoadTexture(PackedManager.bundleGroups.MP_MENU_TRACK_PRELOADS, (GameManager.cupTrackArt[Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) progress])]));
+				(cupGUIPanels[i]).guiTexture.texture = PackedManager.LoadTexture(PackedManager.bundleGroups.MP_MENU_TRACK_PRELOADS, (GameManager.cupTrackArt[Mathf.Abs((GameManager.cupTrack[GameManager.cupCurrentChampionship])[(int) cupRace])]));
 			}
 			i++;
 		}
@@ -285,7 +283,7 @@ public partial class MenuLogic : MonoBehaviour
 
 	public IEnumerator UpdateCupDisplay(float delay, bool needsButtons, bool newPage)
 	{
-		yield return (object) new WaitForSeconds(delay);
+		yield return new WaitForSeconds(delay);
 		UpdateCupDisplay(needsButtons, newPage);
 	}
 
@@ -293,9 +291,9 @@ public partial class MenuLogic : MonoBehaviour
 	{
 		isBusy = true;
 		winningsTextContainer.SetActiveRecursively(true);
-		SpriteText cashDisplay = (SpriteText) ((SpriteText) GameObject.Find("Text_Winnings").GetComponent(typeof(SpriteText)));
+		SpriteText cashDisplay = (SpriteText) GameObject.Find("Text_Winnings").GetComponent(typeof(SpriteText));
 		cashDisplay.Text = new StringBuilder().Append("$").Append(GameManager.careerCash).ToString();
-		yield return (object) new WaitForSeconds(1f);
+		yield return new WaitForSeconds(1f);
 		beep(soundMoney);
 		MonoBehaviour.print(new StringBuilder().Append(new StringBuilder().Append(new StringBuilder().Append("current cash: $").Append(GameManager.careerCash).ToString()).Append("   winnings: $").ToString()).Append(Mathf.RoundToInt(GameManager.cupRaceWinnings * GameManager.cupRaceWinningsMultiplier)).ToString());
 		GameManager.careerCash = GameManager.careerCash + Mathf.RoundToInt(GameManager.cupRaceWinnings * GameManager.cupRaceWinningsMultiplier);
@@ -304,7 +302,7 @@ public partial class MenuLogic : MonoBehaviour
 		cashDisplay.Text = new StringBuilder().Append("$").Append(GameManager.careerCash).ToString();
 		MonoBehaviour.print(new StringBuilder().Append(new StringBuilder().Append(new StringBuilder().Append("current cash now: $").Append(GameManager.careerCash).ToString()).Append("   winnings now: $").ToString()).Append(GameManager.cupRaceWinnings).ToString());
 		CryptoManager.SetInt.Invoke("careerCash", GameManager.careerCash);
-		yield return (object) new WaitForSeconds(1f);
+		yield return new WaitForSeconds(1f);
 		isBusy = false;
 	}
 
@@ -315,13 +313,13 @@ public partial class MenuLogic : MonoBehaviour
 		{
 			yield break;
 		}
-		int temp = cupRace % 4;
-		int lr = temp % 2;
-		int tb = (int) temp / 2;
+		int pageSlot = cupRace % 4;
+		int column = pageSlot % 2;
+		int row = pageSlot / 2;
 		float xpos = 0;
 		float ypos = 0;
 		float zpos = 0;
-		if ((lr == 0))
+		if ((column == 0))
 		{
 			xpos = 6.72f;
 		}
@@ -329,7 +327,7 @@ public partial class MenuLogic : MonoBehaviour
 		{
 			xpos = -6.724f;
 		}
-		if ((tb == 0))
+		if ((row == 0))
 		{
 			ypos = 3.62f;
 		}
@@ -341,7 +339,7 @@ public partial class MenuLogic : MonoBehaviour
 		particleEmitter_LockShatterBurst.transform.localPosition = new Vector3(xpos, ypos, zpos);
 		particleEmitter_TrackRevealBurst.transform.localPosition = new Vector3(xpos, ypos, zpos);
 		int prevCupPage = GameManager.currentlySelectedCupPage;
-		GameManager.currentlySelectedCupPage = (int) cupRace / 4;
+		GameManager.currentlySelectedCupPage = cupRace / 4;
 		(GameManager.cupRaceProgress[GameManager.cupCurrentChampionship])[cupRace] = 9;
 		if ((GameManager.currentlySelectedCupPage != prevCupPage))
 		{
@@ -406,8 +404,8 @@ public partial class MenuLogic : MonoBehaviour
 
 	public void openHostPanel()
 	{
-		GameObject multiplayerMenu = (GameObject) GameObject.Find("MultiplayerMenu");
-		if ((multiplayerMenu != ((GameObject) null)))
+		GameObject multiplayerMenu = GameObject.Find("MultiplayerMenu");
+		if ((multiplayerMenu != null))
 		{
 			multiplayerMenu.active = true;
 		}
@@ -424,9 +422,9 @@ public partial class MenuLogic : MonoBehaviour
 		hideOnlinePanel();
 		currentMpTrack = 1;
 		UpdateMPTrackNameLabel();
-		StartCoroutine_Auto(timedActive(((Component) mpHostReadyButton).gameObject, true, 0.2f));
+		StartCoroutine_Auto(timedActive(mpHostReadyButton.gameObject, true, 0.2f));
 		hideHostedGamePanel();
-		StartCoroutine_Auto(timedActive(((Component) mpHostWaitingButton).gameObject, true, 0.2f));
+		StartCoroutine_Auto(timedActive(mpHostWaitingButton.gameObject, true, 0.2f));
 		multiplayerPanel.Invoke("Dismiss", (float) 0);
 		hostPanel.Invoke("BringIn", (float) 0);
 		inLobby = true;
@@ -568,7 +566,7 @@ public partial class MenuLogic : MonoBehaviour
 			}
 		}
 		bool isServer = (NetService.netID == NetService.serverNetID);
-		yield return (object) new WaitForSeconds((float) 0);
+		yield return new WaitForSeconds((float) 0);
 		if (isServer)
 		{
 			if ((mpHostLapsButton.StateNum != lapsButtonState))
@@ -836,17 +834,17 @@ public partial class MenuLogic : MonoBehaviour
 		{
 			beep();
 			bool iAmServer = NetService.netID == NetService.serverNetID;
-			StartCoroutine_Auto(timedActive(((Component) mpHostLeftButton).gameObject, iAmServer, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostRightButton).gameObject, iAmServer, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component)mpHostReadyButton).gameObject, true, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component)mpHostEditButton).gameObject, false, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostUpgradesButton).gameObject, iAmServer, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostUpgradesLabel).gameObject, (!iAmServer), (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostLapsButton).gameObject, iAmServer, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostLapsLabel).gameObject, (!iAmServer), (float) 0));
-			StartCoroutine_Auto(timedActive(((Component)mpHostPaintButton).gameObject, true, (float) 0));
-			StartCoroutine_Auto(timedActive(((Component) mpHostPaintLabel).gameObject, false, (float) 0));
-			((Component) mpHostCarButton).gameObject.active = true;
+			StartCoroutine_Auto(timedActive(mpHostLeftButton.gameObject, iAmServer, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostRightButton.gameObject, iAmServer, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostReadyButton.gameObject, true, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostEditButton.gameObject, false, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostUpgradesButton.gameObject, iAmServer, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostUpgradesLabel.gameObject, (!iAmServer), (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostLapsButton.gameObject, iAmServer, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostLapsLabel.gameObject, (!iAmServer), (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostPaintButton.gameObject, true, (float) 0));
+			StartCoroutine_Auto(timedActive(mpHostPaintLabel.gameObject, false, (float) 0));
+			mpHostCarButton.gameObject.active = true;
 			multiplayerGUILogic.SetReady(false);
 		}
 	}

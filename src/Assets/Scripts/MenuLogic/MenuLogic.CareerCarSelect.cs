@@ -658,7 +658,7 @@ public partial class MenuLogic : MonoBehaviour
     //move the cabinet up or down
     public virtual IEnumerator moveElevator(int dir)
     {
-        StartCoroutine(new dn(dir, this).GetEnumerator()); //the elevator that changes the car
+        StartCoroutine(new ElevatorGenerator(dir, this).GetEnumerator()); //the elevator that changes the car
                 
         if (dir == 0) //go up
         {
@@ -756,7 +756,7 @@ public partial class MenuLogic : MonoBehaviour
     {   
         if(!isBusy)
         {
-            Debug.Log(currentCar as object);
+            Debug.Log(currentCar);
             changeCarMaterial(currentCar);
             beep(soundPaint);
         }
@@ -880,8 +880,8 @@ public partial class MenuLogic : MonoBehaviour
             StartCoroutine(timedActiveRecursively(careerTextContainer,false,0));
             StartCoroutine(timedActiveRecursively(cashTextContainer,false,0));
             
-            ((MonoBehaviour)carPerformancePanel).Invoke("Dismiss",0);
-            ((MonoBehaviour)carSelectPanel).Invoke("Dismiss",0);
+            carPerformancePanel.Invoke("Dismiss",0);
+            carSelectPanel.Invoke("Dismiss",0);
             
             ResourceCleanup(mainCamera.animation["Start-To-Car"].length+0.15f);
             

@@ -325,8 +325,8 @@ public virtual void LoginToGameCenter()
 
     public virtual void MissmatchNotification()
     {
-        string msg2 = GameManager.currentLiveVersionAndroid;
-        ShowMPError( "Online Play requires v" + msg2 + ", you currently have v" + GameManager.gameVersion + ".");
+        string liveVersion = GameManager.currentLiveVersionAndroid;
+        ShowMPError( "Online Play requires v" + liveVersion + ", you currently have v" + GameManager.gameVersion + ".");
     }
 
     public virtual IEnumerator UpdateCarrierConnectivity(){ yield break; }
@@ -609,7 +609,7 @@ public void EnableGiftCollider()
 
             case MultiplayerGUIState.Lobby:
             {
-                GameObject panelMultiplayerHost = GameObject.Find("/UI-Container/Panel-Multiplayer-Host") as GameObject;
+                GameObject panelMultiplayerHost = GameObject.Find("/UI-Container/Panel-Multiplayer-Host");
                 if(panelMultiplayerHost == null) 
                 {
                     hostPanel.transform.gameObject.active = true;
