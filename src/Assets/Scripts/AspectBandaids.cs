@@ -26,13 +26,13 @@ public class AspectBandaids : MonoBehaviour
 			UnityEngine.Object.Destroy(this);
 			return;
 		}
-		string name = ((UnityEngine.Object)((Component)this).gameObject).name;
+		string name = gameObject.name;
 		if (name == "AnimatedButtons02")
 		{
 			GameObject container = new GameObject("AnimatedButtonContainer");
 			container.transform.position = Vector3.zero;
 			container.transform.localEulerAngles = Vector3.zero;
-			((Component)this).transform.parent = container.transform;
+			transform.parent = container.transform;
 			float scaleX = 0.875f;
 			Vector3 localScale = container.transform.localScale;
 			localScale.x = scaleX;
@@ -41,47 +41,47 @@ public class AspectBandaids : MonoBehaviour
 		}
 		else if (name == "UI-Container")
 		{
-			((Component)this).transform.localScale = new Vector3(0.85f, 0.85f, 1);
+			transform.localScale = new Vector3(0.85f, 0.85f, 1);
 		}
 		else if (name == "panel_careerSelect_1(Clone)")
 		{
-			((Component)this).transform.localScale = ((Component)this).transform.localScale * 0.875f;
+			transform.localScale = transform.localScale * 0.875f;
 		}
 		else if (name == "Text_LapTime")
 		{
-			((Component)this).transform.localPosition = new Vector3(11.12066f, -4.952756f, -0.1326008f);
+			transform.localPosition = new Vector3(11.12066f, -4.952756f, -0.1326008f);
 		}
 		else if (name == "Label_SelectTrack")
 		{
 			float trackLabelY = 10.63759f;
-			Vector3 localPosition = ((Component)this).transform.localPosition;
+			Vector3 localPosition = transform.localPosition;
 			localPosition.y = trackLabelY;
-			((Component)this).transform.localPosition = localPosition;
+			transform.localPosition = localPosition;
 		}
 		else if (name == "Label_SelectCar")
 		{
 			float carLabelY = 10.63759f;
-			Vector3 localPosition = ((Component)this).transform.localPosition;
+			Vector3 localPosition = transform.localPosition;
 			localPosition.y = carLabelY;
-			((Component)this).transform.localPosition = localPosition;
+			transform.localPosition = localPosition;
 		}
 		else if (name == "Text_Upsell")
 		{
 			float upsellY = 9.917144f;
-			Vector3 localPosition = ((Component)this).transform.localPosition;
+			Vector3 localPosition = transform.localPosition;
 			localPosition.y = upsellY;
-			((Component)this).transform.localPosition = localPosition;
+			transform.localPosition = localPosition;
 		}
 		else if (name == "CreditsCam")
 		{
-			((Component)this).camera.rect = new Rect(0.12f, 0.2575f, 0.7707707f, 0.47f);
+			camera.rect = new Rect(0.12f, 0.2575f, 0.7707707f, 0.47f);
 		}
 		else if (name == "Label_SelectCup")
 		{
 			float cupLabelY = 10.55204f;
-			Vector3 localPosition = ((Component)this).transform.localPosition;
+			Vector3 localPosition = transform.localPosition;
 			localPosition.y = cupLabelY;
-			((Component)this).transform.localPosition = localPosition;
+			transform.localPosition = localPosition;
 		}
 		else if (name == "Panel-Sponsorship")
 		{
@@ -108,10 +108,10 @@ public class AspectBandaids : MonoBehaviour
 		}
 		if (simpleHeightAdd)
 		{
-			float raisedY = ((Component)this).transform.position.y + simpleHeight;
-			Vector3 position = ((Component)this).transform.position;
+			float raisedY = transform.position.y + simpleHeight;
+			Vector3 position = transform.position;
 			position.y = raisedY;
-			((Component)this).transform.position = position;
+			transform.position = position;
 		}
 		UnityEngine.Object.Destroy(this);
 	}

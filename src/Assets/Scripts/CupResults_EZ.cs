@@ -64,7 +64,7 @@ public class CupResults_EZ : MonoBehaviour
 		{
 			pos = 3;
 		}
-		((AutoSpriteBase)(GameObject.Find("Trophy").GetComponent(typeof(UIStateToggleBtn)) as UIStateToggleBtn)).SetState(pos);
+		(GameObject.Find("Trophy").GetComponent(typeof(UIStateToggleBtn)) as UIStateToggleBtn).SetState(pos);
 	}
 
 	public virtual void showPrize(string prize)
