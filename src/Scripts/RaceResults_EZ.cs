@@ -20,8 +20,7 @@ public class RaceResults_EZ : MonoBehaviour
         hidePanel.active = false;
         Script__GameUIHandler = GameObject.Find("/UI_InGame(Clone)").GetComponent(typeof(GameUIHandler)) as GameUIHandler;
         GameLogic = GameObject.Find("/GameLogic").GetComponent(typeof(Base_GameLogic_NEW)) as Base_GameLogic_NEW;
-        int racesWatched = 0;
-        racesWatched = P31Prefs.GetInt(string.Empty + Application.loadedLevelName + "_quickraceResults", 0);
+        int racesWatched = P31Prefs.GetInt(string.Empty + Application.loadedLevelName + "_quickraceResults", 0);
         P31Prefs.SetInt(string.Empty + Application.loadedLevelName + "_quickraceResults", racesWatched + 1);
     }
 
@@ -75,8 +74,7 @@ public class RaceResults_EZ : MonoBehaviour
         (GameObject.Find("Textfield_" + placeNum + "/Text_TotalTime").GetComponent(typeof(SpriteText)) as SpriteText).Text = totalTime;
         if (isYellow)
         {
-            Vector4 yellowColor = default(Vector4);
-            yellowColor = new Vector4(1.0f, 0.8f, 0.4f, 1.0f);
+            Vector4 yellowColor = new Vector4(1.0f, 0.8f, 0.4f, 1.0f);
             (GameObject.Find("Textfield_" + placeNum + "/Text_Name").GetComponent(typeof(SpriteText)) as SpriteText).Color = yellowColor;
             (GameObject.Find("Textfield_" + placeNum + "/Text_Car").GetComponent(typeof(SpriteText)) as SpriteText).Color = yellowColor;
             (GameObject.Find("Textfield_" + placeNum + "/Text_FastestLap").GetComponent(typeof(SpriteText)) as SpriteText).Color = yellowColor;
@@ -89,8 +87,7 @@ public class RaceResults_EZ : MonoBehaviour
     {
         (GameObject.Find("Text_LapRecord").GetComponent(typeof(SpriteText)) as SpriteText).Text = lapRecord;
         (GameObject.Find("Text_TrackRecord").GetComponent(typeof(SpriteText)) as SpriteText).Text = trackRecord;
-        Vector4 yellowColor = default(Vector4);
-        yellowColor = new Vector4(1.0f, 0.8f, 0.4f, 1.0f);
+        Vector4 yellowColor = new Vector4(1.0f, 0.8f, 0.4f, 1.0f);
         if (lapRecordYellow)
         {
             (GameObject.Find("Text_LapRecord").GetComponent(typeof(SpriteText)) as SpriteText).Color = yellowColor;

@@ -16,17 +16,14 @@ public class CupResults_EZ : MonoBehaviour
 	{
 		Script__GameUIHandler = (GameUIHandler)GameObject.Find("/UI_InGame(Clone)").GetComponent(typeof(GameUIHandler));
 		GameLogic = GameObject.Find("/GameLogic").GetComponent(typeof(Base_GameLogic_NEW)) as Base_GameLogic_NEW;
-		GameObject tempObject = null;
-		int timesPlayed = default(int);
-		timesPlayed = CryptoManager.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, Application.loadedLevelName), "_cupResults"));
+		int timesPlayed = CryptoManager.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, Application.loadedLevelName), "_cupResults"));
 		CryptoManager.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, Application.loadedLevelName), "_cupResults"), timesPlayed + 1);
 		yield return new WaitForSeconds(1);
 	}
 
 	public virtual void setTrophy(int pos)
 	{
-		string text = null;
-		text = string.Empty;
+		string text = string.Empty;
 		if (pos == 0)
 		{
 			text = "1st";
@@ -74,8 +71,6 @@ public class CupResults_EZ : MonoBehaviour
 
 	public virtual void setTrack(string trackName, bool dayTime, bool reverse)
 	{
-		GameObject gameObject = null;
-		gameObject = GameObject.Find("Text_Trackname").gameObject;
 		((GameObject.Find("Text_Trackname").GetComponent(typeof(SpriteText)) as SpriteText)).Text = trackName;
 		if (!reverse)
 		{
@@ -109,8 +104,7 @@ public class CupResults_EZ : MonoBehaviour
 		((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_TotalTime")).GetComponent(typeof(SpriteText)) as SpriteText)).Text = totalTime;
 		if (isYellow)
 		{
-			Vector4 vector = default(Vector4);
-			vector = new Vector4(1f, 0.8f, 0.4f, 1f);
+			Vector4 vector = new Vector4(1f, 0.8f, 0.4f, 1f);
 			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_Name")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
 			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_Car")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
 			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_FastestLap")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
@@ -123,8 +117,7 @@ public class CupResults_EZ : MonoBehaviour
 	{
 		((GameObject.Find("Text_LapRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Text = lapRecord;
 		((GameObject.Find("Text_TrackRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Text = trackRecord;
-		Vector4 vector = default(Vector4);
-		vector = new Vector4(1f, 0.8f, 0.4f, 1f);
+		Vector4 vector = new Vector4(1f, 0.8f, 0.4f, 1f);
 		if (lapRecordYellow)
 		{
 			((GameObject.Find("Text_LapRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
@@ -165,7 +158,6 @@ public class CupResults_EZ : MonoBehaviour
 
 	public virtual System.Collections.IEnumerator RestartRace()
 	{
-		int postRaceCountdown = -1;
 		GameManager.showLoadingScreen(GameManager.levelLoadingScreenNameString(GameManager.race_Track));
 		StartCoroutine_Auto(fadeAudio());
 		yield return new WaitForSeconds(1f);

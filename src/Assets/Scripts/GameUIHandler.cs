@@ -99,10 +99,9 @@ public class GameUIHandler : MonoBehaviour {
 	[NonSerialized] public static GameUIHandler selfReference;
 
 	public virtual IEnumerator OnApplicationPause(bool paused) {
-		bool tempPauseReady = true;
 
 
-	      if( !raceIsFinished && Base_GameLogic_NEW.pauseReady == tempPauseReady && paused == true )     
+	      if( !raceIsFinished && Base_GameLogic_NEW.pauseReady == true && paused == true )     
 	             GlobalEventController.PauseGame(true);
 
 		else if (paused == false) {
@@ -115,7 +114,6 @@ public class GameUIHandler : MonoBehaviour {
 	}
 
 	public virtual void Awake() {
-		bool tempPauseReady = true;
 		selfReference = this;
 
 		scriptCheck=(Spawner)GameObject.Find("Spawner").GetComponent(typeof(Spawner));;
@@ -131,15 +129,15 @@ public class GameUIHandler : MonoBehaviour {
 		
 		int StartingPositionPadByAngle = (int)GameObject.Find("RaceSpawn1").transform.parent.localEulerAngles.y;
 		
-		if (GameManager.race_Reverse == tempPauseReady && StartingPositionPadByAngle==0) 
+		if (GameManager.race_Reverse == true && StartingPositionPadByAngle==0) 
 			controlWheelAngle = GameObject.Find("Main Camera").transform.localEulerAngles.y - (GameObject.Find("RaceSpawn_Reverse1").transform.localEulerAngles.y+90) - GameObject.Find("RaceSpawn_Reverse1").transform.parent.localEulerAngles.y - GameObject.Find("RaceSpawn_Reverse1").transform.parent.parent.localEulerAngles.y;
-			if (GameManager.race_Reverse == tempPauseReady && StartingPositionPadByAngle==180) 
+			if (GameManager.race_Reverse == true && StartingPositionPadByAngle==180) 
 				controlWheelAngle = GameObject.Find("Main Camera").transform.localEulerAngles.y - (GameObject.Find("RaceSpawn_Reverse1").transform.localEulerAngles.y+90) - GameObject.Find("RaceSpawn_Reverse1").transform.parent.localEulerAngles.y - GameObject.Find("RaceSpawn_Reverse1").transform.parent.parent.localEulerAngles.y;
 			if (GameManager.race_Reverse == false && StartingPositionPadByAngle==0) 
 				controlWheelAngle = GameObject.Find("Main Camera").transform.localEulerAngles.y - (GameObject.Find("RaceSpawn1").transform.localEulerAngles.y+90) - GameObject.Find("RaceSpawn1").transform.parent.localEulerAngles.y - GameObject.Find("RaceSpawn_Reverse1").transform.parent.parent.localEulerAngles.y;			
 				if (GameManager.race_Reverse == false && StartingPositionPadByAngle==180) 
 					controlWheelAngle = GameObject.Find("Main Camera").transform.localEulerAngles.y - (GameObject.Find("RaceSpawn1").transform.localEulerAngles.y+90) - GameObject.Find("RaceSpawn1").transform.parent.localEulerAngles.y - GameObject.Find("RaceSpawn_Reverse1").transform.parent.parent.localEulerAngles.y;
-				if (GameManager.race_Reverse == tempPauseReady && StartingPositionPadByAngle!=0 && StartingPositionPadByAngle!=180) 
+				if (GameManager.race_Reverse == true && StartingPositionPadByAngle!=0 && StartingPositionPadByAngle!=180) 
 					controlWheelAngle = GameObject.Find("Main Camera").transform.localEulerAngles.y - (GameObject.Find("RaceSpawn_Reverse1").transform.localEulerAngles.y+90) - GameObject.Find("RaceSpawn_Reverse1").transform.parent.localEulerAngles.y - GameObject.Find("RaceSpawn_Reverse1").transform.parent.parent.localEulerAngles.y;
 					if (GameManager.race_Reverse == false && StartingPositionPadByAngle!=0 && StartingPositionPadByAngle!=180) 
 						controlWheelAngle = GameObject.Find("Main Camera").transform.localEulerAngles.y - (GameObject.Find("RaceSpawn1").transform.localEulerAngles.y+90) - GameObject.Find("RaceSpawn1").transform.parent.localEulerAngles.y - GameObject.Find("RaceSpawn_Reverse1").transform.parent.parent.localEulerAngles.y;

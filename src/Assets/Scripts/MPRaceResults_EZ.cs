@@ -16,7 +16,6 @@ public class MPRaceResults_EZ : MonoBehaviour
         GameLogic =
             GameObject.Find("/GameLogic").GetComponent(typeof(Base_GameLogic_NEW)) as Base_GameLogic_NEW;
         int tempNum;
-        tempNum = default(int);
         tempNum = P31Prefs.GetInt(
             RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, Application.loadedLevelName),
                 "_mpResults"), 0);
@@ -82,7 +81,6 @@ public class MPRaceResults_EZ : MonoBehaviour
         if (isYellow)
         {
             Vector4 color;
-            color = default(Vector4);
             color = new Vector4(1.0f, 0.8f, 0.4f, 1.0f);
             (GameObject.Find(
                 RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_Name"))
@@ -111,7 +109,6 @@ public class MPRaceResults_EZ : MonoBehaviour
             carName;
         print("Fffu!");
         Vector4 color;
-        color = default(Vector4);
         color = new Vector4(1.0f, 0.8f, 0.4f, 1.0f);
         if (isOwnScore)
         {
@@ -132,7 +129,6 @@ public class MPRaceResults_EZ : MonoBehaviour
         (GameObject.Find("Textfield_8/Text_Car").GetComponent(typeof(SpriteText)) as SpriteText).Text =
             carName;
         Vector4 color;
-        color = default(Vector4);
         color = new Vector4(1.0f, 0.8f, 0.4f, 1.0f);
         if (isOwnScore)
         {

@@ -50,14 +50,14 @@ public class UIMiniMapHandler : MonoBehaviour
 			   		carToSceneY = (cars[i].position.z-sceneCorner_TL.position.z)/(sceneCorner_BR.position.z-sceneCorner_TL.position.z);
 					float localPosition_X = (mapWidth*0.5f) -(carToSceneX*mapWidth);
 		    		Vector3 localPosition = markerTrans[i].localPosition;
-		    		markerTrans[i].localPosition = localPosition	= new Vector3(
+		    		markerTrans[i].localPosition = new Vector3(
 						localPosition_X,
 						localPosition.y,
 						localPosition.z
 						);
 			   		float localPosition_Y = -(mapHeight*0.5f) +(carToSceneY*mapHeight);
 		    		localPosition = markerTrans[i].localPosition;
-		    		markerTrans[i].localPosition = localPosition	= new Vector3(
+		    		markerTrans[i].localPosition = new Vector3(
 						localPosition.x,
 						localPosition_Y,
 						localPosition.z
@@ -70,14 +70,14 @@ public class UIMiniMapHandler : MonoBehaviour
 					
 					float localPosition_X = (mapWidth*0.5f) -(carToSceneY*mapWidth);
 		    		Vector3 localPosition = markerTrans[i].localPosition;
-		    		markerTrans[i].localPosition = localPosition	= new Vector3(
+		    		markerTrans[i].localPosition = new Vector3(
 						localPosition_X,
 						localPosition.y,
 						localPosition.z
 						);
 			   		float localPosition_Y = -(mapHeight*0.5f) +(carToSceneX*mapHeight);
 		    		localPosition = markerTrans[i].localPosition;
-		    		markerTrans[i].localPosition = localPosition	= new Vector3(
+		    		markerTrans[i].localPosition = new Vector3(
 						localPosition.x,
 						localPosition_Y,
 						localPosition.z
@@ -101,7 +101,7 @@ public class UIMiniMapHandler : MonoBehaviour
 			{
 				float localRotation_Z =  0 -angleY +180;
 	    		Vector3 localEulerAngles = markerTrans[0].localEulerAngles;
-	    		markerTrans[0].localEulerAngles = localEulerAngles	= new Vector3(
+	    		markerTrans[0].localEulerAngles = new Vector3(
 					localEulerAngles.x,
 					localEulerAngles.y,
 					localRotation_Z
@@ -111,7 +111,7 @@ public class UIMiniMapHandler : MonoBehaviour
 			{
 				float localRotation_Z =  0 -angleY;
 	    		Vector3 localEulerAngles = markerTrans[0].localEulerAngles;
-	    		markerTrans[0].localEulerAngles = localEulerAngles	= new Vector3(
+	    		markerTrans[0].localEulerAngles = new Vector3(
 					localEulerAngles.x,
 					localEulerAngles.y,
 					localRotation_Z
@@ -121,7 +121,7 @@ public class UIMiniMapHandler : MonoBehaviour
 			{
 				float localRotation_Z =  0 -angleY +270;
 	    		Vector3 localEulerAngles = markerTrans[0].localEulerAngles;
-	    		markerTrans[0].localEulerAngles = localEulerAngles	= new Vector3(
+	    		markerTrans[0].localEulerAngles = new Vector3(
 					localEulerAngles.x,
 					localEulerAngles.y,
 					localRotation_Z
