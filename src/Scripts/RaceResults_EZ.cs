@@ -52,15 +52,15 @@ public class RaceResults_EZ : MonoBehaviour
     {
         for (int i = 1; i < 9; i++)
         {
-            GameObject param = GameObject.Find("Textfield_" + i);
+            GameObject textfield = GameObject.Find("Textfield_" + i);
             if (i > maxCars)
             {
-                param.SetActiveRecursively(false);
-                param.active = true;
+                textfield.SetActiveRecursively(false);
+                textfield.active = true;
             }
             else
             {
-                param.SetActiveRecursively(true);
+                textfield.SetActiveRecursively(true);
             }
         }
     }

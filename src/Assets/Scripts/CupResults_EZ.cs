@@ -82,15 +82,15 @@ public class CupResults_EZ : MonoBehaviour
 	{
 		for (int i = 1; i < 9; i++)
 		{
-			GameObject gameObject = GameObject.Find(RuntimeServices.op_Addition("Textfield_", i));
+			GameObject textfield = GameObject.Find(RuntimeServices.op_Addition("Textfield_", i));
 			if (i > maxCars)
 			{
-				gameObject.SetActiveRecursively(false);
-				gameObject.active = true;
+				textfield.SetActiveRecursively(false);
+				textfield.active = true;
 			}
 			else
 			{
-				gameObject.SetActiveRecursively(true);
+				textfield.SetActiveRecursively(true);
 			}
 		}
 	}
@@ -104,11 +104,11 @@ public class CupResults_EZ : MonoBehaviour
 		((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_TotalTime")).GetComponent(typeof(SpriteText)) as SpriteText)).Text = totalTime;
 		if (isYellow)
 		{
-			Vector4 vector = new Vector4(1f, 0.8f, 0.4f, 1f);
-			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_Name")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
-			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_Car")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
-			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_FastestLap")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
-			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_TotalTime")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
+			Vector4 yellowColor = new Vector4(1f, 0.8f, 0.4f, 1f);
+			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_Name")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = yellowColor;
+			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_Car")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = yellowColor;
+			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_FastestLap")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = yellowColor;
+			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/Text_TotalTime")).GetComponent(typeof(SpriteText)) as SpriteText)).Color = yellowColor;
 			((GameObject.Find(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Textfield_", placeNum), "/PlayerNotch")).GetComponent(typeof(UIStateToggleBtn)) as UIStateToggleBtn)).SetState(1);
 		}
 	}
@@ -117,14 +117,14 @@ public class CupResults_EZ : MonoBehaviour
 	{
 		((GameObject.Find("Text_LapRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Text = lapRecord;
 		((GameObject.Find("Text_TrackRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Text = trackRecord;
-		Vector4 vector = new Vector4(1f, 0.8f, 0.4f, 1f);
+		Vector4 yellowColor = new Vector4(1f, 0.8f, 0.4f, 1f);
 		if (lapRecordYellow)
 		{
-			((GameObject.Find("Text_LapRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
+			((GameObject.Find("Text_LapRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Color = yellowColor;
 		}
 		if (trackRecordYellow)
 		{
-			((GameObject.Find("Text_TrackRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Color = vector;
+			((GameObject.Find("Text_TrackRecord").GetComponent(typeof(SpriteText)) as SpriteText)).Color = yellowColor;
 		}
 	}
 

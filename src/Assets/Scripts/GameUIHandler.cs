@@ -94,7 +94,7 @@ public class GameUIHandler : MonoBehaviour {
 	
 	private float screenAspect = 1.5f;
 	
-	private Spawner scriptCheck;
+	private Spawner spawner;
 	
 	[NonSerialized] public static GameUIHandler selfReference;
 
@@ -107,7 +107,7 @@ public class GameUIHandler : MonoBehaviour {
 		else if (paused == false) {
 			if (GameManager.isDroid) {
 				yield return null;
-				scriptCheck.AtlasGameObjectTextures();
+				spawner.AtlasGameObjectTextures();
 				yield return null;
 			}			
 		}
@@ -116,7 +116,7 @@ public class GameUIHandler : MonoBehaviour {
 	public virtual void Awake() {
 		selfReference = this;
 
-		scriptCheck=(Spawner)GameObject.Find("Spawner").GetComponent(typeof(Spawner));;
+		spawner=(Spawner)GameObject.Find("Spawner").GetComponent(typeof(Spawner));
         GameLogic=(Base_GameLogic_NEW)GameObject.Find("GameLogic").GetComponent(typeof(Base_GameLogic_NEW));
 		UI_hud_Particles_NewBestLap = GameObject.Find("ParticleEmitter_NewBestLap").GetComponent<ParticleEmitter>();
 		zoomFactor = 1;
@@ -243,18 +243,18 @@ public class GameUIHandler : MonoBehaviour {
 			if (GameManager.race_PlayerInFinishedPosition[x]>-1) {
 				if (x > playersFinishedLastUpdate - 1) {
 					// we have a new result to list !!
-                    var MPplayer = GameManager.race_PlayerInFinishedPosition[x];
-					float lapTimeToShow = GameManager.race_PlayerBestLapTime[MPplayer];
-                    float raceTimeToShow = GameManager.race_PlayerRaceTime[MPplayer];
+                    var player = GameManager.race_PlayerInFinishedPosition[x];
+					float lapTimeToShow = GameManager.race_PlayerBestLapTime[player];
+                    float raceTimeToShow = GameManager.race_PlayerRaceTime[player];
                     bool newBestLap = false;
 					if (GameManager.race_PlayerInFinishedPosition[x] == 0 && GameManager.game_Mode != gameMode.multiplayer) {
 						newBestLap = true;
 						lapTimeToShow = Script__UIBestLapHandler.getTime();
 					} else lapTimeToShow = GameManager.race_PlayerBestLapTime[GameManager.race_PlayerInFinishedPosition[x]];
 
-					if(GameManager.game_Mode == gameMode.quickRace) Script__RaceResultsMenu.showResult(x + 1, GameManager.MPplayer[MPplayer].username, GameManager.carDisplayName[GameManager.MPplayer[MPplayer].carType], Utils.ReturnTimeFloatAsFormattedString(lapTimeToShow), Utils.ReturnTimeFloatAsFormattedString(raceTimeToShow), newBestLap);
-					else if(GameManager.game_Mode == gameMode.career) Script__CupRaceResultsMenu.showResult(x + 1, GameManager.MPplayer[MPplayer].username, GameManager.carDisplayName[GameManager.MPplayer[MPplayer].carType], Utils.ReturnTimeFloatAsFormattedString(lapTimeToShow), Utils.ReturnTimeFloatAsFormattedString(raceTimeToShow), newBestLap);
-					else if(GameManager.game_Mode == gameMode.multiplayer) Script__MPRaceResultsMenu.showResult(x + 1, GameManager.MPplayer[MPplayer].username, GameManager.carDisplayName[GameManager.MPplayer[MPplayer].carType], Utils.ReturnTimeFloatAsFormattedString(GlobalEventController.lapStore[MPplayer]), Utils.ReturnTimeFloatAsFormattedString(GlobalEventController.raceStore[MPplayer]), newBestLap);
+					if(GameManager.game_Mode == gameMode.quickRace) Script__RaceResultsMenu.showResult(x + 1, GameManager.MPplayer[player].username, GameManager.carDisplayName[GameManager.MPplayer[player].carType], Utils.ReturnTimeFloatAsFormattedString(lapTimeToShow), Utils.ReturnTimeFloatAsFormattedString(raceTimeToShow), newBestLap);
+					else if(GameManager.game_Mode == gameMode.career) Script__CupRaceResultsMenu.showResult(x + 1, GameManager.MPplayer[player].username, GameManager.carDisplayName[GameManager.MPplayer[player].carType], Utils.ReturnTimeFloatAsFormattedString(lapTimeToShow), Utils.ReturnTimeFloatAsFormattedString(raceTimeToShow), newBestLap);
+					else if(GameManager.game_Mode == gameMode.multiplayer) Script__MPRaceResultsMenu.showResult(x + 1, GameManager.MPplayer[player].username, GameManager.carDisplayName[GameManager.MPplayer[player].carType], Utils.ReturnTimeFloatAsFormattedString(GlobalEventController.lapStore[player]), Utils.ReturnTimeFloatAsFormattedString(GlobalEventController.raceStore[player]), newBestLap);
 				}
 				
 				resultsListed =  resultsListed + 1;
@@ -618,8 +618,8 @@ public class GameUIHandler : MonoBehaviour {
 	}
 	
 	public virtual IEnumerator QuitToMainAndDisconnect() {
-		GameObject objMultiplayerManu = GameObject.Find("MultiplayerMenu"); 
-		if(objMultiplayerManu) Destroy(objMultiplayerManu);
+		GameObject multiplayerMenu = GameObject.Find("MultiplayerMenu"); 
+		if(multiplayerMenu) Destroy(multiplayerMenu);
 	
 		GameManager.showLoadingScreen(GameManager.levelLoadingScreenNameString(0));
 		

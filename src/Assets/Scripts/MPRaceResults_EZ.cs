@@ -15,13 +15,13 @@ public class MPRaceResults_EZ : MonoBehaviour
             (GameUIHandler) (GameObject.Find("/UI_InGame(Clone)").GetComponent(typeof(GameUIHandler)));
         GameLogic =
             GameObject.Find("/GameLogic").GetComponent(typeof(Base_GameLogic_NEW)) as Base_GameLogic_NEW;
-        int tempNum;
-        tempNum = P31Prefs.GetInt(
+        int resultsShown;
+        resultsShown = P31Prefs.GetInt(
             RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, Application.loadedLevelName),
                 "_mpResults"), 0);
         P31Prefs.SetInt(
             RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, Application.loadedLevelName),
-                "_mpResults"), tempNum + 1);
+                "_mpResults"), resultsShown + 1);
     }
     public virtual void setTrophy(int pos)
     {
@@ -49,16 +49,16 @@ public class MPRaceResults_EZ : MonoBehaviour
     {
         for (int i = 1; i < 9; i++)
         {
-            GameObject __item = GameObject.Find(RuntimeServices.op_Addition("Textfield_", i));
-            if (__item)
+            GameObject textfield = GameObject.Find(RuntimeServices.op_Addition("Textfield_", i));
+            if (textfield)
             {
                 if (i > maxCars)
                 {
-                    __item.SetActiveRecursively(false);
-                    __item.active = true;
+                    textfield.SetActiveRecursively(false);
+                    textfield.active = true;
                 }
                 else
-                    __item.SetActiveRecursively(true);
+                    textfield.SetActiveRecursively(true);
             }
         }
     }
