@@ -153,13 +153,13 @@ public class UIMiniMapHandler : MonoBehaviour
 		uvs_MiniMap_Usize = uvs_default_MiniMap[ 0].x-uvs_default_MiniMap[ 3].x;
 		uvs_MiniMap_Vsize = uvs_default_MiniMap[ 0].y-uvs_default_MiniMap[ 3].y;
 		
-		float offset = 0;
-		float offset1 = 4*uvs_MiniMap_Vsize;
+		float offsetU = 0;
+		float offsetV = 4*uvs_MiniMap_Vsize;
 
-		uvs[0] = new Vector2 (uvs_default_MiniMap[ 0].x+offset , uvs_default_MiniMap[ 0].y+offset1);
-		uvs[1] = new Vector2 (uvs_default_MiniMap[ 1].x+offset , uvs_default_MiniMap[ 1].y+offset1);
-		uvs[2] = new Vector2 (uvs_default_MiniMap[ 2].x+offset , uvs_default_MiniMap[ 2].y+offset1);
-		uvs[3] = new Vector2 (uvs_default_MiniMap[ 3].x+offset , uvs_default_MiniMap[ 3].y+offset1);
+		uvs[0] = new Vector2 (uvs_default_MiniMap[ 0].x+offsetU , uvs_default_MiniMap[ 0].y+offsetV);
+		uvs[1] = new Vector2 (uvs_default_MiniMap[ 1].x+offsetU , uvs_default_MiniMap[ 1].y+offsetV);
+		uvs[2] = new Vector2 (uvs_default_MiniMap[ 2].x+offsetU , uvs_default_MiniMap[ 2].y+offsetV);
+		uvs[3] = new Vector2 (uvs_default_MiniMap[ 3].x+offsetU , uvs_default_MiniMap[ 3].y+offsetV);
 		
 		Mesh__MiniMap.uv = uvs;
 		

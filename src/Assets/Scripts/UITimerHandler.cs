@@ -52,12 +52,12 @@ public class UITimerHandler : MonoBehaviour
 		if(thisIsPaused == true)
 			return;
 		
-		float temp = maxDisplayableTime;
-		if(currentTime < temp)
-			temp = currentTime;
+		float shownTime = maxDisplayableTime;
+		if(currentTime < shownTime)
+			shownTime = currentTime;
 		
 		Object__secondsHundredths.active = true;
-		float offset = Mathf.FloorToInt(temp*100) % 10 * uvs_Usize;
+		float offset = Mathf.FloorToInt(shownTime*100) % 10 * uvs_Usize;
 		uvs[0] = new Vector2 ( uvs_default[0].x+offset , uvs_default[0].y );
 		uvs[1] = new Vector2 ( uvs_default[1].x+offset , uvs_default[1].y );
 		uvs[2] = new Vector2 ( uvs_default[2].x+offset , uvs_default[2].y );
@@ -66,7 +66,7 @@ public class UITimerHandler : MonoBehaviour
 		
 		
 		Object__secondsTenths.active = true;
-		offset = Mathf.FloorToInt(temp*10) % 10 * uvs_Usize;
+		offset = Mathf.FloorToInt(shownTime*10) % 10 * uvs_Usize;
 		uvs[0] = new Vector2 ( uvs_default[0].x+offset , uvs_default[0].y );
 		uvs[1] = new Vector2 ( uvs_default[1].x+offset , uvs_default[1].y );
 		uvs[2] = new Vector2 ( uvs_default[2].x+offset , uvs_default[2].y );
@@ -75,7 +75,7 @@ public class UITimerHandler : MonoBehaviour
 		
 		
 		Object__secondsOnes.active = true;
-		offset = Mathf.FloorToInt(temp) % 10 * uvs_Usize;
+		offset = Mathf.FloorToInt(shownTime) % 10 * uvs_Usize;
 		uvs[0] = new Vector2 ( uvs_default[0].x+offset , uvs_default[0].y );
 		uvs[1] = new Vector2 ( uvs_default[1].x+offset , uvs_default[1].y );
 		uvs[2] = new Vector2 ( uvs_default[2].x+offset , uvs_default[2].y );
@@ -84,7 +84,7 @@ public class UITimerHandler : MonoBehaviour
 		
 		
 		Object__secondsTens.active = true;
-		offset = Mathf.FloorToInt((temp%60)*0.1f) % 10 * uvs_Usize;
+		offset = Mathf.FloorToInt((shownTime%60)*0.1f) % 10 * uvs_Usize;
 		uvs[0] = new Vector2 ( uvs_default[0].x+offset , uvs_default[0].y );
 		uvs[1] = new Vector2 ( uvs_default[1].x+offset , uvs_default[1].y );
 		uvs[2] = new Vector2 ( uvs_default[2].x+offset , uvs_default[2].y );
@@ -93,7 +93,7 @@ public class UITimerHandler : MonoBehaviour
 		
 		
 		Object__minutesOnes.active = true;
-		offset = Mathf.FloorToInt((temp)*0.01666666666666667f) % 10 * uvs_Usize;
+		offset = Mathf.FloorToInt((shownTime)*0.01666666666666667f) % 10 * uvs_Usize;
 		uvs[0] = new Vector2 ( uvs_default[0].x+offset , uvs_default[0].y );
 		uvs[1] = new Vector2 ( uvs_default[1].x+offset , uvs_default[1].y );
 		uvs[2] = new Vector2 ( uvs_default[2].x+offset , uvs_default[2].y );
@@ -102,10 +102,10 @@ public class UITimerHandler : MonoBehaviour
 		
 		if (Object__minutesTens)
 		{
-			if(temp >= 600.0f)
+			if(shownTime >= 600.0f)
 			{
 				Object__minutesTens.active = true;
-				offset = Mathf.FloorToInt((temp)*0.0016666666666666666f) % 10 * uvs_Usize;
+				offset = Mathf.FloorToInt((shownTime)*0.0016666666666666666f) % 10 * uvs_Usize;
 				uvs[0] = new Vector2 ( uvs_default[0].x+offset , uvs_default[0].y );
 				uvs[1] = new Vector2 ( uvs_default[1].x+offset , uvs_default[1].y );
 				uvs[2] = new Vector2 ( uvs_default[2].x+offset , uvs_default[2].y );

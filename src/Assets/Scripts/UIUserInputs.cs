@@ -777,8 +777,8 @@ public class UIUserInputs : MonoBehaviour
 		print("UI - Max nitros set to: " + newMax);
 		nitrosMax = newMax;
 		nitrosRemaining = nitrosMax;
-		string text = "max" + nitrosMax + "nitros";
-		Texture2D pipTexture = (Texture2D)Resources.Load("NitroPips/" + text, typeof(Texture2D));
+		string pipTextureName = "max" + nitrosMax + "nitros";
+		Texture2D pipTexture = (Texture2D)Resources.Load("NitroPips/" + pipTextureName, typeof(Texture2D));
 		Texture2D gaugeTexture = (Texture2D)UI_hud_NitroGauge.renderer.material.mainTexture;
 		Color[] pixels = pipTexture.GetPixels(0);
 		gaugeTexture.SetPixels(0, 0, pipTexture.width, pipTexture.height, pixels, 0);
