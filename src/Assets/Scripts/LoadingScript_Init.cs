@@ -20,11 +20,11 @@ public class LoadingScript_Init : MonoBehaviour
 
 	public virtual System.Collections.IEnumerator Start()
 	{
-		GameObject gameObject = GameObject.Find("GameManager/LoadingScreen");
-		string functionName = null;
-		if (GameManager.isHD) functionName = "MenuScreen_OutofFocus_WithLogo_iPad"; else functionName = "MenuScreen_OutofFocus_WithLogo";
-		if (GameManager.isPC) functionName = "MenuScreen_OutofFocus_PC";
-		gameObject.SendMessage("setTexture", functionName);
+		GameObject loadingScreenObject = GameObject.Find("GameManager/LoadingScreen");
+		string textureName = null;
+		if (GameManager.isHD) textureName = "MenuScreen_OutofFocus_WithLogo_iPad"; else textureName = "MenuScreen_OutofFocus_WithLogo";
+		if (GameManager.isPC) textureName = "MenuScreen_OutofFocus_PC";
+		loadingScreenObject.SendMessage("setTexture", textureName);
 		if (!P31Prefs.HasKey("musicOn")) P31Prefs.SetInt("musicOn", 1);
 		if (!P31Prefs.HasKey("musicVolume")) P31Prefs.SetFloat("musicVolume", 0.5f);
 		if (!P31Prefs.HasKey("musicSlider")) P31Prefs.SetInt("musicSlider", 8);
@@ -57,13 +57,13 @@ public class LoadingScript_Init : MonoBehaviour
 	{
 		if (xml.Contains("CountryName"))
 		{
-			string[] array = SplitOnString(xml, "<CountryName>");
-			if (array.Length >= 2)
+			string[] fromOpenTag = SplitOnString(xml, "<CountryName>");
+			if (fromOpenTag.Length >= 2)
 			{
-				string[] array2 = SplitOnString(array[1], "</CountryName>");
-				if (array2.Length > 0)
+				string[] toCloseTag = SplitOnString(fromOpenTag[1], "</CountryName>");
+				if (toCloseTag.Length > 0)
 				{
-					return array2[0];
+					return toCloseTag[0];
 				}
 			}
 		}
@@ -72,9 +72,9 @@ public class LoadingScript_Init : MonoBehaviour
 
 	public virtual string[] SplitOnString(string source, string split)
 	{
-		string[] array = new string[1];
-		array[0] = split;
-		return source.Split(array, StringSplitOptions.None);
+		string[] separators = new string[1];
+		separators[0] = split;
+		return source.Split(separators, StringSplitOptions.None);
 	}
 
 	public virtual void Main()
