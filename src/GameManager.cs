@@ -890,8 +890,8 @@ if(	isPC ) {
 
 			numChampionships		= totalCupPages.Length;
 			if( cupsGenerated < numChampionships ) {
-				for( int gameManTemp = 0; gameManTemp < numChampionships; gameManTemp++ )
-					GenerateCups( gameManTemp );
+				for( int championship = 0; championship < numChampionships; championship++ )
+					GenerateCups( championship );
 			}
 			
 			TEST_BalanceTestMode	= TEST_MODE;
@@ -1376,20 +1376,20 @@ if(	isPC ) {
 				MPplayer[0].upgradeLevel_Nitro = 0;
 				int maxedOutCounter = 0;
 				for( int upgradeAmounter = 0; upgradeAmounter < TEST_UpgradeLevel * 4; upgradeAmounter++ ) {
-					int randomTest = maxedOutCounter;
-					if( randomTest == 0 ) {
+					int upgradeStat = maxedOutCounter;
+					if( upgradeStat == 0 ) {
 						MPplayer[0].upgradeLevel_Tyres++;
 						if( MPplayer[0].upgradeLevel_Tyres == carNumUpgrades[MPplayer[0].carType][0] )
 							maxedOutCounter++;
-					} else if( randomTest == 1 ) {
+					} else if( upgradeStat == 1 ) {
 						MPplayer[0].upgradeLevel_Nitro++;
 						if( MPplayer[0].upgradeLevel_Nitro == carNumUpgrades[MPplayer[0].carType][1] )
 							maxedOutCounter++;
-					} else if( randomTest == 2 ) {
+					} else if( upgradeStat == 2 ) {
 						MPplayer[0].upgradeLevel_Accel++;
 						if( MPplayer[0].upgradeLevel_Accel == carNumUpgrades[MPplayer[0].carType][2] )
 							maxedOutCounter++;
-					} else if( randomTest == 3 ) {
+					} else if( upgradeStat == 3 ) {
 						MPplayer[0].upgradeLevel_Speed++;
 						if( MPplayer[0].upgradeLevel_Speed == carNumUpgrades[MPplayer[0].carType][3] )
 							maxedOutCounter++;
@@ -1654,7 +1654,7 @@ if(	isPC ) {
 			print("now testing for duplicate entries..");
 			for( int playerNum = 1; playerNum < race_NumCars; playerNum++ ) {
 				isDuplicate = true;
-				int loopies2 = 0;
+				int skinTries = 0;
 				int retries = 0;
 				while( isDuplicate ) {
 					isDuplicate = false;
@@ -1669,8 +1669,8 @@ if(	isPC ) {
 						if( MPplayer[playerNum].carType == 12 ) maxSkinNumber = 1;
 						if( MPplayer[playerNum].carSkin >= maxSkinNumber ) MPplayer[playerNum].carSkin = 0;
 						{
-							loopies2++;
-							if(loopies2 > 4)
+							skinTries++;
+							if(skinTries > 4)
 							{
 								MPplayer[playerNum].carSkin = 0;
 								MPplayer[playerNum].carType++;
@@ -1765,14 +1765,14 @@ if(	isPC ) {
 		for( int c = 0; c < numChampionships; c++ )
 			for( int race_counter = 0; race_counter < cupRaceProgress[c].Length; race_counter++ )
 				if( cupRaceProgress[c][race_counter] == 0 ) cupRaceProgress[c][race_counter] = 9;
-		int ccc = cupCurrentChampionship;
+		int selectedChampionship = cupCurrentChampionship;
 		cupCurrentChampionship = 0;
 		saveCareerModeProgress();
 		cupCurrentChampionship = 1;
 		saveCareerModeProgress();
 		cupCurrentChampionship = 2;
 		saveCareerModeProgress();
-		cupCurrentChampionship = ccc;
+		cupCurrentChampionship = selectedChampionship;
 		saveCareerModeProgress();
 	}
 
@@ -1803,10 +1803,10 @@ if(	isPC ) {
 				case 2: //quickrace
 					if(timeToSubmit < bestQRRaceTimeForTrack[trackNum]){
 						bestQRRaceTimeForTrack[trackNum] = timeToSubmit;
-						string temp = "" + Application.loadedLevelName;
-						if( isHD ) temp += "_pad";
-						print( "attempting to send race time to SocialKit/OF leaderboards: " + temp + "..." );
-						SocialKit.SubmitHighScore( (long) (timeToSubmit*100), temp );
+						string leaderboardId = "" + Application.loadedLevelName;
+						if( isHD ) leaderboardId += "_pad";
+						print( "attempting to send race time to SocialKit/OF leaderboards: " + leaderboardId + "..." );
+						SocialKit.SubmitHighScore( (long) (timeToSubmit*100), leaderboardId );
 						return true;
 					}
 					else
@@ -1884,12 +1884,12 @@ if(	isPC ) {
 	}
 	
 	public void SetMinClientVersion(string newMinClientVersion) {
-		string temp = null;
+		string version = null;
 		string[] minClientArray = newMinClientVersion.Split('.');
 		for (int counter = 0; counter < Mathf.Min(minClientArray.Length, 2); counter++) {
-			temp += minClientArray[counter];
-			if (counter == 0) temp += ".";
+			version += minClientArray[counter];
+			if (counter == 0) version += ".";
 		}
-		minClientVersion = temp;
+		minClientVersion = version;
 	}
 }
