@@ -20,7 +20,7 @@ public class AutoSpawn : MonoBehaviour
     public virtual void Spawn()
     {
         spawned =
-            (Transform) UnityEngine.Object.Instantiate((Transform) Resources.Load(spawnName, typeof(Transform)));
+            (Transform) UnityEngine.Object.Instantiate(Resources.Load(spawnName, typeof(Transform)));
         spawned.position = transform.position;
         if (isCar)
             spawned.rotation = transform.rotation;
