@@ -5,9 +5,9 @@ public class SnowGlobeWorking : MonoBehaviour {
 
 	private ParticleSystem pEmitter;
 
-	private float myAccelerometer1;
-    private float myAccelerometer2;
-    private float myAccelerometer3;
+	private float smoothedAccelX;
+    private float smoothedAccelY;
+    private float smoothedAccelZ;
 	public float intertia;
 
 	public SnowGlobeWorking() {
@@ -17,15 +17,15 @@ public class SnowGlobeWorking : MonoBehaviour {
 
 	public virtual void Update()  {
 		
-		myAccelerometer1  = Input.acceleration.x * 0.1f + myAccelerometer1  * 0.9f;
-        myAccelerometer2 = Input.acceleration.y * 0.1f + myAccelerometer2 * 0.9f;
-        myAccelerometer3 = Input.acceleration.z * 0.1f + myAccelerometer3 * 0.9f;
+		smoothedAccelX  = Input.acceleration.x * 0.1f + smoothedAccelX  * 0.9f;
+        smoothedAccelY = Input.acceleration.y * 0.1f + smoothedAccelY * 0.9f;
+        smoothedAccelZ = Input.acceleration.z * 0.1f + smoothedAccelZ * 0.9f;
     
         var deceleration=0.008;
         
-        var xx = Input.acceleration.x - myAccelerometer1;
-        var yy = Input.acceleration.y - myAccelerometer2;
-        var zz = Input.acceleration.z - myAccelerometer3;
+        var xx = Input.acceleration.x - smoothedAccelX;
+        var yy = Input.acceleration.y - smoothedAccelY;
+        var zz = Input.acceleration.z - smoothedAccelZ;
         
         var currentAccel = Mathf.Sqrt(xx*xx+yy*yy+zz*zz);
         
