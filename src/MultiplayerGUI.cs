@@ -32,7 +32,7 @@ public class MultiplayerGUI : MonoBehaviour {
 			_resolutionMultiplier = 2.0f;
 		}
 		
-		Script__MenuLogic = ((MenuLogic)(GameObject.Find("MenuLogic").GetComponent(typeof(MenuLogic))) as MenuLogic);
+		Script__MenuLogic = ((MenuLogic)(GameObject.Find("MenuLogic").GetComponent(typeof(MenuLogic))));
 		kMaxNumTypeCars = (Script__MenuLogic.quickRaceCars).Length;
 	}
 	
@@ -430,7 +430,7 @@ public class MultiplayerGUI : MonoBehaviour {
 		
 		Debug.Log(("MultiplayerGUI:OnNetClientPlayerDisconnected. " + clientGUD));
 		
-		MMRGameCenterFacilitator Script__MMRGameCenterFacilitator = ((MMRGameCenterFacilitator)(GameObject.Find("/NetworkManager/MMRGameCenterFacilitator").GetComponent(typeof(MMRGameCenterFacilitator))) as MMRGameCenterFacilitator);			
+		MMRGameCenterFacilitator Script__MMRGameCenterFacilitator = ((MMRGameCenterFacilitator)(GameObject.Find("/NetworkManager/MMRGameCenterFacilitator").GetComponent(typeof(MMRGameCenterFacilitator))));			
 		NetService.BroadcastMessageToEveryone(this, "RecieveRemovePlayerMessage", Script__MMRGameCenterFacilitator.WanNetID, true);
 		
 	}

@@ -30,7 +30,7 @@ public class GameKitGUIManagerJS : MonoBehaviour {
 		
 		top += topOffset;
 		if( GUI.Button( new Rect( buttonLeft, top, width, height ), "Get Connected Peers" ) ) {
-			string[] peers = (string[])GameKitBinding.getConnectedPeers();
+			string[] peers = GameKitBinding.getConnectedPeers();
 			Debug.Log( "Total connected peers: " + peers.Length );
 		}
 		

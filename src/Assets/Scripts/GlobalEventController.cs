@@ -56,8 +56,7 @@ public class GlobalEventController : MonoBehaviour {
     }
     
     public static void SendEndOfRaceEvent(int carNo, float raceTime, float bestLapTime) {
-        string data = null;
-        data = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(carNo, ";"), raceTime.ToString(System.Globalization.CultureInfo.InvariantCulture)), ";"), bestLapTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        string data = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(carNo, ";"), raceTime.ToString(System.Globalization.CultureInfo.InvariantCulture)), ";"), bestLapTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
         NetService.BroadcastMessageToEveryone(_instance, "RecieveEndOfRaceTime", data, true);
     }
     

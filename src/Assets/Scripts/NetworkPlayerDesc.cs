@@ -29,9 +29,7 @@ public class NetworkPlayerDesc : IComparable {
     public virtual int CompareTo(object other) {
         string serverID = NetService.serverNetID;
         if ((other is NetworkPlayerDesc)) {
-            object temp = other;
-            if (!(other is NetworkPlayerDesc)) temp = RuntimeServices.Coerce(temp, typeof(NetworkPlayerDesc));
-            NetworkPlayerDesc nw = (NetworkPlayerDesc)temp;
+            NetworkPlayerDesc nw = (NetworkPlayerDesc)other;
             if ((_netID == serverID)) {
                 return -1;
             }
