@@ -109,10 +109,10 @@ public class MultiplayerGUI : MonoBehaviour {
 		Debug.Log(((((((("AddPlayerToConnectedList( " + playerName) + " with playerNetID= ") + playerNetID) + " ) with ") + _connectedPlayers.length) + " players connected, guid: ") + guid));
 		
 		
-		foreach (NetworkPlayerDesc i in _connectedPlayers)
+		foreach (NetworkPlayerDesc connectedPlayer in _connectedPlayers)
 		{
-			Debug.Log(((((("AddPlayerToConnectedList() comparing " + i._netID) + " to ") + playerNetID) + " ") + guid));
-			if (i._netID == playerNetID)
+			Debug.Log(((((("AddPlayerToConnectedList() comparing " + connectedPlayer._netID) + " to ") + playerNetID) + " ") + guid));
+			if (connectedPlayer._netID == playerNetID)
 			{
 				// Already EXISTS!
 				return (null);
@@ -174,11 +174,11 @@ public class MultiplayerGUI : MonoBehaviour {
 	
 		// check if I need to find that player
 		// check inside _connectedPlayers array
-		foreach (NetworkPlayerDesc recievedPlayer in _connectedPlayers)
+		foreach (NetworkPlayerDesc connectedPlayer in _connectedPlayers)
 		{
-			if (recievedPlayer._netID == player._netID)
+			if (connectedPlayer._netID == player._netID)
 			{
-				recievedPlayer.CopyFrom(player);
+				connectedPlayer.CopyFrom(player);
 				return;
 			}
 			

@@ -256,11 +256,11 @@ public class GlobalEventController : MonoBehaviour {
     
     [RPC]
     public virtual void RecievePlayerFireNitro(string senderNetID) {
-        GameObject gameObject = GameObject.Find(RuntimeServices.op_Addition("Car", senderNetID));
-        if ((gameObject == null)) {
+        GameObject car = GameObject.Find(RuntimeServices.op_Addition("Car", senderNetID));
+        if ((car == null)) {
             return;
         }
-        CarBaseLogic tickReceiver = ((CarBaseLogic)(gameObject.GetComponent(typeof(CarBaseLogic))));
-        tickReceiver.control_FireNitro = true;
+        CarBaseLogic logic = ((CarBaseLogic)(car.GetComponent(typeof(CarBaseLogic))));
+        logic.control_FireNitro = true;
     }
 }

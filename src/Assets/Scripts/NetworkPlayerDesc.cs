@@ -29,15 +29,15 @@ public class NetworkPlayerDesc : IComparable {
     public virtual int CompareTo(object other) {
         string serverID = NetService.serverNetID;
         if ((other is NetworkPlayerDesc)) {
-            NetworkPlayerDesc nw = (NetworkPlayerDesc)other;
+            NetworkPlayerDesc otherPlayer = (NetworkPlayerDesc)other;
             if ((_netID == serverID)) {
                 return -1;
             }
-            if ((nw._netID == serverID)) {
+            if ((otherPlayer._netID == serverID)) {
                 return 1;
             }
             else {
-                return nw._netID.CompareTo(_netID);
+                return otherPlayer._netID.CompareTo(_netID);
             }
         }
         else {
