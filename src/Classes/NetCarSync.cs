@@ -57,9 +57,9 @@ public class NetCarSync : MonoBehaviour {
 		Vector3 v = ( rigidbody != null ) ? rigidbody.velocity : Vector3.zero;
 		string data = string.Join( ";", new string[] {
 			netIDHash.ToString( CultureInfo.InvariantCulture ),
-			F( p.x ), F( p.y ), F( p.z ),
-			F( r.x ), F( r.y ), F( r.z ), F( r.w ),
-			F( v.x ), F( v.y ), F( v.z ) } );
+			Format( p.x ), Format( p.y ), Format( p.z ),
+			Format( r.x ), Format( r.y ), Format( r.z ), Format( r.w ),
+			Format( v.x ), Format( v.y ), Format( v.z ) } );
 		NetService.SendMessageToOthers( this, "RecieveCarState", data, false );
 	}
 
@@ -73,9 +73,9 @@ public class NetCarSync : MonoBehaviour {
 		if( int.Parse( fields[ 0 ], CultureInfo.InvariantCulture ) != netIDHash ) {
 			return;
 		}
-		_statePosition = new Vector3( P( fields[ 1 ] ), P( fields[ 2 ] ), P( fields[ 3 ] ) );
-		_stateRotation = new Quaternion( P( fields[ 4 ] ), P( fields[ 5 ] ), P( fields[ 6 ] ), P( fields[ 7 ] ) );
-		_stateVelocity = new Vector3( P( fields[ 8 ] ), P( fields[ 9 ] ), P( fields[ 10 ] ) );
+		_statePosition = new Vector3( Parse( fields[ 1 ] ), Parse( fields[ 2 ] ), Parse( fields[ 3 ] ) );
+		_stateRotation = new Quaternion( Parse( fields[ 4 ] ), Parse( fields[ 5 ] ), Parse( fields[ 6 ] ), Parse( fields[ 7 ] ) );
+		_stateVelocity = new Vector3( Parse( fields[ 8 ] ), Parse( fields[ 9 ] ), Parse( fields[ 10 ] ) );
 		_stateTime = Time.time;
 		_hasState = true;
 	}
@@ -88,11 +88,11 @@ public class NetCarSync : MonoBehaviour {
 		_playerName.position = ( screen.z > 0f ) ? new Vector3( screen.x / Screen.width, screen.y / Screen.height, 0f ) : new Vector3( -1f, -1f, 0f );
 	}
 
-	static string F( float value ) {
+	static string Format( float value ) {
 		return value.ToString( "R", CultureInfo.InvariantCulture );
 	}
 
-	static float P( string text ) {
+	static float Parse( string text ) {
 		return float.Parse( text, CultureInfo.InvariantCulture );
 	}
 }
