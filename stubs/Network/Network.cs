@@ -416,9 +416,9 @@ namespace UnityEngine
 		static bool InvokeRPC(MonoBehaviour script, string name, object[] args, NetworkMessageInfo info)
 		{
 			// the most derived method of that name marked [RPC] whose parameters take the arguments
-			for (Type k = script.GetType(); k != null && k != typeof(MonoBehaviour); k = k.BaseType)
+			for (Type type = script.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
 			{
-				foreach (MethodInfo method in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (method.Name != name || !Attribute.IsDefined(method, typeof(RPCAttribute), true)) continue;
 					object[] call = NetworkScene.MatchArguments(method.GetParameters(), args, info);
