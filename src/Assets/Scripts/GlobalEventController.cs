@@ -56,8 +56,7 @@ public class GlobalEventController : MonoBehaviour {
     }
     
     public static void SendEndOfRaceEvent(int carNo, float raceTime, float bestLapTime) {
-        string data = null;
-        data = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(carNo, ";"), raceTime.ToString(System.Globalization.CultureInfo.InvariantCulture)), ";"), bestLapTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        string data = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(carNo, ";"), raceTime.ToString(System.Globalization.CultureInfo.InvariantCulture)), ";"), bestLapTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
         NetService.BroadcastMessageToEveryone(_instance, "RecieveEndOfRaceTime", data, true);
     }
     
@@ -257,11 +256,11 @@ public class GlobalEventController : MonoBehaviour {
     
     [RPC]
     public virtual void RecievePlayerFireNitro(string senderNetID) {
-        GameObject gameObject = GameObject.Find(RuntimeServices.op_Addition("Car", senderNetID));
-        if ((gameObject == null)) {
+        GameObject car = GameObject.Find(RuntimeServices.op_Addition("Car", senderNetID));
+        if ((car == null)) {
             return;
         }
-        CarBaseLogic tickReceiver = ((CarBaseLogic)(gameObject.GetComponent(typeof(CarBaseLogic))));
-        tickReceiver.control_FireNitro = true;
+        CarBaseLogic logic = ((CarBaseLogic)(car.GetComponent(typeof(CarBaseLogic))));
+        logic.control_FireNitro = true;
     }
 }
