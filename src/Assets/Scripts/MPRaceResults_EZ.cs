@@ -15,8 +15,7 @@ public class MPRaceResults_EZ : MonoBehaviour
             (GameUIHandler) (GameObject.Find("/UI_InGame(Clone)").GetComponent(typeof(GameUIHandler)));
         GameLogic =
             GameObject.Find("/GameLogic").GetComponent(typeof(Base_GameLogic_NEW)) as Base_GameLogic_NEW;
-        int resultsShown;
-        resultsShown = P31Prefs.GetInt(
+        int resultsShown = P31Prefs.GetInt(
             RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, Application.loadedLevelName),
                 "_mpResults"), 0);
         P31Prefs.SetInt(
